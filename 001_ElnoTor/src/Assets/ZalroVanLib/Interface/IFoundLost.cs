@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Assets.ZalroVanLib.Interface
+{
+    /// <summary>
+    /// Callbacks for when a target is found and when it is lost.
+    /// </summary>
+    public interface IFoundLost
+    {
+        void Found();
+        void Lost();
+    }
+}

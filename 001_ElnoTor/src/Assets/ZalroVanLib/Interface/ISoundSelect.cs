@@ -1,0 +1,17 @@
+using UnityEngine;
+using Assets.ZalroVanLib.Controler;
+
+
+namespace Assets.ZalroVanLib.Interface
+{
+    /// <summary>
+    /// SoundSelect负责指定播放模型声音
+    /// </summary>
+    public interface ISoundSelect
+    {
+        /// <summary>
+        /// The show count allows a different clip to be chosen on repeat showings.
+        /// </summary>
+        AudioClip GetClip(ControlerData.MusicNode node, int showCount);
+    }
+}

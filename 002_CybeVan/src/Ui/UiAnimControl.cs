@@ -1,0 +1,10 @@
+using UnityEngine;
+using CybeVan.Core;
+
+namespace CybeVan.Ui
+{
+    public class UiAnimControl : ARMonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,94 @@
+using UnityEngine;
+using System.Collections.Generic;
+using CybeVan.Core;
+
+namespace CybeVan.Ui
+{
+    public class UiCollection : ARMonoBehaviour
+    {
+        [SerializeField]
+        private bool isClickSpaceClose = true;
+
+        /// <summary>
+        /// Keyed by child GameObject name; Add throws if two child groups share a name.
+        /// </summary>
+        private Dictionary<string, UiGroup> controls = new Dictionary<string, UiGroup>();
+
+        public UiSetData.UiSetDataCollection requestData;
+        public static UiCollection Ui = null;
+
+        /// <summary>
+        /// Only groups opened through OpenUiInStack are tracked here, so CloseInStack closes them
+        /// in reverse order of opening.
+        /// </summary>
+        private Stack<UiGroup> openGroupStack = new Stack<UiGroup>();
+        public void OpenUi(UiSetData.UiSetDataCollection obj, string name)
+        {
+            UiGroup group = null;
+            if (controls.TryGetValue(name, out group))
+            {
+                group.Open(obj);
+            }
+        }
+
+        public void CloseUi(string name)
+        {
+            UiGroup group = null;
+            if (controls.TryGetValue(name, out group))
+            {
+                group.Close();
+            }
+        }
+
+        public void ClearUi()
+        {
+            foreach (var item in controls.Values)
+            {
+                item.Close();
+            }
+            // Clearing the stack keeps CloseInStack from closing groups that ClearUi already
+            // closed.
+            openGroupStack.Clear();
+        }
+
+        public void OpenUiInStack(UiSetData.UiSetDataCollection obj,string name)
+        {
+            UiGroup group = null;
+            if (controls.TryGetValue(name, out group))
+            {
+                group.Open(obj);
+                openGroupStack.Push(group);
+            }
+        }
+        public void CloseInStack()
+        {
+            // An empty stack makes this a no-op.
+            UiGroup group = openGroupStack.Count == 0 ? null : openGroupStack.Pop();
+            if (group != null)
+                group.Close();
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                UiGroup group = transform.GetChild(i).GetComponent<UiGroup>();
+                if (group != null)
+                {
+                    controls.Add(group.name, group);
+                    // Groups start hidden and are shown only through Open.
+                    group.gameObject.SetActive(false);
+                }
+            }
+            // Exposes the latest awakened collection as the static Ui; destroying it sets Ui back
+            // to null.
+            Ui = this;
+        }
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            Ui = null;
+        }
+    }
+}
