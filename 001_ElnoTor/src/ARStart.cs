@@ -88,7 +88,6 @@ public class ARStart : MonoBehaviour
 		// read the package path and targets.
 		StaticValue.packagePath = path;
 		StaticValue.targets = package.targets;
-        Vuforia.AssetBundleDown.InitComponent();
         //初始化模型下载器
         SystemAdapter.SystemHandler.ResetAssetBundlerDown();
 		// The package's content id takes priority: any id above 0 skips the scene bundle entirely.

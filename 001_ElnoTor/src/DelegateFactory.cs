@@ -139,7 +139,7 @@ public static class DelegateFactory
         // object> resolves here, not other three-argument Actions.
         dict.Add(typeof(System.Action<int, string, object>), new DelegateValue(System_Action_int_string_object));
         dict.Add(typeof(UnityEngine.RectTransform.ReapplyDrivenProperties), new DelegateValue(UnityEngine_RectTransform_ReapplyDrivenProperties));
-        dict.Add(typeof(System.Action<Vuforia.AssetBundleDown.ICallBackBundleNode>), new DelegateValue(System_Action_Vuforia_AssetBundleDown_ICallBackBundleNode));
+        dict.Add(typeof(System.Action<CybeVan.Core.AssetBundleDownNew.ICallBackBundleNode>), new DelegateValue(System_Action_Vuforia_AssetBundleDown_ICallBackBundleNode));
         // This is the only factory that returns a value built from a reference-typed Lua result.
         // Its do-nothing fallback returns a null enumerator.
         dict.Add(typeof(System.Func<CybeVan.BinNew.BinNodeManager.ResultMessage, UnityEngine.GameObject, System.Collections.IEnumerator>), new DelegateValue(System_Func_CybeVan_BinNew_BinNodeManager_ResultMessage_UnityEngine_GameObject_System_Collections_IEnumerator));
@@ -3314,7 +3314,7 @@ public static class DelegateFactory
     {
         if (func == null)
 		{
-            System.Action<Vuforia.AssetBundleDown.ICallBackBundleNode> fn = delegate(Vuforia.AssetBundleDown.ICallBackBundleNode param0)
+            System.Action<CybeVan.Core.AssetBundleDownNew.ICallBackBundleNode> fn = delegate(CybeVan.Core.AssetBundleDownNew.ICallBackBundleNode param0)
 			{
 			};
             return fn;
@@ -3322,7 +3322,7 @@ public static class DelegateFactory
         else
         {
             System_Action_Vuforia_AssetBundleDown_ICallBackBundleNode_Event target = new System_Action_Vuforia_AssetBundleDown_ICallBackBundleNode_Event(func);
-            System.Action<Vuforia.AssetBundleDown.ICallBackBundleNode> d = target.Call;
+            System.Action<CybeVan.Core.AssetBundleDownNew.ICallBackBundleNode> d = target.Call;
             return d;
         }
     }
@@ -3331,7 +3331,7 @@ public static class DelegateFactory
     {
         public System_Action_Vuforia_AssetBundleDown_ICallBackBundleNode_Event(LuaFunction func) : base(func) { }
 		
-		public void Call(Vuforia.AssetBundleDown.ICallBackBundleNode param0)
+		public void Call(CybeVan.Core.AssetBundleDownNew.ICallBackBundleNode param0)
 		{
 			func.BeginPCall();
 			func.PushObject(param0);

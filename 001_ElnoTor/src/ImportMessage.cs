@@ -30,7 +30,7 @@ public class ImportMessage : MonoBehaviour
             }
             if (Assets.scripts.SystemAdapter.SystemHandler.RevSystemMessage != null)
             {
-                Assets.scripts.SystemAdapter.SystemHandler.RevSystemMessage(what, platform, data);
+                Assets.scripts.SystemAdapter.SystemHandler.RevSystemMessage(what, platform, data, data == null ? null : ((JsonData)data).ToJson());
             }
         }
 

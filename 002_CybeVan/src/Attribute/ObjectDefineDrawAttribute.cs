@@ -8,7 +8,7 @@ namespace CybeVan.Attribute
     /// </summary>
     public class ObjectDefineDrawAttribute : BaseAttribute
     {
-        public ObjectDefineDrawAttribute(string label)
+        public ObjectDefineDrawAttribute(string label = null)
             : base(label)
         {
         }

@@ -121,7 +121,7 @@ namespace CybeVan.Extension
 
             if (path[0].WaitTime > 0)
             {
-                if (target.AnimCollection.WaitAnim!=null) target.AnimCollection.WaitAnim.Play();
+                if (target.AnimCollection.WaitAnim!=null) target.AnimCollection.WaitAnim.Play(false);
                 yield return new WaitForSeconds(path[0].WaitTime);
             }
 
@@ -132,7 +132,7 @@ namespace CybeVan.Extension
 
                 if (path[i].WaitTime > 0)
                 {
-                    if (target.AnimCollection.WaitAnim!=null) target.AnimCollection.WaitAnim.Play();
+                    if (target.AnimCollection.WaitAnim!=null) target.AnimCollection.WaitAnim.Play(false);
                     yield return new WaitForSeconds(path[i].WaitTime);
                 }
                 
@@ -151,7 +151,7 @@ namespace CybeVan.Extension
                 if (f== ARModel.NotifyModelCollider) isOverMove = true;
             });
 
-            if (target.AnimCollection.MoveAnim!=null) target.AnimCollection.MoveAnim.Play();
+            if (target.AnimCollection.MoveAnim!=null) target.AnimCollection.MoveAnim.Play(false);
 
             Transform parent = target.Scene != null && target.Scene.Handle != null ? target.Scene.Handle.transform : null;
             // Start and end are held in handle-local space and mapped back to world each frame, so

@@ -58,6 +58,10 @@ namespace CybeVan.Model
         /// </summary>
         private bool isDeplayJump = false;
         /// <summary>
+        /// The running playAnsyc coroutine of this control, or null.
+        /// </summary>
+        private Coroutine playCo = null;
+        /// <summary>
         /// 是否是循环播放
         /// </summary>
         [Label("动画播放模式"), SerializeField]

@@ -1,4 +1,5 @@
 using CybeVan.Core.Input;
+using CybeVan.Core.Tool;
 using UnityEngine;
 
 namespace CybeVan.Model

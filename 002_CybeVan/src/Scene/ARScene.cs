@@ -229,7 +229,7 @@ namespace CybeVan.Scene
                 ar.Open();
             }
 
-            if (globalMusicControl != null) globalMusicControl.Play();
+            if (globalMusicControl != null) globalMusicControl.Play(false);
             if (globalEffectControl != null) globalEffectControl.WhileRun(o => o.Play(false));
 
             openScene();
@@ -311,7 +311,7 @@ namespace CybeVan.Scene
             effectAudioSource = gameObject.AddComponent<AudioSource>();
             effectAudioSource.loop = false;
 
-            if (globalMusicControl != null) globalMusicControl.Init(this, null, null, null, backAudioSource);
+            if (globalMusicControl != null) globalMusicControl.Init(this, null, null, null, backAudioSource, null, null);
             if (globalEffectControl != null) globalEffectControl.WhileRun(o => o.Init(this, null, null, null, null, null, effectAudioSource));
             // Models triggered by a tap on empty space share the effect source, so one of their
             // sounds can interrupt a global effect.
@@ -592,7 +592,7 @@ namespace CybeVan.Scene
             if (clickSpaceControlModel != null) clickSpaceControlModel.WhileRun(o =>
             {
                 if (o.IsEnable)
-                    o.Play();
+                    o.Play(true);
             });
             if (clickSpaceSwapScene != null)
             {

@@ -62,7 +62,7 @@ namespace CybeVan.Track
 
         protected TrackableBehaviour imageTarget;
         protected int showCount;
-        protected Coroutine loadCoroutine = null;
+        protected bool isLoadingScenes = false;
 
         /// <summary>
         /// 默认只有子节点的Track
@@ -195,9 +195,8 @@ namespace CybeVan.Track
             {
                 showCount++;
                 // Only one load runs at a time: a second detection while loadScenes is still
-                // running reuses the coroutine, which sets loadCoroutine back to null when it
-                // finishes.
-                loadCoroutine = loadCoroutine ?? StartCoroutine(loadScenes());
+                // running starts none; loadScenes clears the flag when it finishes.
+                if (!isLoadingScenes) StartCoroutine(loadScenes());
                 GlobalSubject.Notify<ARHandle>(this, NotifyFlagReleaseAutoLock, null, new object[0]);
                 GlobalSubject.Notify<ARHandle>(this, NotifyFlagFindTrackImage, null, new object[0]);
                 CybeVanLogger.LogFormat("TrackableBehavior Find {0}", imageTarget.TrackableName);
@@ -264,6 +263,7 @@ namespace CybeVan.Track
 
         protected IEnumerator loadScenes()
         {
+            isLoadingScenes = true;
 
             if (isAssetBundleMode)
             {
@@ -350,7 +350,7 @@ namespace CybeVan.Track
             {
                 closeScene();
             }
-            loadCoroutine = null;
+            isLoadingScenes = false;
             yield break;
 
         }

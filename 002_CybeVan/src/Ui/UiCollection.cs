@@ -12,7 +12,7 @@ namespace CybeVan.Ui
         /// <summary>
         /// Keyed by child GameObject name; Add throws if two child groups share a name.
         /// </summary>
-        private Dictionary<string, UiGroup> controls = new Dictionary<string, UiGroup>();
+        private Dictionary<string, UiControl> controls = new Dictionary<string, UiControl>();
 
         public UiSetData.UiSetDataCollection requestData;
         public static UiCollection Ui = null;
@@ -21,10 +21,10 @@ namespace CybeVan.Ui
         /// Only groups opened through OpenUiInStack are tracked here, so CloseInStack closes them
         /// in reverse order of opening.
         /// </summary>
-        private Stack<UiGroup> openGroupStack = new Stack<UiGroup>();
+        private Stack<UiControl> openGroupStack = new Stack<UiControl>();
         public void OpenUi(UiSetData.UiSetDataCollection obj, string name)
         {
-            UiGroup group = null;
+            UiControl group = null;
             if (controls.TryGetValue(name, out group))
             {
                 group.Open(obj);
@@ -33,7 +33,7 @@ namespace CybeVan.Ui
 
         public void CloseUi(string name)
         {
-            UiGroup group = null;
+            UiControl group = null;
             if (controls.TryGetValue(name, out group))
             {
                 group.Close();
@@ -53,7 +53,7 @@ namespace CybeVan.Ui
 
         public void OpenUiInStack(UiSetData.UiSetDataCollection obj,string name)
         {
-            UiGroup group = null;
+            UiControl group = null;
             if (controls.TryGetValue(name, out group))
             {
                 group.Open(obj);
@@ -63,7 +63,7 @@ namespace CybeVan.Ui
         public void CloseInStack()
         {
             // An empty stack makes this a no-op.
-            UiGroup group = openGroupStack.Count == 0 ? null : openGroupStack.Pop();
+            UiControl group = openGroupStack.Count == 0 ? null : openGroupStack.Pop();
             if (group != null)
                 group.Close();
         }
@@ -73,7 +73,7 @@ namespace CybeVan.Ui
             base.Awake();
             for (int i = 0; i < transform.childCount; i++)
             {
-                UiGroup group = transform.GetChild(i).GetComponent<UiGroup>();
+                UiControl group = transform.GetChild(i).GetComponent<UiControl>();
                 if (group != null)
                 {
                     controls.Add(group.name, group);

@@ -53,7 +53,7 @@ namespace CybeVan.Ui
             }
         }
 
-        public void OpenOtherGroup(UiGroup group)
+        public void OpenOtherGroup(UiControl group)
         {
             group.Open();
         }

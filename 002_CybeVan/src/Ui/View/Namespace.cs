@@ -1,0 +1,4 @@
+// CybeVan.Ui.View is imported by Core/ScriptEngine/EngineComponent.cs; no type of the tree lives in it, so it is declared here empty.
+namespace CybeVan.Ui.View
+{
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityPlayer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A player on fresh folders: files are written under Data/Streaming, commands run as the player runs them.</summary>
+    /// <summary>The folders stay: worker threads of the code (configs.xml parsing, .bin reading) may still read them.</summary>
+    public sealed class Run : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "upt-" + Guid.NewGuid().ToString("N"));
+        public string Data { get { return Path.Combine(Root, "data"); } }
+        public string Streaming { get { return Path.Combine(Root, "streaming"); } }
+        readonly StringWriter output = new StringWriter();
+        Player player;
+
+        public Run() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Streaming); }
+
+        public Run File(string relativeToData, string text)
+        {
+            string p = Path.Combine(Data, relativeToData);
+            Directory.CreateDirectory(Path.GetDirectoryName(p));
+            System.IO.File.WriteAllText(p, text.Replace('`', '"'));
+            return this;
+        }
+
+        public Player Player { get { return player ?? (player = new Player(Data, Streaming, output)); } }
+
+        /// <summary>Runs the command lines and returns all the output so far.</summary>
+        public string Do(params string[] lines)
+        {
+            foreach (string l in lines) Player.Execute(l);
+            return output.ToString();
+        }
+
+        public string Output { get { return output.ToString(); } }
+
+        public void Dispose() { Player.Execute("quit"); }
+    }
+}
