@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         internal string label;
         public AndroidJavaObject(string className, params object[] args) { label = className; if (args.Length > 0) Host("new", args); }
@@ -34,12 +34,12 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) { label = className; }
     }
 
-    public class AndroidJavaProxy
+    public partial class AndroidJavaProxy
     {
         public readonly string javaInterface;
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }

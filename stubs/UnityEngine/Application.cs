@@ -12,7 +12,7 @@ namespace UnityEngine
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 
-    public static class Application
+    public static partial class Application
     {
         internal static string persistentDataPathValue = ".", streamingAssetsPathValue = ".";
         public static string persistentDataPath { get { return persistentDataPathValue; } }
@@ -56,7 +56,7 @@ namespace UnityEngine
         [Obsolete] public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name, SceneManagement.LoadSceneMode.Additive); }
     }
 
-    public static class Resources
+    public static partial class Resources
     {
         static string FindFile(string path, Type t)
         {
@@ -108,9 +108,9 @@ namespace UnityEngine
         public static void UnloadAsset(Object o) { }
     }
 
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+    public partial class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         static Dictionary<string, object> values;
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
@@ -144,7 +144,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
+    public partial struct Scene
     {
         internal string sceneName; internal int index;
         public string name { get { return sceneName; } }
@@ -156,7 +156,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects() { return Engine.roots.ToArray(); }
     }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         static Scene active = new Scene { sceneName = "Main", index = 0 };
         static int count;

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         byte[] data;
         public TextAsset() { data = new byte[0]; }
@@ -23,7 +23,7 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    public sealed class AudioClip : Object
+    public sealed partial class AudioClip : Object
     {
         public delegate void PCMReaderCallback(float[] data);
         public delegate void PCMSetPositionCallback(int position);
@@ -65,7 +65,7 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
@@ -75,7 +75,7 @@ namespace UnityEngine
         public IntPtr GetNativeTexturePtr() { return IntPtr.Zero; }
     }
 
-    public sealed class Texture2D : Texture
+    public sealed partial class Texture2D : Texture
     {
         Color32[] pixels;
         public TextureFormat format { get; private set; }
@@ -158,7 +158,7 @@ namespace UnityEngine
         internal override Object CloneAsset() { Texture2D t = (Texture2D)base.CloneAsset(); t.pixels = (Color32[])pixels.Clone(); return t; }
     }
 
-    public sealed class RenderTexture : Texture
+    public sealed partial class RenderTexture : Texture
     {
         public RenderTexture(int w, int h, int depth) { width = w; height = h; }
         public static RenderTexture active { get; set; }
@@ -166,7 +166,7 @@ namespace UnityEngine
         public void Release() { }
     }
 
-    public sealed class Sprite : Object
+    public sealed partial class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
@@ -177,7 +177,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot, float pixelsPerUnit) { return Create(t, r, pivot); }
     }
 
-    public class Shader : Object
+    public partial class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
@@ -223,7 +223,7 @@ namespace UnityEngine
     /// asset: {"type": "TextAsset"|"AudioClip"|"Texture2D"|"AnimationClip"|"Material"|"Sprite", "name", "text"|"base64", "length", "width", "height"}.
     /// A field whose type is an engine object takes the name of an object of the same prefab or scene, or of an asset or prefab of the bundle.
     /// </summary>
-    public sealed class AssetBundle : Object
+    public sealed partial class AssetBundle : Object
     {
         internal static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         JsonElement root; string bundleName;
@@ -354,15 +354,15 @@ namespace UnityEngine
         public static void UnloadAllAssetBundles(bool all) { foreach (AssetBundle b in loaded.ToArray()) b.Unload(all); }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-    public class AssetBundleRequest : AsyncOperation
+    public partial class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
+    public partial class AssetBundleRequest : AsyncOperation
     {
         public Object[] allAssets { get; internal set; }
         public Object asset { get { return allAssets == null ? null : allAssets.FirstOrDefault(); } }
     }
 
     /// <summary>Downloads file:// (local files) and http(s):// on a worker thread; isDone is polled by the frames.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public partial class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient http = new HttpClient();
         readonly Task<byte[]> task; string err;
@@ -421,7 +421,7 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     }
 
-    public sealed class WWWForm
+    public sealed partial class WWWForm
     {
         readonly List<string> fields = new List<string>();
         public void AddField(string n, string v) { fields.Add(Uri.EscapeDataString(n) + "=" + Uri.EscapeDataString(v ?? "")); }

@@ -6,22 +6,22 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string n) { } }
-    public abstract class PropertyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed partial class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed partial class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string n) { } }
+    public abstract partial class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string h) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
     [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } public AddComponentMenu(string m, int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponentAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+    [AttributeUsage(AttributeTargets.Class)] public sealed partial class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } public AddComponentMenu(string m, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed partial class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed partial class DisallowMultipleComponentAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public sealed partial class ContextMenu : Attribute { public ContextMenu(string n) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed partial class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed partial class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
@@ -29,7 +29,7 @@ namespace UnityEngine
     public enum AnimationBlendMode { Blend, Additive }
     public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
 
-    public sealed class AnimationState
+    public sealed partial class AnimationState
     {
         internal bool playing; internal Animation owner;
         public AnimationClip clip { get; internal set; }
@@ -48,7 +48,7 @@ namespace UnityEngine
     }
 
     /// <summary>The legacy Animation: a state plays for its clip's length (or loops), advanced by the frames.</summary>
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed partial class Animation : Behaviour, IEnumerable
     {
         [SerializeField] AnimationClip m_Animation;
         [SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
@@ -118,7 +118,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animator : Behaviour
+    public partial class Animator : Behaviour
     {
         public float speed { get; set; } = 1;
         readonly Dictionary<string, object> p = new Dictionary<string, object>();
@@ -140,7 +140,7 @@ namespace UnityEngine
     public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
 
     /// <summary>Plays its clip for the clip's length (or loops), advanced by the frames.</summary>
-    public sealed class AudioSource : Behaviour
+    public sealed partial class AudioSource : Behaviour
     {
         bool playing, paused; float playTime;
         public AudioClip clip { get; set; }
@@ -189,9 +189,9 @@ namespace UnityEngine
             if (playTime >= clip.length) { if (loop && clip.length > 0) playTime %= clip.length; else { playing = false; playTime = 0; } }
         }
     }
-    public sealed class AudioListener : Behaviour { public static float volume { get; set; } = 1; public static bool pause { get; set; } }
+    public sealed partial class AudioListener : Behaviour { public static float volume { get; set; } = 1; public static bool pause { get; set; } }
 
-    public class Mesh : Object
+    public partial class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
@@ -203,7 +203,7 @@ namespace UnityEngine
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
         public void RecalculateNormals() { } public void RecalculateBounds() { }
     }
-    public sealed class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
+    public sealed partial class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
     public partial class Renderer : Component
     {
@@ -223,10 +223,10 @@ namespace UnityEngine
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
         public bool castShadows { get; set; }
     }
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } public Transform rootBone { get; set; } public Transform[] bones { get; set; } }
-    public sealed class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; public bool flipX { get; set; } public bool flipY { get; set; } }
-    public sealed class LineRenderer : Renderer
+    public partial class MeshRenderer : Renderer { }
+    public partial class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } public Transform rootBone { get; set; } public Transform[] bones { get; set; } }
+    public sealed partial class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; public bool flipX { get; set; } public bool flipY { get; set; } }
+    public sealed partial class LineRenderer : Renderer
     {
         Vector3[] pts = new Vector3[0];
         public int positionCount { get { return pts.Length; } set { Array.Resize(ref pts, value); } }
@@ -238,15 +238,15 @@ namespace UnityEngine
         public float startWidth { get; set; } public float endWidth { get; set; }
         public bool useWorldSpace { get; set; }
     }
-    public sealed class TrailRenderer : Renderer { public float time { get; set; } public void Clear() { } }
-    public sealed class ParticleRenderer : Renderer { }
+    public sealed partial class TrailRenderer : Renderer { public float time { get; set; } public void Clear() { } }
+    public sealed partial class ParticleRenderer : Renderer { }
 
     /// <summary>Legacy particle emitter: emits while emit is set (no particles are drawn here).</summary>
-    public class ParticleEmitter : Component { public bool emit { get; set; } = true; public float minSize, maxSize, minEnergy, maxEnergy; public void ClearParticles() { } public void Emit() { } public void Emit(int c) { } }
-    public sealed class EllipsoidParticleEmitter : ParticleEmitter { }
+    public partial class ParticleEmitter : Component { public bool emit { get; set; } = true; public float minSize, maxSize, minEnergy, maxEnergy; public void ClearParticles() { } public void Emit() { } public void Emit(int c) { } }
+    public sealed partial class EllipsoidParticleEmitter : ParticleEmitter { }
 
     /// <summary>Plays for its duration (or loops); no particles are drawn.</summary>
-    public sealed class ParticleSystem : Component
+    public sealed partial class ParticleSystem : Component
     {
         bool playing; float t;
         public float duration { get; set; } = 5;
@@ -270,7 +270,7 @@ namespace UnityEngine
         public bool isEmitting { get { return playing; } }
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
-        public struct MainModule
+        public partial struct MainModule
         {
             readonly ParticleSystem ps; internal MainModule(ParticleSystem p) { ps = p; }
             public bool loop { get { return ps.loop; } set { ps.loop = value; } }
@@ -278,7 +278,7 @@ namespace UnityEngine
             public float simulationSpeed { get { return ps.playbackSpeed; } set { ps.playbackSpeed = value; } }
             public bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
         }
-        public struct EmissionModule
+        public partial struct EmissionModule
         {
             readonly ParticleSystem ps; internal EmissionModule(ParticleSystem p) { ps = p; }
             public bool enabled { get { return ps.enableEmission; } set { ps.enableEmission = value; } }
@@ -305,10 +305,10 @@ namespace UnityEngine
     }
 
     public enum LightType { Spot, Directional, Point, Area }
-    public sealed class Light : Behaviour { public LightType type { get; set; } public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1; public float range { get; set; } = 10; }
-    public sealed class GUILayer : Behaviour { }
-    public sealed class FlareLayer : Behaviour { }
-    public sealed class Projector : Behaviour { public Material material { get; set; } }
+    public sealed partial class Light : Behaviour { public LightType type { get; set; } public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1; public float range { get; set; } = 10; }
+    public sealed partial class GUILayer : Behaviour { }
+    public sealed partial class FlareLayer : Behaviour { }
+    public sealed partial class Projector : Behaviour { public Material material { get; set; } }
 }
 
 namespace UnityEngine.Rendering
@@ -319,6 +319,6 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { }
-    public class AudioMixer : Object { public bool SetFloat(string n, float v) { return true; } }
+    public partial class AudioMixerGroup : Object { }
+    public partial class AudioMixer : Object { public bool SetFloat(string n, float v) { return true; } }
 }

@@ -358,7 +358,7 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed partial class DisallowMultipleComponent : Attribute { }
 
     public partial class Component
     {
@@ -375,23 +375,23 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine : YieldInstruction { internal bool done; }
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal float seconds, until = -1; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public sealed partial class Coroutine : YieldInstruction { internal bool done; }
+    public partial class YieldInstruction { }
+    public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds, until = -1; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
+    public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return !p(); } } }
-    public sealed class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return p(); } } }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction { float until; public WaitForSecondsRealtime(float t) { until = Time.realtimeSinceStartup + t; } public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } } }
+    public sealed partial class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return !p(); } } }
+    public sealed partial class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return p(); } } }
+    public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction { float until; public WaitForSecondsRealtime(float t) { until = Time.realtimeSinceStartup + t; } public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } } }
 
-    public class AsyncOperation : YieldInstruction
+    public partial class AsyncOperation : YieldInstruction
     {
         internal Action work; internal bool started;
         public bool isDone { get; internal set; }
@@ -408,7 +408,7 @@ namespace UnityEngine
         internal static AsyncOperation Run(Action work) { AsyncOperation a = new AsyncOperation { work = work }; a.Begin(); return a; }
     }
 
-    public static class Time
+    public static partial class Time
     {
         static int frames;
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
@@ -430,7 +430,7 @@ namespace UnityEngine
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool isDebugBuild { get { return true; } }
         static void Write(LogType type, string text)

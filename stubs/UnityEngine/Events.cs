@@ -10,12 +10,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 a, T1 b, T2 c, T3 d);
 
-    public abstract class UnityEventBase
+    public abstract partial class UnityEventBase
     {
         public int GetPersistentEventCount() { return 0; }
     }
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public partial class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction a) { calls.Add(a); }
@@ -24,7 +24,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
     [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
+    public abstract partial class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) { calls.Add(a); }
@@ -33,7 +33,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 v) { foreach (UnityAction<T0> a in calls.ToArray()) a(v); }
     }
     [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    public abstract partial class UnityEvent<T0, T1> : UnityEventBase
     {
         readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> a) { calls.Add(a); }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>A call that a clip makes at a time in its playback.</summary>
-    public sealed class AnimationEvent
+    public sealed partial class AnimationEvent
     {
         public float time { get; set; }
         public string functionName { get; set; }
@@ -18,7 +18,7 @@ namespace UnityEngine
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
 
-    public static class GL
+    public static partial class GL
     {
         /// <summary>The projection as the graphics device takes it; with no device here (OpenGL's
         /// conventions) that is the projection itself.</summary>

@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
     public enum TouchType { Direct, Indirect, Stylus }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -32,7 +32,7 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
 
-    public sealed class Gyroscope
+    public sealed partial class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude { get { return Quaternion.identity; } }
@@ -43,7 +43,7 @@ namespace UnityEngine
         public float updateInterval { get; set; }
     }
 
-    public static class Input
+    public static partial class Input
     {
         /// <summary>What the player asks for: a list of touch sets, one per coming frame.</summary>
         static readonly Queue<Touch[]> script = new Queue<Touch[]>();
@@ -122,8 +122,8 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Resolution { public int width, height, refreshRate; }
-    public static class Screen
+    public sealed partial class Resolution { public int width, height, refreshRate; }
+    public static partial class Screen
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
@@ -138,10 +138,10 @@ namespace UnityEngine
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static partial class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public sealed class Camera : Behaviour
+    public sealed partial class Camera : Behaviour
     {
         public delegate void CameraCallback(Camera cam);
         public static CameraCallback onPreCull, onPreRender, onPostRender;
@@ -198,7 +198,7 @@ namespace UnityEngine
     }
 
     // ---- physics ----
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
@@ -208,8 +208,8 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
-    public class PhysicMaterial : Object { }
-    public class Collider : Component
+    public partial class PhysicMaterial : Object { }
+    public partial class Collider : Component
     {
         bool en = true;
         public bool enabled { get { return en; } set { en = value; } }
@@ -244,10 +244,10 @@ namespace UnityEngine
         }
         public Vector3 ClosestPointOnBounds(Vector3 p) { Bounds b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
     }
-    public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; internal override Bounds LocalBounds { get { return new Bounds(center, size); } } }
-    public class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } } }
-    public class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; public int direction { get; set; } = 1; internal override Bounds LocalBounds { get { Vector3 s = Vector3.one * radius * 2; s[direction] = Math.Max(height, radius * 2); return new Bounds(center, s); } } }
-    public class MeshCollider : Collider
+    public partial class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; internal override Bounds LocalBounds { get { return new Bounds(center, size); } } }
+    public partial class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } } }
+    public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; public int direction { get; set; } = 1; internal override Bounds LocalBounds { get { Vector3 s = Vector3.one * radius * 2; s[direction] = Math.Max(height, radius * 2); return new Bounds(center, s); } } }
+    public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; } public bool convex { get; set; }
         internal override Bounds LocalBounds { get { MeshFilter f = GetComponent<MeshFilter>(); return sharedMesh != null ? sharedMesh.bounds : f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one); } }
@@ -257,7 +257,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126 }
     public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
     /// <summary>Moves by its velocity (and gravity when used) each frame; contacts raise OnTrigger/OnCollision messages.</summary>
-    public sealed class Rigidbody : Component
+    public sealed partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -294,8 +294,8 @@ namespace UnityEngine
         }
     }
 
-    public class ContactPoint { public Vector3 point { get; internal set; } public Vector3 normal { get; internal set; } }
-    public class Collision
+    public partial class ContactPoint { public Vector3 point { get; internal set; } public Vector3 normal { get; internal set; } }
+    public partial class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
@@ -305,7 +305,7 @@ namespace UnityEngine
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public const int DefaultRaycastLayers = -5;
         public const int IgnoreRaycastLayer = 4;
@@ -362,7 +362,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Handheld
+    public static partial class Handheld
     {
         public static void Vibrate() { Engine.Output.WriteLine("host> vibrate"); }
         public static bool PlayFullScreenMovie(string path) { Engine.Output.WriteLine("host> playMovie " + path); return true; }
@@ -371,7 +371,7 @@ namespace UnityEngine
         public static void StopActivityIndicator() { }
     }
 
-    public static class SystemInfo
+    public static partial class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return "unity-player-device"; } }
         public static string deviceModel { get { return "UnityPlayer"; } }
@@ -384,7 +384,7 @@ namespace UnityEngine
         public static bool supportsVibration { get { return true; } }
     }
 
-    public static class Gizmos
+    public static partial class Gizmos
     {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 a, Vector3 b) { }
@@ -395,5 +395,5 @@ namespace UnityEngine
         public static void DrawRay(Vector3 a, Vector3 d) { }
     }
 
-    public static class QualitySettings { public static int vSyncCount { get; set; } public static int antiAliasing { get; set; } }
+    public static partial class QualitySettings { public static int vSyncCount { get; set; } public static int antiAliasing { get; set; } }
 }

@@ -162,7 +162,7 @@ namespace UnityEngine
         internal static void Touch(RectTransform r) { if (reapplyDrivenProperties != null) reapplyDrivenProperties(r); }
     }
 
-    public static class RectTransformUtility
+    public static partial class RectTransformUtility
     {
         // Screen-space overlay canvases: the UI's world space is screen pixels.
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }

@@ -7,7 +7,7 @@ using UnityEngine.Events;
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public sealed class Canvas : Behaviour
+    public sealed partial class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
@@ -23,15 +23,15 @@ namespace UnityEngine
         }
         public static void ForceUpdateCanvases() { }
     }
-    public sealed class CanvasGroup : Behaviour { public float alpha { get; set; } = 1; public bool interactable { get; set; } = true; public bool blocksRaycasts { get; set; } = true; public bool ignoreParentGroups { get; set; } }
-    public sealed class CanvasRenderer : Component { public void SetAlpha(float a) { } public float GetAlpha() { return 1; } public void SetColor(Color c) { } }
+    public sealed partial class CanvasGroup : Behaviour { public float alpha { get; set; } = 1; public bool interactable { get; set; } = true; public bool blocksRaycasts { get; set; } = true; public bool ignoreParentGroups { get; set; } }
+    public sealed partial class CanvasRenderer : Component { public void SetAlpha(float a) { } public float GetAlpha() { return 1; } public void SetColor(Color c) { } }
 }
 
 namespace UnityEngine.UI
 {
     using UnityEngine.EventSystems;
 
-    public abstract class Graphic : UIBehaviour
+    public abstract partial class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
@@ -44,9 +44,9 @@ namespace UnityEngine.UI
         public void CrossFadeAlpha(float a, float d, bool ignoreTimeScale) { Color c = color; c.a = a; color = c; }
         public void CrossFadeColor(Color c, float d, bool ignoreTimeScale, bool useAlpha) { color = c; }
     }
-    public abstract class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public abstract partial class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
@@ -60,15 +60,15 @@ namespace UnityEngine.UI
         public bool preserveAspect { get; set; }
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
     }
-    public class RawImage : MaskableGraphic
+    public partial class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
         public override Texture mainTexture { get { return texture; } }
     }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public class Font : Object { public static Font CreateDynamicFontFromOSFont(string n, int s) { return new Font { name = n }; } }
-    public class Text : MaskableGraphic
+    public partial class Font : Object { public static Font CreateDynamicFontFromOSFont(string n, int s) { return new Font { name = n }; } }
+    public partial class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
         public Font font { get; set; }
@@ -83,7 +83,7 @@ namespace UnityEngine.UI
     }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-    public class Selectable : UIBehaviour, EventSystems.IPointerDownHandler, EventSystems.IPointerUpHandler
+    public partial class Selectable : UIBehaviour, EventSystems.IPointerDownHandler, EventSystems.IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
@@ -92,15 +92,15 @@ namespace UnityEngine.UI
         public virtual void OnPointerUp(EventSystems.PointerEventData e) { }
         public virtual void Select() { }
     }
-    public class Button : Selectable, EventSystems.IPointerClickHandler
+    public partial class Button : Selectable, EventSystems.IPointerClickHandler
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        [Serializable] public partial class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public virtual void OnPointerClick(EventSystems.PointerEventData e) { if (IsInteractable()) onClick.Invoke(); }
     }
-    public class Toggle : Selectable, EventSystems.IPointerClickHandler
+    public partial class Toggle : Selectable, EventSystems.IPointerClickHandler
     {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        [Serializable] public partial class ToggleEvent : UnityEvent<bool> { }
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
@@ -108,14 +108,14 @@ namespace UnityEngine.UI
         public bool isOn { get { return on; } set { if (on == value) return; on = value; if (on && group != null) group.Off(this); onValueChanged.Invoke(on); } }
         public virtual void OnPointerClick(EventSystems.PointerEventData e) { if (IsInteractable()) isOn = !isOn; }
     }
-    public class ToggleGroup : UIBehaviour
+    public partial class ToggleGroup : UIBehaviour
     {
         public bool allowSwitchOff { get; set; }
         internal void Off(Toggle keep) { foreach (Toggle t in Engine.FindObjects(typeof(Toggle)).Cast<Toggle>()) if (t != keep && t.group == this) t.isOn = false; }
     }
-    public class Slider : Selectable
+    public partial class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        [Serializable] public partial class SliderEvent : UnityEvent<float> { }
         float v;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
@@ -124,18 +124,18 @@ namespace UnityEngine.UI
         public float value { get { return v; } set { float n = Mathf.Clamp(value, minValue, maxValue); if (wholeNumbers) n = Mathf.Round(n); if (n == v) return; v = n; onValueChanged.Invoke(v); } }
         public float normalizedValue { get { return maxValue == minValue ? 0 : (v - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
     }
-    public class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
-    public class InputField : Selectable
+    public partial class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
+    public partial class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public partial class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public partial class OnChangeEvent : UnityEvent<string> { }
         string t = "";
         public string text { get { return t; } set { t = value ?? ""; onValueChanged.Invoke(t); } }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public Text textComponent { get; set; }
     }
-    public class ScrollRect : UIBehaviour
+    public partial class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }
         public Vector2 normalizedPosition { get; set; }
@@ -144,24 +144,24 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
     }
-    public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class RectMask2D : UIBehaviour { }
-    public class LayoutGroup : UIBehaviour { }
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } public Vector2 spacing { get; set; } }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class Outline : UIBehaviour { public Color effectColor { get; set; } }
-    public class Shadow : UIBehaviour { public Color effectColor { get; set; } }
-    public static class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform r) { } public static void MarkLayoutForRebuild(RectTransform r) { } }
+    public partial class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
+    public partial class RectMask2D : UIBehaviour { }
+    public partial class LayoutGroup : UIBehaviour { }
+    public partial class HorizontalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
+    public partial class VerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
+    public partial class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } public Vector2 spacing { get; set; } }
+    public partial class ContentSizeFitter : UIBehaviour { }
+    public partial class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
+    public partial class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
+    public partial class GraphicRaycaster : UIBehaviour { }
+    public partial class Outline : UIBehaviour { public Color effectColor { get; set; } }
+    public partial class Shadow : UIBehaviour { public Color effectColor { get; set; } }
+    public static partial class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform r) { } public static void MarkLayoutForRebuild(RectTransform r) { } }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { public bool IsActive() { return isActiveAndEnabled; } }
+    public partial class UIBehaviour : MonoBehaviour { public bool IsActive() { return isActiveAndEnabled; } }
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
@@ -182,15 +182,15 @@ namespace UnityEngine.EventSystems
     public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData e); }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
-    public class AbstractEventData { public bool used { get; private set; } public void Use() { used = true; } public void Reset() { used = false; } }
-    public class BaseEventData : AbstractEventData
+    public partial class AbstractEventData { public bool used { get; private set; } public void Use() { used = true; } public void Reset() { used = false; } }
+    public partial class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem es) { }
         public GameObject selectedObject { get; set; }
     }
-    public class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector { get; set; } public MoveDirection moveDir { get; set; } }
-    public struct RaycastResult { public GameObject gameObject; public float distance; public int depth; public Vector2 screenPosition; public bool isValid { get { return gameObject != null; } } }
-    public class PointerEventData : BaseEventData
+    public partial class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector { get; set; } public MoveDirection moveDir { get; set; } }
+    public partial struct RaycastResult { public GameObject gameObject; public float distance; public int depth; public Vector2 screenPosition; public bool isValid { get { return gameObject != null; } } }
+    public partial class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }
         public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
@@ -219,7 +219,7 @@ namespace UnityEngine.EventSystems
         public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
     }
 
-    public static class ExecuteEvents
+    public static partial class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
         public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
@@ -256,14 +256,14 @@ namespace UnityEngine.EventSystems
         public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return go != null && go.GetComponents<T>().Length > 0; }
     }
 
-    public class BaseInputModule : UIBehaviour { }
-    public class StandaloneInputModule : BaseInputModule { }
-    public class TouchInputModule : BaseInputModule { }
-    public class BaseRaycaster : UIBehaviour { }
-    public class PhysicsRaycaster : BaseRaycaster { }
+    public partial class BaseInputModule : UIBehaviour { }
+    public partial class StandaloneInputModule : BaseInputModule { }
+    public partial class TouchInputModule : BaseInputModule { }
+    public partial class BaseRaycaster : UIBehaviour { }
+    public partial class PhysicsRaycaster : BaseRaycaster { }
 
     /// <summary>Pointer events from the player's touches: the topmost raycast target under a touch gets down/up/click and drag events.</summary>
-    public class EventSystem : UIBehaviour
+    public partial class EventSystem : UIBehaviour
     {
         static EventSystem currentSystem;
         public static EventSystem current { get { return currentSystem ?? (currentSystem = new EventSystem()); } set { currentSystem = value; } }
@@ -340,10 +340,10 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Inspector-set pointer entries (EventTrigger): each entry's callback is called with the event data.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public partial class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+        [Serializable] public partial class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public partial class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
         public List<Entry> triggers { get; set; } = new List<Entry>();
         [Obsolete] public List<Entry> delegates { get { return triggers; } set { triggers = value; } }
         void Run(EventTriggerType id, BaseEventData e) { foreach (Entry en in triggers.ToArray()) if (en.eventID == id) en.callback.Invoke(e); }
