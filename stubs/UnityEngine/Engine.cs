@@ -48,11 +48,11 @@ namespace UnityEngine
             }
             EventSystems.EventSystem.Process();
             Input.SendMouseEvents();
-            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled) { Call(b, "Update"); } }
+            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "Update"); }
             Component.UpdateBuiltins();
             ResumeRoutines(false);
             RunInvokes();
-            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled) Call(b, "LateUpdate"); }
+            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "LateUpdate"); }
             ResumeRoutines(true);
             foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); a(); }
             RunDestroys();

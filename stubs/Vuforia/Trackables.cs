@@ -40,14 +40,14 @@ namespace Vuforia
         /// <summary>Every trackable behaviour that is awake and not destroyed, enabled or not (the state manager's list).</summary>
         internal static readonly List<TrackableBehaviour> all = new List<TrackableBehaviour>();
 
-        /// <summary>The player's found/lost: every enabled trackable of that name that is in the scene.
+        /// <summary>The player's found/lost: every enabled trackable of that name that is in the scene; returns how many of that name there are.
         /// A disabled one (the project's lock) keeps its status and takes the camera's view in its first frame enabled again.</summary>
         public static int SetStatus(string name, Status s)
         {
             seen[name] = s;
-            TrackableBehaviour[] hit = FindObjectsOfType<TrackableBehaviour>().Where(t => t.TrackableName == name).ToArray();
-            foreach (TrackableBehaviour t in hit) t.OnTrackerUpdate(s);
-            return hit.Length;
+            TrackableBehaviour[] named = all.Where(t => t != null && t.TrackableName == name).ToArray();
+            foreach (TrackableBehaviour t in named) if (t.isActiveAndEnabled) t.OnTrackerUpdate(s);
+            return named.Length;
         }
         /// <summary>Forgets what the camera saw (a fresh start of the player).</summary>
         public static void ResetTracker() { seen.Clear(); }
