@@ -234,9 +234,9 @@ namespace CybeVan.Core {
                 if (string.IsNullOrEmpty(targetName)) {
                     CybeVanLogger.Log("targetName is error");
                 }
-                // Dictionary.Add throws if a targetName repeats or was already added as a depend
-                // key. An empty name is logged but still added.
-                Instance.caches.Add(targetName, bundleNode);
+                // A targetName read again (a second InitComponent while this thread still runs)
+                // replaces its entry. An empty name is logged but still added.
+                Instance.caches[targetName] = bundleNode;
 
 
                 bundleNode.path = (string)target.Element("augmentationPath");
