@@ -9,6 +9,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
+using Image = UnityEngine.UI.Image;
 
 public class LSharpSengine : ILSharpScriptInterface
 {
@@ -24,7 +25,7 @@ public class LSharpSengine : ILSharpScriptInterface
 
 	}
 	private DownState state;
-	private string downUrl = "http://videos.example/app/findVideo.do";
+	private string downUrl = (Environment.GetEnvironmentVariable("VIDEO_SERVER") ?? "http://videos.example/app") + "/findVideo.do";
 	private GameObject go;
 	private ScEngine engine;
 	private GameObject loadUi;

@@ -300,7 +300,7 @@ namespace UnityEngine
         }
         internal Object FindAsset(string n, Type t)
         {
-            if (typeof(GameObject).IsAssignableFrom(t) || (typeof(Component).IsAssignableFrom(t)))
+            if (t.IsAssignableFrom(typeof(GameObject)) || (typeof(Component).IsAssignableFrom(t)))
             {
                 GameObject g; if (prefabs.TryGetValue(Path.GetFileNameWithoutExtension(n), out g)) return t == typeof(GameObject) || t == typeof(Object) ? g : (Object)g.GetComponent(t);
                 if (t != typeof(Object)) return null;

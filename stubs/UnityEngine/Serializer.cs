@@ -112,13 +112,13 @@ namespace UnityEngine
         static Object Resolve(string name, Type t, Ctx ctx)
         {
             if (string.IsNullOrEmpty(name) || ctx == null) return null;
-            if (typeof(GameObject) == t || typeof(Component).IsAssignableFrom(t))
+            if (t.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(t))
             {
                 foreach (GameObject r in ctx.roots)
                 {
                     GameObject g = Engine.Hierarchy(r).FirstOrDefault(x => x.name == name) ?? (r.transform.Find(name) != null ? r.transform.Find(name).gameObject : null);
                     if (g == null) continue;
-                    if (t == typeof(GameObject)) return g;
+                    if (t == typeof(GameObject) || t == typeof(Object)) return g;
                     Component c = g.GetComponent(t); if (c != null) return c;
                 }
             }

@@ -70,10 +70,8 @@ namespace Assets.script.ScEngine.lshaprp {
                 collisionStay = inst.type.GetMethod("OnCollisionStay", MethodParamList.Make(inst.type.env.GetType(typeof(Collision))));
                 collisionExit = inst.type.GetMethod("OnCollisionExit", MethodParamList.Make(inst.type.env.GetType(typeof(Collision))));
 
-                // The tracking handlers must take ImageTargetAbstractBehaviour, not
-                // TrackableBehaviour, to be found by this lookup.
-                trackFound = inst.type.GetMethod("OnTrackFound", MethodParamList.Make(inst.type.env.GetType(typeof(Vuforia.ImageTargetAbstractBehaviour))));
-                trackLost = inst.type.GetMethod("OnTrackLost", MethodParamList.Make(inst.type.env.GetType(typeof(Vuforia.ImageTargetAbstractBehaviour))));
+                trackFound = inst.type.GetMethod("OnTrackFound", MethodParamList.Make(inst.type.env.GetType(typeof(Vuforia.TrackableBehaviour))));
+                trackLost = inst.type.GetMethod("OnTrackLost", MethodParamList.Make(inst.type.env.GetType(typeof(Vuforia.TrackableBehaviour))));
 
             }
 

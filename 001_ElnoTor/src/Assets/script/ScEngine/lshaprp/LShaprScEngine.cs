@@ -58,6 +58,7 @@ namespace Assets.script.ScEngine.lshaprp {
         public void Init(GameObject obj, TextAsset asset) {
             env = new CLRSharp_Environment(new LSharpLogger());
             env.RegCrossBind(new BindScriptToILSharpScriptInterface());
+            env.RegCrossBind(new CrossBind_IDisposable());
             Stream stream = new MemoryStream(asset.bytes);
             env.LoadModule(stream);//加载模块
 
