@@ -72,5 +72,81 @@ public class LSharpSengine : ILSharpScriptInterface
                 Assert.DoesNotContain("log> script Quiet Update", o);
             }
         }
+
+        /// <summary>A movie file the video stand-in reads the length of: an mvhd box of 5 s (timescale 1000).</summary>
+        static byte[] Movie(byte tag)
+        {
+            byte[] b = new byte[64];
+            System.Text.Encoding.ASCII.GetBytes("mvhd").CopyTo(b, 4);
+            b[22] = 0x03; b[23] = 0xE8;  // timescale 1000
+            b[26] = 0x13; b[27] = 0x88;  // duration 5000
+            b[63] = tag;
+            return b;
+        }
+
+        /// <summary>The intro-video scene: LSharpSengine in debug mode on "Intro", with the objects it reads by name.</summary>
+        static string IntroScene(string data)
+        {
+            string ui = "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:["
+                + "{`name`:`Load`,`components`:[{`type`:`UnityEngine.RectTransform`}],`children`:[{`name`:`Progress`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Text`}]}]},"
+                + "{`name`:`Error`,`components`:[{`type`:`UnityEngine.RectTransform`}],`children`:[{`name`:`ok`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`}]},{`name`:`Text`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Text`}]}]},"
+                + "{`name`:`Buttons`,`components`:[{`type`:`UnityEngine.RectTransform`}],`children`:["
+                + string.Join(",", new[] { "play", "start", "reset" }.Select((n, i) => "{`name`:`" + n + "`,`position`:[" + (100 + 200 * i) + ",100,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`}]}")) + "]}]}";
+            string[] names = { "videoPrefab:Video", "bind:Bind", "image:Lion", "load:Load", "btnGroup:Buttons", "playIcon:playIcon", "panuseIcon:panuseIcon", "startIcon:startIcon", "stopIcon:stopIcon", "resetIcon:resetIcon", "error:Error" };
+            string args = string.Join(",", names.Select(n => "{`Name`:`" + n.Split(':')[0] + "`,`Object`:`" + n.Split(':')[1] + "`}"));
+            string icons = string.Join(",", new[] { "playIcon", "panuseIcon", "startIcon", "stopIcon", "resetIcon" }.Select((n, i) => "{`type`:`Sprite`,`name`:`" + n + "`,`width`:" + (10 + i) + ",`height`:" + (10 + i) + "}"));
+            return "{`name`:`main`,`assets`:[" + icons + "],"
+                + "`prefabs`:[{`name`:`Video`,`components`:[{`type`:`VideoPlaybackBehaviour`,`fields`:{`m_path`:`" + Path.Combine(data, "pkg", "intro.mp4") + "`}}]}],"
+                + "`scenes`:[{`name`:`Main`,`objects`:[" + ui + ","
+                + "{`name`:`Lion`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Lion`}}]},"
+                + "{`name`:`Bind`,`children`:[{`name`:`position`,`position`:[0,0,1],`scale`:[2,2,2]}]},"
+                + "{`name`:`Intro`,`components`:[" + Engine("`isDebug`:true,`args`:[" + args + "]") + "]}]}]}";
+        }
+
+        static VideoPlayerHelper.MediaState Video()
+        {
+            return UnityEngine.Object.FindObjectOfType<VideoPlaybackBehaviour>().CurrentState;
+        }
+
+        static string Icon(string button)
+        {
+            return GameObject.Find(button).GetComponent<UnityEngine.UI.Image>().sprite.name;
+        }
+
+        [Fact]
+        public void TheIntroScriptDownloadsTheVideoAndItsButtonsDriveIt()
+        {
+            string videos = Path.Combine(Path.GetTempPath(), "videos-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(videos);
+            File.WriteAllBytes(Path.Combine(videos, "intro.mp4"), Movie(1));
+            using (var server = new VideoServer.Server(videos))
+            using (Run r = new Run())
+            {
+                Environment.SetEnvironmentVariable("VIDEO_SERVER", server.Address);
+                r.File("pkg/configs.xml", Config).File("pkg/Main", IntroScene(r.Data));
+                string o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.5", "found Lion", "wait 0.3", "dump");
+                Assert.Equal(Movie(1), File.ReadAllBytes(Path.Combine(r.Data, "pkg", "intro.mp4")));
+                Assert.Equal(4, File.ReadAllBytes(Path.Combine(r.Data, "pkg", "result.bytes")).Length);
+                Assert.Contains("Lion [on]", o);
+                Assert.Contains("Buttons [on]", o);
+                Assert.Contains("Load [off]", o);
+
+                r.Do("tap 940 460", "tap 740 460");
+                Assert.Equal("Video(Clone)", GameObject.Find("Bind").transform.GetChild(1).name);
+                Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, Video());
+                Assert.Equal("panuseIcon", Icon("play"));
+                Assert.Equal("startIcon", Icon("start"));
+                r.Do("wait 1", "tap 740 460");
+                Assert.Equal(VideoPlayerHelper.MediaState.PAUSED, Video());
+                Assert.True(UnityEngine.Object.FindObjectOfType<VideoPlaybackBehaviour>().VideoPlayer.GetCurrentPosition() >= 1);
+                r.Do("tap 1140 460");
+                Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, Video());
+                Assert.True(UnityEngine.Object.FindObjectOfType<VideoPlaybackBehaviour>().VideoPlayer.GetCurrentPosition() < 0.5f);
+
+                o = r.Do("lost Lion", "wait 0.3", "dump");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<VideoPlaybackBehaviour>());
+                Assert.Contains("Buttons [off]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
     }
 }
