@@ -148,5 +148,35 @@ public class LSharpSengine : ILSharpScriptInterface
                 Assert.Contains("Buttons [off]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
+
+        [Fact]
+        public void TheVideoIsKeptByItsIdAndNoVideoAnywhereShowsTheServersMessage()
+        {
+            string videos = Path.Combine(Path.GetTempPath(), "videos-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(videos);
+            using (var server = new VideoServer.Server(videos))
+            using (Run r = new Run())
+            {
+                Environment.SetEnvironmentVariable("VIDEO_SERVER", server.Address);
+                string local = Path.Combine(r.Data, "pkg", "intro.mp4"), open = "send ARStart GoToScene {'packagePath':'pkg/'}";
+                r.File("pkg/configs.xml", Config).File("pkg/Main", IntroScene(r.Data));
+                string o = r.Do(open, "wait 0.5", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Error [on]", o);
+                Assert.Contains("ok [off]", o);
+                Assert.Contains("Text(\"服务器上没有数据内，敬请期待\")", o);
+                Assert.Contains("Lion [off]", o);
+
+                File.WriteAllBytes(Path.Combine(videos, "intro.mp4"), Movie(1));
+                r.Do(open, "wait 0.5");
+                Assert.Equal(Movie(1), File.ReadAllBytes(local));
+                File.WriteAllBytes(local, Movie(9));
+                r.Do(open, "wait 0.5");
+                Assert.Equal(Movie(9), File.ReadAllBytes(local));
+                File.WriteAllBytes(Path.Combine(videos, "intro.mp4"), Movie(2));
+                r.Do(open, "wait 0.5");
+                Assert.Equal(Movie(2), File.ReadAllBytes(local));
+            }
+        }
     }
 }
