@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         internal static readonly List<Action> endOfFrame = new List<Action>();
+        static readonly System.Diagnostics.Stopwatch frameClock = System.Diagnostics.Stopwatch.StartNew();
         /// <summary>Where Debug.Log ("log> ") and the calls into the native app ("host> ") go.</summary>
         public static TextWriter Output = Console.Out;
         public static bool QuitRequested { get; internal set; }
@@ -39,6 +40,8 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // A frame lasts its 1/30 s of real time too, as on a device, so the code's worker threads (package reads) keep pace.
+            int rest = (int)(FrameTime * 1000 - frameClock.ElapsedMilliseconds); if (rest > 0) System.Threading.Thread.Sleep(rest); frameClock.Restart();
             Time.Advance();
             Input.BeginFrame();
             foreach (MonoBehaviour b in pendingStart.ToArray())

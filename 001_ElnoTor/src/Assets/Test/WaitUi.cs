@@ -42,7 +42,7 @@ namespace Assets.Test
                 {
                     // Only fetches the package when the cache misses. The lookup is repeated
                     // afterwards because the download fills the cache.
-                    yield return SingletionUnity3d<Task>.Instance.StartCoroutine(Singletion<BinNodeManager>.Instance.GetBinPackageNormal(2306404035021766702ul, null, null));
+                    yield return SingletionUnity3d<Task>.Instance.StartCoroutine(Singletion<BinNodeManager>.Instance.GetBinPackageNormal(UiId, null, null));
                 }
                 waitUi = Singletion<BinNodeManager>.Instance.FindFromCaches(UiId, "WaitUi");
             }

@@ -481,6 +481,13 @@ namespace CybeVan.BinNew
                 fs.Seek(4, SeekOrigin.Current);
                 id = br.ReadUInt64();
                 type = (BinNodeType)br.ReadByte();
+                // The dataset flag and a scene's dataset block come before the sizes, as written.
+                IsUseDataSet = br.ReadBoolean();
+                if (type == BinNodeType.Scene && IsUseDataSet)
+                {
+                    int csdt = br.ReadInt32();
+                    for (int i = 0; i < csdt; i++) new DataSetXmls().load(br);
+                }
 
                 int count = br.ReadInt32();//文件大小
 
@@ -636,12 +643,11 @@ namespace CybeVan.BinNew
                     }
                 }
 
-                // The same MemoryStream is reused for the bundle. Seeking to 0 lets the bundle
-                // overwrite the block data, but if the bundle is shorter, GetBuffer still returns
-                // the old tail and spare capacity after it.
-                ms.Seek(0, 0);
+                // The same MemoryStream is reused for the bundle, emptied first so that only the
+                // bundle's own bytes are kept.
+                ms.SetLength(0);
                 ZipInterface.DecompressStream(stream, ms);
-                this.BundleData = ms.GetBuffer();
+                this.BundleData = ms.ToArray();
             }
             RunResult = Result.Proc;
         }

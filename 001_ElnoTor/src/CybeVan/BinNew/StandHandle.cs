@@ -135,8 +135,8 @@ namespace CybeVan.BinNew
             {
                 imagesCaches.Remove(imageTarget.TrackableName);
                 // Each child is detached before it is hidden, so the content survives after the
-                // card loses tracking.
-                for (int i = 0; i < transform.childCount; i++)
+                // card loses tracking. Last first, as detaching moves the later ones down.
+                for (int i = transform.childCount - 1; i >= 0; i--)
                 {
                     Transform t = transform.GetChild(i);
                     t.SetParent(null);
