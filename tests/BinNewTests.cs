@@ -9,8 +9,11 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Content packages by id: configs.xml's binId, .bin files made by the project's own packer (BinNode).</summary>
-    public class BinNewTests
+    public class BinNewTests : System.IDisposable
     {
+        /// <summary>ARStart keeps the last package's binId for a package without one (see the report), so it is reset here.</summary>
+        public void Dispose() { StaticValue.importBinId = 0; }
+
         static string Json(string s) { return s.Replace('`', '"'); }
 
         /// <summary>A model package: prefab poses taken from objects made here; the bundle is a JSON bundle text.</summary>

@@ -71,8 +71,8 @@ namespace Tests
                 SystemMessageHandle.OnRevMessageBase += revBase;
                 try
                 {
-                    r.Do("send ImportMessage recvMsg {\"type\":1010011,\"platform\":\"android\",\"data\":{\"path\":\"a\"}}");
-                    Assert.Equal(1010011, what);
+                    r.Do("send ImportMessage recvMsg {\"type\":1059999,\"platform\":\"android\",\"data\":{\"path\":\"a\"}}");
+                    Assert.Equal(1059999, what);
                     Assert.Equal("android", platform);
                     Assert.Equal("a", (string)((LitJson.JsonData)data)["path"]);
                     Assert.Equal("{\"path\":\"a\"}", text);
