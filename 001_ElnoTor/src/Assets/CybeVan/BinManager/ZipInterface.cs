@@ -97,6 +97,44 @@ namespace Assets.CybeVan.BinManager
             FreeMemory();
         }
 
+        /// <summary>
+        /// The same as DecompressStream(inStream, count, outStream), with the output stream second.
+        /// </summary>
+        public static void DecompressStreamCount(Stream inStream, Stream outStream, int count)
+        {
+            DecompressStream(inStream, count, outStream);
+        }
+
+        /// <summary>
+        /// Copies the next length bytes of the stream, as they are, into a new file at path.
+        /// </summary>
+        public static void WriteToFile(Stream inStream, string path, int length)
+        {
+            using (FileStream fs = File.Create(path))
+            {
+                while (length > 0)
+                {
+                    int n = inStream.Read(inbuf, 0, Math.Min(length, inbuf.Length));
+                    if (n <= 0)
+                        throw new EndOfStreamException();
+                    fs.Write(inbuf, 0, n);
+                    length -= n;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Copies the whole file at path, as it is, onto the stream and returns its length.
+        /// </summary>
+        public static int CopyToFile(Stream outStream, string path)
+        {
+            using (FileStream fs = File.OpenRead(path))
+            {
+                fs.CopyTo(outStream);
+                return (int)fs.Length;
+            }
+        }
+
         public static byte[] CompressFromByte(byte[] inbytes)
         {
             using (MemoryStream inms = new MemoryStream(inbytes))
