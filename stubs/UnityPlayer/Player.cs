@@ -18,8 +18,8 @@ namespace UnityPlayer
         public Player(string persistentDataPath, string streamingAssetsPath, TextWriter output, string resourcesPath = null)
         {
             this.output = output;
-            // The game's script assembly, where the first scene's classes and the bundles' components are found by name.
-            AppDomain.CurrentDomain.Load("Assembly-CSharp");
+            // The game's script assembly and the stand-ins it uses, where the first scene's classes and the bundles' components are found by name.
+            foreach (System.Reflection.AssemblyName n in AppDomain.CurrentDomain.Load("Assembly-CSharp").GetReferencedAssemblies()) AppDomain.CurrentDomain.Load(n);
             Engine.ResourcesPath = resourcesPath;
             Engine.Reset(persistentDataPath, streamingAssetsPath);
             Engine.Output = output;
