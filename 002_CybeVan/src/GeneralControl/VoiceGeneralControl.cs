@@ -241,9 +241,9 @@ namespace CybeVan.GeneralControl
             {
                 if (successPlayClip != null)
                 {
-                   // A success clip only plays when the model has a matching control and a
-                   // follow-up clip is set; with a success clip set the success scene is never
-                   // used.
+                   // A success clip plays when the model has a matching control, and jumps on to
+                   // the follow-up clip when one is set; with a success clip set the success scene
+                   // is never used.
                    AnimPlayControl cc= target[successPlayClip.name];
                     if (cc != null)
                     {
@@ -251,8 +251,8 @@ namespace CybeVan.GeneralControl
                         {
                             cc.IsDeplayJump = true;
                             cc.JumpAnimation = successPlayOverJumpClip.name;
-                            cc.Play(true);
                         }
+                        cc.Play(true);
                     }
 
                 }

@@ -37,8 +37,9 @@ namespace CybeVan.Track
 
         public static void Init()
         {
-            // Must run once before any tracking notice arrives; a second call registers the
-            // handlers twice.
+            // Must run once before any tracking notice arrives. It runs before the package's scene
+            // loads, so the instance it subscribes is kept across the load, as the one later read.
+            DontDestroyOnLoad(SingletionUnity3d<TrackResultCache>.Instance.gameObject);
             GlobalSubject.AddRev<ARHandle>(null, SingletionUnity3d<TrackResultCache>.Instance.trackImageTargetChanged);
             SystemMessageHandle.OnRevMessage += GetSystemMessage;
         }

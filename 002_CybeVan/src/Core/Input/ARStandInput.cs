@@ -74,8 +74,7 @@ namespace CybeVan.Core.Input
 
         private bool m_stop = false;
         /// <summary>
-        /// When true, every forwarded gesture is dropped except the single OnClick, which has no
-        /// Stop check.
+        /// When true, every forwarded gesture is dropped.
         /// </summary>
         public bool Stop { get => m_stop; set => m_stop = value; }
 
@@ -110,7 +109,7 @@ namespace CybeVan.Core.Input
         {
             adapter.OnClick = position =>
             {
-                if (OnClick != null) OnClick(position);
+                if (OnClick != null && !Stop) OnClick(position);
             };
             adapter.OnClickObject = (o, position) =>
             {

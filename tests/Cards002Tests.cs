@@ -1,0 +1,312 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Card scenes of the 002 part (ARHandle, ARScene, ARModel and their controls) driven through the
+    /// player: a scene bundle holds the camera (looking down on the card), the touch input (EasyTouch, its
+    /// joystick and buttons, and the adapter that feeds ARStandInput) and the cards.</summary>
+    public class Cards002Tests
+    {
+        const string Clips = "{`type`:`AnimationClip`,`name`:`idle`,`length`:1},{`type`:`AnimationClip`,`name`:`jump`,`length`:0.5},"
+            + "{`type`:`AnimationClip`,`name`:`wave`,`length`:0.5},{`type`:`AudioClip`,`name`:`bgm`,`length`:10},{`type`:`AudioClip`,`name`:`night`,`length`:10}";
+        const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,10,0],`rotation`:[90,0,0],"
+            + "`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
+        const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`]}}],"
+            + "`children`:[{`name`:`Joy`,`components`:[{`type`:`EasyJoystick`}]},{`name`:`BtnA`,`components`:[{`type`:`EasyButton`}]},"
+            + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]}]}";
+
+        /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control.</summary>
+        static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "")
+        {
+            return "{`name`:`" + name + "`,`position`:" + position + ",`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:[`idle`,`jump`,`wave`]}},{`type`:`UnityEngine.BoxCollider`},"
+                + "{`type`:`CybeVan.Model.ARModel`,`fields`:{`animations`:{`collection`:["
+                + "{`clip`:`idle`,`isDefaultAnimation`:true,`loopMode`:`Loop`" + idle + "},{`clip`:`jump`,`isSwapAnimation`:true" + jump + "},{`clip`:`wave`,`isSwapAnimation`:true" + wave + "}]}" + fields + "}}]}";
+        }
+        const string Swap = ",`isSupportClickSwapAnimation`:true";
+
+        static string Scene(string name, string fields, params string[] children)
+        {
+            return "{`name`:`" + name + "`,`components`:[{`type`:`CybeVan.Scene.ARScene`,`fields`:{" + fields + "}}],`children`:[" + string.Join(",", children) + "]}";
+        }
+        static string Music(string clip) { return "`globalMusicControl`:{`zhClips`:{`collection`:[`" + clip + "`]}}"; }
+
+        static string Card(string target, string handleFields, params string[] scenes)
+        {
+            return "{`name`:`" + target + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},"
+                + "{`type`:`CybeVan.Track.ARHandle`,`fields`:{" + handleFields + "}}],`children`:[" + string.Join(",", scenes) + "]}";
+        }
+
+        static string Bundle(string content, string prefabs = "") { return "{`name`:`main`,`assets`:[" + Clips + "],`prefabs`:[" + prefabs + "],`scenes`:[{`name`:`Main`,`objects`:[" + content + "]}]}"; }
+
+        /// <summary>Writes the package (configs.xml and the scene bundle Main) and opens it as the native app does.</summary>
+        static Run Open(string objects, string targets = "", string prefabs = "", System.Action<Run> files = null)
+        {
+            Run r = Fresh();
+            if (files != null) files(r);
+            r.File("pkg/configs.xml", "<package><sceneName>Main</sceneName><targets>" + targets + "</targets></package>");
+            r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + objects, prefabs));
+            r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2");
+            return r;
+        }
+
+        /// <summary>A player with the part's statics as a new start of the app has them (the tests share one process).</summary>
+        static Run Fresh()
+        {
+            foreach (System.Type t in new[] { typeof(CybeVan.Core.Tool.Singletion<CybeVan.Core.Input.ARStandInput>), typeof(CybeVan.Core.Tool.Singletion<CybeVan.Core.Tool.GlobalSubject>) })
+                t.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            CybeVan.Track.TrackResultCache.ImageLock = false;
+            Vuforia.TrackableBehaviour.ResetTracker();
+            return new Run();
+        }
+
+        /// <summary>The dump line of one object, from the last dump.</summary>
+        static string Line(string output, string name)
+        {
+            string last = output.Substring(output.LastIndexOf("dump>"));
+            return last.Split('\n').First(l => l.TrimStart().StartsWith(name + " ["));
+        }
+        static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
+        static Transform Find(string name)
+        {
+            return UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<Transform>(true)).First(t => t.name == name);
+        }
+
+        [Fact]
+        public void FoundOpensTheCardsChosenSceneWithItsIntroAndLostClosesIt()
+        {
+            const string sparkle = "{`name`:`Sparkle`}";
+            string owl = Model("Owl", ",`startClip`:`wave`,`backEffects`:{`collection`:[{`enable`:true,`effect`:`Sparkle`,`bindTransform`:`Owl`}]}");
+            using (Run r = Open(Card("Lion", "`mode`:`Sequence`", Scene("Day", Music("bgm"), Model("Cat")), Scene("Night", Music("night"), owl)), prefabs: sparkle))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Night [on]", Line(o, "Night"));
+                Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
+                Assert.Contains("Animation(plays wave)", Line(o, "Owl"));
+                Assert.Contains("Sparkle(Clone) [on]", Line(o, "Sparkle(Clone)"));
+                Assert.Contains("Day [off]", Line(o, "Day"));
+
+                o = r.Do("lost Lion", "wait 0.1", "dump");
+                Assert.Contains("Night [off]", Line(o, "Night"));
+                Assert.DoesNotContain("Sparkle(Clone)", o.Substring(o.LastIndexOf("dump>")));
+
+                // Sequence mode: the next detection shows the other scene.
+                o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                Assert.Contains("AudioSource(plays bgm)", Line(o, "Day"));
+                Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+                Assert.Contains("Night [off]", Line(o, "Night"));
+            }
+        }
+
+        [Fact]
+        public void ATapOnEmptySpaceSwapsToTheScenesNextScene()
+        {
+            using (Run r = Open(Card("Lion", "", Scene("Day", Music("bgm") + ",`isHaveClickEvent`:true,`clickSpaceSwapScene`:`Night`", Model("Cat")), Scene("Night", Music("night"), Model("Owl")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                o = r.Do("tap 100 600", "wait 0.2", "dump");
+                Assert.Contains("Day [off]", Line(o, "Day"));
+                Assert.Contains("Night [on]", Line(o, "Night"));
+                Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
+                Assert.Contains("Animation(plays idle)", Line(o, "Owl"));
+            }
+        }
+
+        [Fact]
+        public void AssetBundleModeLoadsTheCardsPrefabsFromTheBundleConfigsXmlNames()
+        {
+            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab></target>",
+                files: f => f.File("pkg/cards/lion.bundle", "{`name`:`lion`,`assets`:[" + Clips + "],`prefabs`:[" + Scene("Day", Music("bgm"), Model("Cat")) + "]}")))
+            {
+                string o = r.Do("found Lion", "wait 0.5", "dump");
+                Assert.Matches(@"\n    Day \[on\].*AudioSource\(plays bgm\)", o.Substring(o.LastIndexOf("dump>")));
+                Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+
+                o = r.Do("lost Lion", "wait 0.1", "dump");
+                Assert.Equal("GameObjectPool", Find("Day").parent.name);
+                Assert.Contains("Day [off]", Line(o, "Day"));
+
+                o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Equal("Lion", Find("Day").parent.name);
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                Assert.Equal(1, Count(o, "load bundle is Lion"));
+            }
+        }
+
+        [Fact]
+        public void ATapPlaysTheModelsNextClipADragTurnsOrMovesTheSceneAPinchScalesItWithinItsLimits()
+        {
+            using (Run r = Open(Card("Lion", "", Scene("Day", "`scaleMax`:2", Model("Cat", Swap)))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Animation(plays jump)", Line(o, "Cat"));
+                o = r.Do("wait 0.6", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
+
+                // A swipe on empty space turns the scene round the vertical axis (a quarter width: 60 degrees, and on as it eases).
+                r.Do("drag 300 600 620 600");
+                Assert.InRange(Find("Day").localEulerAngles.y, 180, 300);
+                // A drag on the model moves the scene with the finger.
+                r.Do("wait 4", "drag 640 360 740 360");
+                Assert.True(Find("Day").position.x > 0.5f);
+
+                o = r.Do("pinch 640 360 1000", "wait 1", "dump");
+                Assert.Contains("scale=(2.00, 2.00, 2.00)", Line(o, "Day"));
+                o = r.Do("pinch 640 360 -190", "pinch 640 360 -190", "pinch 640 360 -190", "pinch 640 360 -190", "wait 1", "dump");
+                Assert.Contains("scale=(0.30, 0.30, 0.30)", Line(o, "Day"));
+            }
+        }
+
+        [Fact]
+        public void LockingTellsTheHostAndTheHostsMessagesLockAndUnlock()
+        {
+            using (Run r = Open(Card("Lion", "`isAutoLock`:true", Scene("Day", "", Model("Cat")))))
+            {
+                string o = r.Do("found Lion", "wait 0.2");
+                Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1036,'data':''}"));
+                // Locked: losing the card keeps its scene.
+                o = r.Do("lost Lion", "wait 0.1", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+
+                o = r.Do("send ImportMessage recvMsg {\"type\":1037}", "wait 0.1", "dump");
+                Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1037,'data':''}"));
+                Assert.Contains("Day [off]", Line(o, "Day"));
+
+                o = r.Do("send ImportMessage recvMsg {\"type\":1036}", "wait 0.1");
+                Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1036,'data':''}"));
+                Assert.Contains("(disabled)", Line(r.Do("dump"), "Lion"));
+            }
+        }
+
+        /// <summary>The clip jump starts the voice step: keywords cat|dog, the clip wave on a match, idle on a miss.</summary>
+        static string Voice = ",`playEnableVoice`:{`enable`:true,`keyword`:`cat|dog`,`deplayPlayTime`:0,`waitTimeFail`:5,`successPlayClip`:`wave`,`failPlayClip`:`idle`}";
+
+        [Fact]
+        public void TheVoiceStepSendsItsKeywordsAndAResultPlaysTheMatchOrMissClip()
+        {
+            string scenes = Scene("Day", "`isHaveClickEvent`:true,`clickSpaceSwapScene`:`Night`", Model("Cat", ",`startClip`:`jump`", jump: Voice)) + "," + Scene("Night", "", Model("Owl"));
+            using (Run r = Open(Card("Lion", "", scenes)))
+            {
+                string o = r.Do("found Lion", "wait 0.3");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1033,'data':{'userwords':{'userword':[{'name':'CybeVan','words':['cat','dog']}]}}}", o);
+                // Input is held off while the step listens: a tap on empty space does not swap the scene.
+                o = r.Do("tap 100 600", "wait 0.1", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+
+                o = r.Do("send ImportMessage recvMsg {\"type\":1034,\"data\":[\"hello\",\"dog\"]}", "wait 0.1", "dump");
+                Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1035,'data':''}"));
+                Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
+
+                o = r.Do("lost Lion", "found Lion", "wait 0.3", "send ImportMessage recvMsg {\"type\":1034,\"data\":[\"bird\"]}", "wait 0.1", "dump");
+                Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1033"));
+                Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1035,'data':''}"));
+                Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+            }
+        }
+
+        [Fact]
+        public void TheJoystickMovesAndAnimatesTheModelAndItsButtonsScaleOrUnlock()
+        {
+            string joy = ",`JoyMoveControl`:{`enable`:true,`moveSpeed`:100,`triggerCollection`:{`collection`:["
+                + "{`btnName`:`BtnA`,`isScaleMaxTarget`:true,`scaleNumber`:3},{`btnName`:`BtnB`,`isUnLock`:true}]}}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", joy, jump: ",`isMoveAnimation`:true")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Joy [on]", Line(o, "Joy"));
+                Assert.Contains("GyroController", Line(o, "ARCamera"));
+                Assert.Contains("{'what':1036,'data':''}", o);
+
+                o = r.Do("drag 160 160 260 160", "dump");
+                Assert.Contains("Animation(plays jump)", Line(o, "Cat"));
+                Assert.True(Find("Cat").position.x > 0.3f);
+
+                o = r.Do("tap 1120 160", "dump");
+                Assert.Contains("scale=(1.10, 1.10, 1.10)", Line(o, "Cat"));
+                o = r.Do("tap 1120 400", "wait 0.1");
+                Assert.Contains("{'what':1037,'data':''}", o);
+            }
+        }
+
+        [Fact]
+        public void AUiTriggerOpensItsPanelWithItsDataWhileItsClipPlays()
+        {
+            const string ui = "{`name`:`Ui`,`components`:[{`type`:`CybeVan.Ui.UiCollection`}],`children`:[{`name`:`Info`,`components`:[{`type`:`CybeVan.Ui.UiControl`,"
+                + "`fields`:{`revData`:{`collection`:[{`control`:`Title`,`type`:`Text`,`index`:0}]}}}],`children`:[{`name`:`Title`,`components`:[{`type`:`UnityEngine.UI.Text`}]}]}]}";
+            string wave = ",`playEnableUi`:{`enable`:true,`uiName`:`Info`,`uiDatas`:{`collection`:[{`value`:`Hello`}]}}";
+            using (Run r = Open(ui + "," + Card("Lion", "", Scene("Day", "", Model("Cat", Swap, wave: wave)))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Info [off]", Line(o, "Info"));
+                o = r.Do("tap 640 360", "wait 0.6", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Info [on]", Line(o, "Info"));
+                Assert.Contains("Text(\"Hello\")", Line(o, "Title"));
+                // The next clip quits this one, and its panel closes.
+                o = r.Do("wait 0.6", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Info [off]", Line(o, "Info"));
+            }
+        }
+
+        [Fact]
+        public void ATapOnAModelRunsItsSiblingAndSelfActions()
+        {
+            string idle = ",`clickSelfModel`:{`enable`:true,`playClip`:`wave`},`clickControlModel`:{`collection`:[{`enable`:true,`modelObject`:`Dog`,`changeAnimationClip`:`jump`,`moveToSelf`:true}]}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", idle: idle), Model("Dog", position: "[1,0,0]")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
+                Assert.Contains("Animation(plays jump)", Line(o, "Dog"));
+                r.Do("wait 4");
+                Assert.InRange(Find("Dog").position.x, 0, 0.05f);
+            }
+        }
+
+        [Fact]
+        public void AColouringPageTakesTheCameraFrameOntoTheModelsMaterialsOnceInView()
+        {
+            const string assets = "{`type`:`Material`,`name`:`guideMat`},{`type`:`Material`,`name`:`paperMat`}";
+            string card = "{`name`:`Page`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Page`}},"
+                + "{`type`:`CybeVan.Track.ARHandleTuSe`,`fields`:{`mPlaneTest`:`Guide`}}],`children`:[" + Scene("Paint", "",
+                "{`name`:`Paper`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`paperMat`}},{`type`:`CybeVan.Track.TuRender`,`fields`:{`mRenders`:[`Paper`]}},{`type`:`CybeVan.Model.ARModel`}]}") + "]}";
+            const string guide = "{`name`:`Guide`,`active`:false,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guideMat`}}]}";
+            using (Run r = Fresh())
+            {
+                Texture2D frame = new Texture2D(64, 48);
+                r.File("frame.png", "").File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>");
+                File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), frame.EncodeToPNG());
+                r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + guide + "," + card).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
+                r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "camera " + Path.Combine(r.Data, "frame.png"));
+
+                string o = r.Do("found Page", "wait 0.3", "dump");
+                Assert.Contains("Guide [on]", Line(o, "Guide"));
+                Assert.Contains("Paint [off]", Line(o, "Paint"));
+                o = r.Do("wait 1.5", "dump");
+                Assert.Contains("Paint [on]", Line(o, "Paint"));
+                Assert.Contains("MeshRenderer(texture 64x48)", Line(o, "Paper"));
+                Assert.Contains("Guide [off]", Line(o, "Guide"));
+                Material m = Find("Paper").GetComponent<Renderer>().material;
+                Assert.Equal(48f / 64 / (1280f / 720), m.GetFloat("_xScale"), 3);
+            }
+        }
+
+        [Fact]
+        public void ASceneThatNeedsAnotherCardIsChosenOnlyWhileThatCardIsSeen()
+        {
+            string lion = Card("Lion", "", Scene("Both", "`needTrackImages`:[`Tiger`]", Model("Cat")), Scene("Alone", "", Model("Owl")));
+            using (Run r = Open(lion + "," + Card("Tiger", "", Scene("Stripes", "", Model("Dog")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Alone [on]", Line(o, "Alone"));
+                o = r.Do("found Tiger", "wait 0.3", "dump");
+                Assert.Contains("Both [on]", Line(o, "Both"));
+                Assert.Contains("Alone [off]", Line(o, "Alone"));
+                o = r.Do("lost Tiger", "wait 0.3", "dump");
+                Assert.Contains("Alone [on]", Line(o, "Alone"));
+            }
+        }
+    }
+}
