@@ -206,6 +206,13 @@ namespace Tests
                 Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1033"));
                 Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1035,'data':''}"));
                 Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+
+                // No result within the wait counts as a miss.
+                o = r.Do("lost Lion", "found Lion", "wait 1", "dump");
+                Assert.DoesNotContain("(plays", Line(o, "Cat"));
+                o = r.Do("wait 4.5", "dump");
+                Assert.Equal(3, Count(o, "host> currentActivity.unityMessageHandler {'what':1035,'data':''}"));
+                Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
             }
         }
 
