@@ -14,6 +14,13 @@ namespace Tests
         /// <summary>ARStart keeps the last package's binId for a package without one (see the report), so it is reset here.</summary>
         public void Dispose() { StaticValue.importBinId = 0; }
 
+        /// <summary>A fresh app start: no waiting screen from an earlier test's player (its load may have been cut off with it).</summary>
+        public BinNewTests()
+        {
+            foreach (string f in new[] { "waitUi", "loadUiCoroutine" })
+                typeof(Assets.Test.WaitUi).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
+
         static string Json(string s) { return s.Replace('`', '"'); }
 
         /// <summary>A model package: prefab poses taken from objects made here; the bundle is a JSON bundle text.</summary>
