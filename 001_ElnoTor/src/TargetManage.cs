@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using LanguageManager;
 using CybeVan;
 
 public class TargetManage : MonoBehaviour

@@ -1,11 +1,10 @@
-using ConstValue;
-using Parameter;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.ZalroVanLib.Controler;
 using UnityEngine;
+using AssetBundleDown = CybeVan.Core.AssetBundleDownNew;
 
 namespace Vuforia
 {

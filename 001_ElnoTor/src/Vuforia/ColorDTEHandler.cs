@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System.Collections;
-using branorenColorLib;
 using System;
 using Assets.PriveDorLib.Tool;
 namespace Vuforia

@@ -314,7 +314,7 @@ namespace Vuforia
         private ModelSelectMode mode = ModelSelectMode.Normal;
 
         private IEnumerable<IFoundLost> foundLost;
-        private StandInputRevControl mControl;
+        private InputControl mControl;
 
         List<ModelNode> cacheNodes = new List<ModelNode>();
         public IEnumerable<ModelNode> SelectNodes
@@ -464,7 +464,7 @@ namespace Vuforia
         {
             // Walks from the given object to the one holding an Animation and matches it against
             // each node's Prefab; returns null when none matches.
-            GameObject target = obj.FindHaveComponentGameobject<Animation>();
+            GameObject target = DraleLin.FindHaveComponentGameobject<Animation>(obj);
             return models.FirstOrDefault(o => o.Prefab == target);
         }
         private void OnTrackingFound()
@@ -501,7 +501,7 @@ namespace Vuforia
             foreach (var item in cacheNodes)
             {
                 item.Init();
-                item.Play(this);
+                item.Play(this, null, null);
             }
             var ui = this.gameObject.GetComponent<Assets.ZalroVanLib.Controler.UiDataControl>();
             if (ui != null)

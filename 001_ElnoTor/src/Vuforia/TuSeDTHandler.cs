@@ -1,5 +1,6 @@
 using Assets.ZalroVanLib.Controler;
 using UnityEngine;
+using AssetBundleDown = CybeVan.Core.AssetBundleDownNew;
 using Vuforia;
 using System.Collections;
 using UnityEngine.UI;
@@ -7,7 +8,7 @@ using System.Linq;
 using Assets.ZalroVanLib;
 using Assets.ZalroVanLib.Interface;
 using Assets.PriveDorLib.Tool;
-using Assets.PriveDorLib.Tool.SubjectNotify;
+using static Assets.PriveDorLib.Tool.SubjectNotify;
 using Assets.scripts;
 
 namespace Vuforia

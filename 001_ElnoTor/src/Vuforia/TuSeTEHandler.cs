@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.PriveDorLib.Tool.SubjectNotify;
+using static Assets.PriveDorLib.Tool.SubjectNotify;
 using Assets.PriveDorLib.Tool;
 using Assets.ZalroVanLib.Controler;
 using Assets.ZalroVanLib.Interface;

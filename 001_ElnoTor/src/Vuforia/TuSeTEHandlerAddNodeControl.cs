@@ -2,9 +2,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Assets.PriveDorLib.Tool;
-using Assets.PriveDorLib.Tool.SubjectNotify;
+using static Assets.PriveDorLib.Tool.SubjectNotify;
 using Assets.ZalroVanLib.Interface;
 using Assets.ZalroVanLib.Controler;
+using ControlerData = Assets.ZalroVanLib.Controler.ControlerData;
 using System.Collections.Generic;
 using System.Collections;
 using Vuforia;
@@ -15,7 +16,7 @@ namespace Vuforia
     /// then copies one camera frame onto the mRenders materials before showing the chosen model
     /// nodes.
     /// </summary>
-    public class TuSeTEHandlerAddNodeControl : MonoBehaviour, ITrackableEventHandler, IObserver<MessageHandler>, IObserver<ChEnUi>, ISelectNodes
+    public class TuSeTEHandlerAddNodeControl : MonoBehaviour, ITrackableEventHandler, SubjectNotify.IObserver<MessageHandler>, SubjectNotify.IObserver<ChEnUi>, ISelectNodes
     {
         private bool startAutoFocus = true;//开启连续对焦
         /// <summary>

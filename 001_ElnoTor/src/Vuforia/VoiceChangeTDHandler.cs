@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using AssetBundleDown = CybeVan.Core.AssetBundleDownNew;
 using Vuforia;
 
 

@@ -3,9 +3,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class FingerGestures : MonoBehaviour
+public partial class FingerGestures : MonoBehaviour
 {
-    public enum SwipeDirection { Right, Left, Up, Down, None }
+    public enum SwipeDirection { None = 0, Right = 1, Left = 2, Up = 4, Down = 8 }
 
     public delegate void FingerDownEventHandler(int fingerIndex, Vector2 fingerPos);
     public delegate void FingerUpEventHandler(int fingerIndex, Vector2 fingerPos, float timeHeldDown);

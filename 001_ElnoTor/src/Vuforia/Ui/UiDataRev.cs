@@ -70,7 +70,7 @@ namespace Vuforia.Ui
 
                     case DataType.Sprite:
 
-                        Image image = control.GetComponent<Image>();
+                        UnityEngine.UI.Image image = control.GetComponent<UnityEngine.UI.Image>();
 
                         if (image != null)
                         {

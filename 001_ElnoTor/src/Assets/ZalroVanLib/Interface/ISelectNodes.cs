@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.ZalroVanLib.Controler;
+using ControlerData = Assets.ZalroVanLib.Controler.ControlerData;
 
 namespace Assets.ZalroVanLib.Interface
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Assets.ZalroVanLib.Controler;
+using ControlerData = Assets.ZalroVanLib.Controler.ControlerData;
 
 
 namespace Assets.ZalroVanLib.Interface
