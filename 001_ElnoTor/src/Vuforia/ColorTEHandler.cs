@@ -49,7 +49,7 @@ namespace Vuforia
 		bool startAutoFocus = true;
 		
 		//相机捕获图像
-		bool isCanCapture = false;
+		bool isCanCapture = true;
 		
 		//标签在屏幕中
 		bool isInScreen = false;

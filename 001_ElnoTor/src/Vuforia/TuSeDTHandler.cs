@@ -116,7 +116,7 @@ namespace Vuforia
         /// <summary>
         /// 是否可以裁剪图片
         /// </summary>
-        private bool isCanCapture;
+        private bool isCanCapture = true;
         private bool isInScreen = false;
         private bool successed = false;
         private GameObject two;

@@ -45,7 +45,7 @@ namespace Vuforia {
         private Quaternion initRotation;
         private Vector3 initScale;
         private bool isTracking;
-        private bool isCanCapture = false;
+        private bool isCanCapture = true;
         private bool isInScreen = false;
         private bool successed = false;
         GameObject two;
@@ -198,8 +198,7 @@ namespace Vuforia {
 
             } else {
                 isTracking = false;
-                // Arming on loss means the first capture needs isCanCapture to be true already, or
-                // a loss to happen first.
+                // A loss arms the next capture (the first one is armed from the start).
                 isCanCapture = true;
                 OnTrackingLost();
                 end = Time.time;
@@ -459,7 +458,7 @@ namespace Vuforia {
             Vector2 screenPos4 = (Vector2)Camera.main.WorldToScreenPoint(DownRight);
 
                 
-            // Capture only runs while tracked and after a tracking loss has re-armed isCanCapture.
+            // Capture only runs while tracked and while armed (at start, and again after each loss).
             // A successful capture clears it, so the picture is photographed once per sighting and
             // not again until the target is lost and found.
             if (isTracking && isCanCapture && prefab)

@@ -36,7 +36,7 @@ namespace Vuforia
         /// <summary>
         /// 再次识别成功时
         /// </summary>
-        private bool isCanCapture = false;
+        private bool isCanCapture = true;
 
         private bool isInScreen = false;//特征图是否在屏幕内
         private bool successed = false;//识别成功
