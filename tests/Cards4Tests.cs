@@ -52,5 +52,49 @@ namespace Tests
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':100,'data':{'eventId':504,'imageTargetName':'Page'", o);
             }
         }
+
+        const string Panel = "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`Panel`,"
+            + "`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.AudioSource`},{`type`:`Assets.ZalroVanLib.Controler.ChEnUi`,`fields`:{`chBtn`:`Ch`,`enBtn`:`En`,`chText`:`ChName`,`enText`:`EnName`,`pyText`:`Py`,`sound`:`Panel`}}],`children`:["
+            + "{`name`:`Ch`,`position`:[100,100,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`}]},"
+            + "{`name`:`En`,`position`:[300,100,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`}]},"
+            + "{`name`:`ChName`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Text`}]},{`name`:`Py`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Text`}]},"
+            + "{`name`:`EnName`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Text`}]}]}]}";
+
+        [Fact]
+        public void ABilingualCardShowsItsModelsWithTheChineseEnglishPanel()
+        {
+            const string set = "{`name`:`set`,`assets`:[{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1},{`type`:`AudioClip`,`name`:`talk`,`length`:3}],"
+                + "`prefabs`:[{`name`:`Set`,`components`:[{`type`:`Assets.ZalroVanLib.Controler.InputControl`},{`type`:`Assets.ZalroVanLib.Controler.ModelCollectionControl`,`fields`:{`mode`:`All`,`models`:[{`prefab`:`Lion`,`scale`:[1,1,1],`rotation`:[0,0,0,1],"
+                + "`animations`:[{`animName`:`Take 001`},{`animName`:`Take 002`,`animMusic`:{`musicClips`:[`talk`]}}]}]}}],"
+                + "`children`:[{`name`:`Lion`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`m_Animations`:[`Take 002`]}},{`type`:`UnityEngine.BoxCollider`}]}]}]}";
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`lionCh`,`length`:2},{`type`:`AudioClip`,`name`:`lionEn`,`length`:2}",
+                Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},{`type`:`Vuforia.ARTDLVZHandler`},"
+                + "{`type`:`Assets.ZalroVanLib.Controler.UiDataControl`,`fields`:{`chName`:`Shizi`,`cnPyName`:`shi zi`,`enName`:`Lion`,`chClip`:`lionCh`,`enClip`:`lionEn`}}]}",
+                "<target><targetName>Card</targetName><augmentationPath>Set.bundle</augmentationPath><prefab>Set</prefab></target>"))
+            {
+                r.File("pkg/set.bundle", set);
+                string o = r.Do("found Card", "wait 0.3", "dump");
+                Assert.Contains("Lion [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 001)", o);
+                Assert.Contains("Panel [on]", o);
+                Assert.Contains("Ch [on]", o);
+                Assert.Contains("ChName [off]", o);
+                o = r.Do("tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Lion [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 002), BoxCollider, AudioSource(plays talk)}", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("tap 740 460", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Panel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {AudioSource(plays lionCh), ChEnUi}", o);
+                Assert.Contains("ChName [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"Shizi\")}", o);
+                Assert.Contains("Py [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"shi zi\")}", o);
+                Assert.Contains("{Animation(plays Take 002), BoxCollider, AudioSource}", o);
+                o = r.Do("tap 940 460", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("AudioSource(plays lionEn)", o);
+                Assert.Contains("ChName [off]", o);
+                Assert.Contains("EnName [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"Lion\")}", o);
+                o = r.Do("lost Card", "wait 0.1", "dump");
+                Assert.Contains("'eventId':503,'imageTargetName':'Card'", o);
+                Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
     }
 }
