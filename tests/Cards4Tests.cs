@@ -96,5 +96,42 @@ namespace Tests
                 Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
+
+        [Fact]
+        public void VoiceChangeAsksTheHostToRecordAndPlaysTheRecordedVoice()
+        {
+            using (Run r = Open("", "{`name`:`Duck`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Duck`}},{`type`:`Vuforia.VoiceChangeTDHandler`}]}",
+                "<target><targetName>Duck</targetName><augmentationPath>duck.bundle</augmentationPath></target>"))
+            {
+                r.File("pkg/duck.bundle", "{`name`:`duck`,`assets`:[{`type`:`AudioClip`,`name`:`quack`,`length`:0.2}],`prefabs`:[{`name`:`Model`,`components`:[{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`quack`}}]}]}");
+                string o = r.Do("found Duck", "wait 0.2", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1010,'data':{'gameObjectName':'Duck','path':'pkg','audioName':'Duck'}}", o);
+                Assert.Contains("Model [on]", o);
+                r.File("pkg/Duck.wav", "RIFF");
+                o = r.Do("wait 0.3", "send Duck doneChangeAudio", "wait 0.1", "dump");
+                Assert.Contains("{AudioSource(plays Duck), ModelSingleTap, FingerEvent}", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("lost Duck", "wait 0.1", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1011,'data':''}", o);
+                Assert.Contains("Model [off]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
+
+        [Fact]
+        public void VoiceCallShowsTheModelWhoseNameWasSpoken()
+        {
+            using (Run r = Open("", "{`name`:`Zoo`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Zoo`}},{`type`:`Vuforia.VoiceCallTEHandler`,`fields`:{`callNames`:[`cat`,`dog`]}}],"
+                + "`children`:[{`name`:`Cat`},{`name`:`Dog`}]}"))
+            {
+                string o = r.Do("found Zoo", "wait 0.1");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1020,'data':{'gameObjectName':'Zoo','userwords':{\"userword\"", o);
+                o = r.Do("send Zoo onSpeechResults a big dog", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Cat [off]", o);
+                Assert.Contains("Dog [on]", o);
+                o = r.Do("lost Zoo", "wait 0.1", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1021,'data':''}", o);
+                Assert.Contains("Dog [off]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
     }
 }
