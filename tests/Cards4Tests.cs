@@ -133,5 +133,44 @@ namespace Tests
                 Assert.Contains("Dog [off]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
+
+        static string Target(string name, string handler, string fields, string children = "")
+        {
+            return "{`name`:`" + name + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + name + "`}},{`type`:`Vuforia." + handler + "`,`fields`:{" + fields + "}}],`children`:[" + children + "]}";
+        }
+
+        [Fact]
+        public void CookingStepsPlayOnlyInTheirOrderWhileThePanIsSeen()
+        {
+            const string step = "`CaiPu`:`Recipe`,`CaiPuAll`:[`Recipe`],`Pan`:`Pan`,`fire`:`Fire`,`ChaocaiYan`:`Smoke`,`i`:";
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`sizzle`,`length`:5},{`type`:`AudioClip`,`name`:`chop`,`length`:5},{`type`:`AudioClip`,`name`:`s2`,`length`:5},{`type`:`AudioClip`,`name`:`s3`,`length`:5},"
+                + "{`type`:`AnimationClip`,`name`:`Take 002`,`length`:5},{`type`:`AnimationClip`,`name`:`Take 003`,`length`:5},{`type`:`AnimationClip`,`name`:`Take 004`,`length`:5}",
+                Target("PanCard", "CFTEHandler", "`Pan`:`Pan`,`fire`:`Fire`,`ChaocaiYan`:`Smoke`,`CaiPu`:[`Recipe`]", "{`name`:`Pan`,`components`:[{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`sizzle`}}]}")
+                + "," + Target("Step2", "CFchufa", step + "2") + "," + Target("Step3", "CFchufa", step + "3") + "," + Target("Step4", "CFchufa", step + "4")
+                + ",{`name`:`Recipe`,`active`:false,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:[`Take 002`,`Take 003`,`Take 004`]}},"
+                + "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`s2`}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`s3`}}]},{`name`:`Fire`,`active`:false},{`name`:`Smoke`,`active`:false}"))
+            {
+                string o = r.Do("found PanCard", "wait 0.1", "dump");
+                Assert.Contains("Pan [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {AudioSource(plays sizzle)", o);
+                Assert.Equal(2, SCf.Step);
+                o = r.Do("found Step3", "wait 0.1", "dump");
+                Assert.Contains("Recipe [off]", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("found Step2", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Recipe [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 002), AudioSource(plays s2), AudioSource}", o);
+                Assert.Contains("Fire [on]", o);
+                Assert.Contains("Smoke [on]", o);
+                Assert.Contains("Pan [off]", o);
+                o = r.Do("found Step4", "wait 0.1", "dump");
+                Assert.Contains("{Animation(plays Take 002), AudioSource(plays s2), AudioSource}", o.Substring(o.LastIndexOf("dump>")));
+                Assert.Equal(3, SCf.Step);
+                o = r.Do("lost Step3", "found Step3", "wait 0.1", "dump");
+                Assert.Contains("Recipe [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 003), AudioSource, AudioSource(plays s3)}", o.Substring(o.LastIndexOf("dump>")));
+                Assert.Equal(4, SCf.Step);
+                o = r.Do("lost PanCard", "wait 0.1", "dump");
+                Assert.False(SCf.Guo);
+                Assert.Contains("Recipe [off]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
     }
 }
