@@ -172,5 +172,31 @@ namespace Tests
                 Assert.Contains("Recipe [off]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
+
+        [Fact]
+        public void TheWeddingCardsShowTheGroomTheBrideAndThenThePair()
+        {
+            const string figures = "`nan`:`Nan`,`nv`:`Nv`,`he`:`He`";
+            const string assets = "{`type`:`AnimationClip`,`name`:`Take 001`,`length`:5},{`type`:`AudioClip`,`name`:`song`,`length`:5}";
+            const string figure = "`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`song`}}]}";
+            PanDuan.hunqinga = PanDuan.hunqingb = PanDuan.hunqingc = false;
+            using (Run r = Open(assets, Target("Groom", "NanTHEHandler", figures, "{`name`:`Nan`,`position`:[1,0,0],`rotation`:[0,90,0]," + figure)
+                + "," + Target("Bride", "NvTHEHandler", figures, "{`name`:`Nv`,`position`:[-1,0,0]," + figure)
+                + "," + Target("Pair", "HeTHEHandler", figures, "{`name`:`He`,`position`:[0,0,1]," + figure)))
+            {
+                string o = r.Do("found Groom", "wait 0.1", "dump");
+                Assert.Contains("Nan [on] pos=(1.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 001), AudioSource(plays song)", o);
+                Assert.Equal(90f, GameObject.Find("Nan").transform.localEulerAngles.y, 2);
+                o = r.Do("found Bride", "wait 0.1", "dump");
+                Assert.Contains("Nv [on] pos=(-1.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 001), AudioSource(plays song)", o.Substring(o.LastIndexOf("dump>")));
+                Assert.True(PanDuan.hunqinga && PanDuan.hunqingb);
+                o = r.Do("found Pair", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("He [on] pos=(0.00, 0.00, 1.00) scale=(1.00, 1.00, 1.00) {Animation(plays Take 001), AudioSource(plays song)", o);
+                Assert.Contains("Nan [off]", o);
+                Assert.Contains("Nv [off]", o);
+                Assert.True(PanDuan.hunqingc);
+            }
+        }
     }
 }

@@ -60,6 +60,8 @@ namespace Vuforia
 
             // Captures the authored scale before any gesture can change it, so every show and hide
             // can restore it.
+            initPosition = he.transform.localPosition;
+            initRotation = he.transform.localRotation;
             initScale = he.transform.localScale;
 
             musics = he.GetComponents<AudioSource>();

@@ -59,6 +59,8 @@ namespace Vuforia
             nan.SetActive(false);
 
             // Keeps the authored scale so gestures can be undone on every show and hide.
+            initPosition = nan.transform.localPosition;
+            initRotation = nan.transform.localRotation;
             initScale = nan.transform.localScale;
 
             // Any AudioSource set to play on awake is silenced here, so sound starts only with

@@ -22,10 +22,6 @@ namespace Vuforia
         private AudioSource[] musics;
         private Animation animation;
 
-        /// <summary>
-        /// initPosition and initRotation keep their default values, so every reset puts nv at the
-        /// local origin with identity rotation.
-        /// </summary>
         private Vector3 initPosition;
         private Quaternion initRotation;
         private Vector3 initScale;
@@ -96,6 +92,8 @@ namespace Vuforia
             nv.SetActive(false);
             // Captured before any gesture component exists, so each scan restores the scale the
             // scene was authored with, not one the player left behind.
+            initPosition = nv.transform.localPosition;
+            initRotation = nv.transform.localRotation;
             initScale = nv.transform.localScale;
 
             // Every AudioSource on nv is stopped at start; only the first one is later played on
