@@ -9,17 +9,19 @@ namespace Tests
         const string Assets = "`assets`:[{`type`:`AudioClip`,`name`:`roar`,`length`:2.0},{`type`:`AudioClip`,`name`:`purr`,`length`:1.0},"
             + "{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1.5},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1.0}]";
         const string ModelComponents = "[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`clips`:[`Take 001`,`Take 002`]}},"
-            + "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`roar`}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`purr`}},"
+            + "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`roar`,`playOnAwake`:false}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`purr`,`playOnAwake`:false}},"
             + "{`type`:`UnityEngine.MeshRenderer`},{`type`:`UnityEngine.BoxCollider`}]";
-        static string Model(string name) { return "{`name`:`" + name + "`,`position`:[0,1,0],`components`:" + ModelComponents + "}"; }
+        static string Model(string name) { return "{`name`:`" + name + "`,`position`:[0,0,0],`components`:" + ModelComponents + "}"; }
 
         /// <summary>A scene bundle with one image target of that name, carrying the handler type, and children.</summary>
         static string Scene(string target, string handler, string handlerFields = "{}", string children = "", string prefabs = "")
         {
-            return "{`name`:`main`," + Assets + ",`prefabs`:[" + prefabs + "],`scenes`:[{`name`:`Main`,`objects`:[{`name`:`" + target + "`,`components`:["
+            return "{`name`:`main`," + Assets + ",`prefabs`:[" + prefabs + "],`scenes`:[{`name`:`Main`,`objects`:[" + Camera + ",{`name`:`" + target + "`,`components`:["
                 + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},{`type`:`" + handler + "`,`fields`:" + handlerFields + "}],"
                 + "`children`:[" + children + "]}]}]}";
         }
+        /// <summary>The AR camera 10 units before the cards, looking at them; its child Overlay is where auto-lock models float.</summary>
+        const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`}],`children`:[{`name`:`Overlay`}]}";
         static string Config(string targets = "") { return "<package><sceneName>Main</sceneName><targets>" + targets + "</targets></package>"; }
 
         static Run Open(string scene, string targets = "", params string[] files)
@@ -84,6 +86,112 @@ namespace Tests
                     Assert.Contains("Model [off]", Dump(r));
                 }
                 finally { StaticValue.isLock = false; }
+            }
+        }
+    
+        [Fact]
+        public void LvCardDTEHandlerTapPlaysTheNextClipScrollsThePlaneAndReportsTheViewingTime()
+        {
+            string model = "{`name`:`lion`,`components`:" + ModelComponents + ",`children`:[{`name`:`Plane`,`components`:[{`type`:`UnityEngine.MeshRenderer`}]}]}";
+            using (Run r = Open(Scene("Lion", "Vuforia.LvCardDTEHandler", "{`movePlanePath`:`Plane`,`scrollSpeedX`:0.5}"), LionTarget, "lion", Bundle(model)))
+            {
+                r.Do("found Lion", "wait 0.2", "tap 640 360");
+                string d = Dump(r);
+                Assert.Contains("Animation(plays Take 002)", d);
+                Assert.Contains("AudioSource(plays purr)", d);
+                Assert.Contains("Plane [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {MeshRenderer, TextureOffset}", d);
+                r.Do("wait 1", "lost Lion");
+                Assert.Matches(@"host> currentActivity.unityMessageHandler \{'what':100,'data':\{'eventId':501,'imageTargetName':'Lion','playTime':'1\.[23]\d*'\}\}", r.Output);
+                Assert.DoesNotContain("TextureOffset", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void LvCardTEHandlerReportsWithItsOwnEventId()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.LvCardTEHandler", children: Model("Model"))))
+            {
+                r.Do("found Lion", "lost Lion");
+                Assert.Contains("'eventId':502,'imageTargetName':'Lion'", r.Output);
+            }
+        }
+
+        [Fact]
+        public void CybevanCardTapPlaysTheSecondClipOnceWithASound()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.CybevanCardTEHandler", children: Model("Model"))))
+            {
+                r.Do("found Lion");
+                string d = Dump(r);
+                Assert.Contains("Animation(plays Take 001)", d);
+                Assert.DoesNotContain("AudioSource(plays", d);
+                r.Do("tap 640 360");
+                d = Dump(r);
+                Assert.Contains("Animation(plays Take 002)", d);
+                Assert.Contains("AudioSource(plays", d);
+            }
+        }
+
+        [Fact]
+        public void RandTEHandlerShowsOneOfItsModelsPerFind()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.RandTEHandler", children: Model("A") + "," + Model("B"))))
+            {
+                r.Do("found Lion");
+                string d = Dump(r);
+                Assert.Equal(1, new[] { "A [on]", "B [on]" }.Count(d.Contains));
+                r.Do("lost Lion");
+                d = Dump(r);
+                Assert.Contains("A [off]", d);
+                Assert.Contains("B [off]", d);
+            }
+        }
+
+        [Fact]
+        public void ZallariaDTEHandlerLoadsOneModelOfTheListedBundles()
+        {
+            string targets = "<target><targetName>Lion</targetName><augmentationPath>a;b</augmentationPath></target>";
+            using (Run r = Open(Scene("Lion", "Vuforia.ZallariaDTEHandler"), targets, "a", Bundle(Model("a")), "b", Bundle(Model("b"))))
+            {
+                r.Do("found Lion", "wait 0.2");
+                string d = Dump(r);
+                Assert.Equal(1, new[] { "a(Clone) [on]", "b(Clone) [on]" }.Count(d.Contains));
+                Assert.Contains("Animation(plays Take 001)", d);
+                r.Do("lost Lion");
+                Assert.DoesNotContain("(Clone) [on]", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void AutoLockTEHandlerFloatsTheModelBeforeTheCameraWhenLostAndBringsItBack()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.AutoLockTEHandler", "{`OverlayPosition`:`Overlay`,`init2DPosition`:[0,0,20]}", Model("Model"))))
+            {
+                r.Do("found Lion", "lost Lion", "wait 3");
+                UnityEngine.GameObject m = UnityEngine.GameObject.Find("Model");
+                Assert.True(m.activeSelf);
+                Assert.True(UnityEngine.Vector3.Distance(m.transform.position, new UnityEngine.Vector3(0, 0, 10)) < 1);
+                r.Do("found Lion", "wait 3");
+                Assert.True(m.transform.localPosition.magnitude < 0.05f);
+            }
+        }
+
+        [Fact]
+        public void ARSDTEHandlerAddsItsEffectOnFoundAndDropsTheModelOnLost()
+        {
+            string scene = Scene("Lion", "Vuforia.ARSDTEHandler", "{`TeXiao`:`Spark`}", prefabs: "{`name`:`Spark`}");
+            using (Run r = Open(scene, LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "wait 0.2");
+                string d = Dump(r);
+                Assert.Contains("lion(Clone) [on]", d);
+                Assert.Contains("Spark(Clone) [on]", d);
+                r.Do("lost Lion", "wait 0.1");
+                d = Dump(r);
+                Assert.DoesNotContain("lion(Clone)", d);
+                Assert.DoesNotContain("Spark(Clone)", d);
+                r.Do("found Lion", "wait 0.2");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
             }
         }
     }

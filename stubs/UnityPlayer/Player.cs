@@ -22,6 +22,7 @@ namespace UnityPlayer
             AppDomain.CurrentDomain.Load("Assembly-CSharp");
             Engine.ResourcesPath = resourcesPath;
             Engine.Reset(persistentDataPath, streamingAssetsPath);
+            Vuforia.TrackableBehaviour.ResetTracker();
             Engine.Output = output;
             foreach (string name in HostObjects)
             {
