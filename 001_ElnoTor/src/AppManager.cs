@@ -3,6 +3,10 @@ using UnityEngine;
 public class AppManager : MonoBehaviour {
   public ISampleAppUIEventHandler m_UIEventHandler;
 
+  // The scene starts and ends the manager itself (nothing else calls InitManager/DeInitManager).
+  void Start() { InitManager(); }
+  void OnDestroy() { DeInitManager(); }
+
   /// <summary>
   /// m_UIEventHandler must be assigned. Each InitManager call should be matched by one
   /// DeInitManager call.

@@ -162,7 +162,7 @@ namespace UnityPlayer
             {
                 if (c is Transform) continue;
                 string s = c.GetType().Name;
-                if (c is Behaviour && !((Behaviour)c).enabled) s += "(disabled)";
+                if ((c is Behaviour && !((Behaviour)c).enabled) || (c is Renderer && !((Renderer)c).enabled) || (c is Collider && !((Collider)c).enabled)) s += "(disabled)";
                 if (c is Animation && ((Animation)c).PlayingClip != null) s += "(plays " + ((Animation)c).PlayingClip + ")";
                 if (c is AudioSource && ((AudioSource)c).PlayingClip != null) s += "(plays " + ((AudioSource)c).PlayingClip + ")";
                 Texture tex = c is Renderer && ((Renderer)c).material != null ? ((Renderer)c).material.mainTexture : c is UnityEngine.UI.Graphic ? ((UnityEngine.UI.Graphic)c).mainTexture : null;

@@ -1,0 +1,117 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The plain show/hide handlers, gestures on a shown model, tap-to-focus and user-defined targets.</summary>
+    public class CardsHandlersTests
+    {
+        const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`}]}";
+        const string Child = "{`name`:`Model`,`components`:[{`type`:`UnityEngine.MeshRenderer`},{`type`:`UnityEngine.BoxCollider`}]}";
+
+        static Run Open(params string[] objects)
+        {
+            StaticValue.isLock = false;
+            Run r = new Run();
+            string scene = "{`name`:`main`,`scenes`:[{`name`:`Main`,`objects`:[" + Camera + "," + string.Join(",", objects) + "]}]}";
+            r.File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>").File("pkg/Main", scene);
+            r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2");
+            return r;
+        }
+        static string Target(string name, string handler, string fields = "{}", string children = Child)
+        {
+            return "{`name`:`" + name + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + name + "`}},"
+                + "{`type`:`" + handler + "`,`fields`:" + fields + "}],`children`:[" + children + "]}";
+        }
+        static string Dump(Run r) { int n = r.Output.Length; r.Do("dump"); return r.Output.Substring(n); }
+
+        [Fact]
+        public void TrackableEventHandlerSwitchesItsChildrensRenderersAndColliders()
+        {
+            using (Run r = Open(Target("Card", "TrackableEventHandler")))
+            {
+                Assert.Contains("{MeshRenderer(disabled), BoxCollider(disabled)}", Dump(r));
+                r.Do("found Card");
+                Assert.Contains("{MeshRenderer, BoxCollider}", Dump(r));
+                r.Do("lost Card");
+                Assert.Contains("{MeshRenderer(disabled), BoxCollider(disabled)}", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void DefaultHandleShowsItsChildrenAtTheirStartPose()
+        {
+            using (Run r = Open(Target("Card", "CybeVan.BinNew.DefaultHandle")))
+            {
+                Assert.Contains("Model [off]", Dump(r));
+                r.Do("found Card");
+                GameObject.Find("Model").transform.localPosition = new Vector3(5, 0, 0);
+                r.Do("lost Card");
+                Assert.Contains("Model [off]", Dump(r));
+                r.Do("found Card");
+                Assert.Contains("Model [on] pos=(0.00, 0.00, 0.00)", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void StandHandleHidesAndDetachesItsContentOnLost()
+        {
+            using (Run r = Open(Target("Card", "CybeVan.BinNew.StandHandle")))
+            {
+                r.Do("found Card", "wait 0.5", "lost Card");
+                Assert.True(GameObject.Find("Card").transform.childCount == 0);
+                Assert.Contains("\n  Model [off]", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void DragRotatesAndPinchScalesTheShownModel()
+        {
+            using (Run r = Open(Target("Lion", "Vuforia.ARTEHandler")))
+            {
+                r.Do("found Lion");
+                Transform m = GameObject.Find("Model").transform;
+                r.Do("drag 640 360 900 360");
+                Assert.NotEqual(0f, m.localRotation.eulerAngles.y);
+                r.Do("pinch 640 360 200");
+                Assert.True(m.localScale.x > 1.1f);
+            }
+        }
+
+        const string UdtObject = "{`name`:`UDT`,`components`:[{`type`:`UnityEngine.UI.Text`},"
+            + "{`type`:`UDTUIEventHandler`},{`type`:`UDTAppManager`,`fields`:{`m_UIEventHandler`:`UDT`}},"
+            + "{`type`:`Vuforia.UserDefinedTargetBuildingBehaviour`},{`type`:`UserDefinedTargetEventHandler`,`fields`:{`ImageTargetTemplate`:`Template`}}]}";
+
+        [Fact]
+        public void ATapAsksTheCameraToFocusThenBackToContinuous()
+        {
+            using (Run r = Open(UdtObject, Target("Template", "CybeVan.BinNew.DefaultHandle")))
+            {
+                r.Do("tap 100 100");
+                Assert.Equal(Vuforia.CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO, Vuforia.CameraDevice.Instance.CurrentFocusMode);
+                r.Do("wait 1.1");
+                Assert.Equal(Vuforia.CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO, Vuforia.CameraDevice.Instance.CurrentFocusMode);
+            }
+        }
+
+        [Fact]
+        public void BuildNewTargetMakesATargetFromTheCameraFrameThatFoundAddresses()
+        {
+            using (Run r = Open(UdtObject, Target("Template", "CybeVan.BinNew.DefaultHandle")))
+            {
+                Texture2D t = new Texture2D(8, 8);
+                Color32[] px = new Color32[64];
+                for (int i = 0; i < 64; i++) px[i] = (i / 8 + i) % 2 == 0 ? new Color32(255, 255, 255, 255) : new Color32(0, 0, 0, 255);
+                t.SetPixels32(px);
+                string png = Path.Combine(r.Root, "frame.png");
+                File.WriteAllBytes(png, t.EncodeToPNG());
+                r.Do("camera " + png, "wait 0.1", "send UDT BuildNewTarget", "wait 0.1");
+                Assert.Contains("UserDefinedTarget-1 [on]", Dump(r));
+                r.Do("found Template-0");
+                Assert.Matches(@"UserDefinedTarget-1 \[on\][^\n]*\n\s+Model \[on\]", Dump(r));
+                Vuforia.CameraDevice.SetFrame(null);
+            }
+        }
+    }
+}
