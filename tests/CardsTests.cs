@@ -194,5 +194,15 @@ namespace Tests
                 Assert.Contains("lion(Clone) [on]", Dump(r));
             }
         }
+    
+        [Fact]
+        public void ADownloadedModelShowsAgainAfterThePackageIsOpenedAgain()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.ARDTEHandler"), LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "wait 0.2", "lost Lion", "send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "wait 0.2");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
+            }
+        }
     }
 }

@@ -91,7 +91,7 @@ namespace Vuforia
 
         }
 
-        void OnDeStroy()
+        void OnDestroy()
         {
             if (augmentationPath != null)
             {

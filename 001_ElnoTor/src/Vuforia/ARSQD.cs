@@ -81,10 +81,9 @@ namespace Vuforia
         }
 
         /// <summary>
-        /// Unity only calls OnDestroy with this exact casing, so this method is never called by the
-        /// engine as written.
+        /// Unloads this card's bundle when the scene closes.
         /// </summary>
-        void OnDeStroy()
+        void OnDestroy()
         {
             if(augmentationPath != null)
             {
@@ -135,7 +134,7 @@ namespace Vuforia
             ShowObject();
             if (augmentationPath != null)
             {
-                // The same URL form is used in OnDeStroy to unload the bundle.
+                // The same URL form is used in OnDestroy to unload the bundle.
                 StartCoroutine(loadAugmentation("file://" + Application.persistentDataPath + "/" + StaticValue.packagePath + "/" + augmentationPath));
             }
 

@@ -123,7 +123,7 @@ namespace Vuforia {
 			}
 		}
 		
-		void OnDeStroy() {
+		void OnDestroy() {
 			if (augmentationPath != null) {
 				AssetBundleManager.Unload("file://" + Application.persistentDataPath + "/" + StaticValue.packagePath + "/" + augmentationPath, true);
 				Debug.Log("unload...."+augmentationPath);

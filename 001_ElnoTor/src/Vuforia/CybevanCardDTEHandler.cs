@@ -79,7 +79,7 @@ namespace Vuforia
             }
         }
 
-        void OnDeStroy()
+        void OnDestroy()
         {
             if (augmentationPath != null)
             {

@@ -74,7 +74,7 @@ namespace Vuforia
             }
         }
 
-        void OnDeStroy()
+        void OnDestroy()
         {
             if (augmentationPath != null)
             {

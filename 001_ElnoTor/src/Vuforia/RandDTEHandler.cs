@@ -112,7 +112,7 @@ namespace Vuforia
             }
         }
         
-        void OnDeStroy() {
+        void OnDestroy() {
 		    	if (augmentationPath != null) {
 		    			string[] path = augmentationPath.Split (';');
 		    			for (int i = 0; i < path.Length; i++) {

@@ -84,7 +84,7 @@ namespace Vuforia
                 }
             }
         }
-        void OnDeStroy(){
+        void OnDestroy(){
             // 卸载 AssetBundle 路径
             if(augmentationPath != null){
                     // The URL is built the same way as in OnTrackingFound, so each unload key
