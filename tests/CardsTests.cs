@@ -7,7 +7,7 @@ namespace Tests
     public class CardsTests
     {
         const string Assets = "`assets`:[{`type`:`AudioClip`,`name`:`roar`,`length`:2.0},{`type`:`AudioClip`,`name`:`purr`,`length`:1.0},"
-            + "{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1.5},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1.0}]";
+            + "{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1.5},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1.0},{`type`:`Material`,`name`:`mat`}]";
         const string ModelComponents = "[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`clips`:[`Take 001`,`Take 002`]}},"
             + "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`roar`,`playOnAwake`:false}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`purr`,`playOnAwake`:false}},"
             + "{`type`:`UnityEngine.MeshRenderer`},{`type`:`UnityEngine.BoxCollider`}]";
@@ -92,7 +92,7 @@ namespace Tests
         [Fact]
         public void LvCardDTEHandlerTapPlaysTheNextClipScrollsThePlaneAndReportsTheViewingTime()
         {
-            string model = "{`name`:`lion`,`components`:" + ModelComponents + ",`children`:[{`name`:`Plane`,`components`:[{`type`:`UnityEngine.MeshRenderer`}]}]}";
+            string model = "{`name`:`lion`,`components`:" + ModelComponents + ",`children`:[{`name`:`Plane`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`mat`}}]}]}";
             using (Run r = Open(Scene("Lion", "Vuforia.LvCardDTEHandler", "{`movePlanePath`:`Plane`,`scrollSpeedX`:0.5}"), LionTarget, "lion", Bundle(model)))
             {
                 r.Do("found Lion", "wait 0.2", "tap 640 360");
@@ -202,6 +202,32 @@ namespace Tests
             {
                 r.Do("found Lion", "wait 0.2", "lost Lion", "send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "wait 0.2");
                 Assert.Contains("lion(Clone) [on]", Dump(r));
+            }
+        }
+    
+        [Fact]
+        public void ARSQDTapPlaysTheNextClipAndScrollsThePlaneTheModelCarries()
+        {
+            string model = "{`name`:`lion`,`components`:" + ModelComponents + ",`children`:[{`name`:`Plane`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`mat`}}]}]}";
+            using (Run r = Open(Scene("Lion", "Vuforia.ARSQD", "{`movePlanePath`:`Plane`}"), LionTarget, "lion", Bundle(model)))
+            {
+                r.Do("found Lion", "wait 0.2", "tap 640 360", "wait 0.5");
+                string d = Dump(r);
+                Assert.Contains("Animation(plays Take 002)", d);
+                Assert.Contains("{MeshRenderer, TextureOffset}", d);
+                Assert.NotEqual(0f, UnityEngine.GameObject.Find("Plane").GetComponent<UnityEngine.Renderer>().material.mainTextureOffset.x);
+            }
+        }
+
+        [Fact]
+        public void AutoLockDTEHandlerFloatsTheDownloadedModelWhenLost()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.AutoLockDTEHandler", "{`OverlayPosition`:`Overlay`,`init2DPosition`:[0,0,20]}"), LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "wait 0.2", "lost Lion", "wait 3");
+                UnityEngine.GameObject m = UnityEngine.GameObject.Find("lion(Clone)");
+                Assert.True(m.activeSelf);
+                Assert.True(UnityEngine.Vector3.Distance(m.transform.position, new UnityEngine.Vector3(0, 0, 10)) < 1);
             }
         }
     }
