@@ -230,5 +230,23 @@ namespace Tests
                 Assert.True(UnityEngine.Vector3.Distance(m.transform.position, new UnityEngine.Vector3(0, 0, 10)) < 1);
             }
         }
+    
+        [Fact]
+        public void ADownloadedModelIsNotShownWhenTheCardIsGoneOrTheBundleMissing()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.ARDTEHandler"), LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "lost Lion", "wait 0.3");
+                Assert.DoesNotContain("lion(Clone) [on]", Dump(r));
+                r.Do("found Lion", "wait 0.2");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
+            }
+            using (Run r = Open(Scene("Lion", "Vuforia.ARDTEHandler"), LionTarget))
+            {
+                r.Do("found Lion", "wait 0.3");
+                Assert.DoesNotContain("lion(Clone)", Dump(r));
+                Assert.Contains("WWW download:", r.Output);
+            }
+        }
     }
 }
