@@ -248,5 +248,15 @@ namespace Tests
                 Assert.Contains("WWW download:", r.Output);
             }
         }
+    
+        [Fact]
+        public void AnAutoLockCardLostDuringItsFirstLoadShowsItsModelWhenFoundAgain()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.AutoLockDTEHandler", "{`OverlayPosition`:`Overlay`,`init2DPosition`:[0,0,20]}"), LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "lost Lion", "wait 0.3", "found Lion", "wait 3");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
+            }
+        }
     }
 }

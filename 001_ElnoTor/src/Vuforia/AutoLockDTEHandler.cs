@@ -162,7 +162,6 @@ namespace Vuforia {
 			// The first detection loads and shows the model. Later detections only glide the
 			// existing model back onto the target.
 			if (isFirst) {
-				isFirst = false;
 				ShowObject();
 				if (augmentationPath != null) {
 					StartCoroutine (loadAugmentation ("file://" + Application.persistentDataPath + "/" + StaticValue.packagePath + "/" + augmentationPath));
@@ -256,6 +255,7 @@ namespace Vuforia {
 		//开始展示模型
 		private void StartAugmentation() {
 			if (prefab != null) {
+				isFirst = false;
 				prefab.SetActive(true);
 				prefab.transform.localPosition = initPosition;
 				prefab.transform.localRotation = initRotation;
