@@ -258,5 +258,20 @@ namespace Tests
                 Assert.Contains("lion(Clone) [on]", Dump(r));
             }
         }
+    
+        [Fact]
+        public void LQDTEHandlerDropsItsModelOnLostAndLoadsItAgainOnFound()
+        {
+            using (Run r = Open(Scene("Lion", "Vuforia.LQDTEHandler"), LionTarget, "lion", Bundle(Model("lion"))))
+            {
+                r.Do("found Lion", "wait 0.2");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
+                r.Do("lost Lion", "wait 0.1");
+                Assert.DoesNotContain("lion(Clone)", Dump(r));
+                Assert.Contains("'eventId':501,'imageTargetName':'Lion'", r.Output);
+                r.Do("found Lion", "wait 0.2");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
+            }
+        }
     }
 }
