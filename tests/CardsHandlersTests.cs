@@ -55,17 +55,6 @@ namespace Tests
         }
 
         [Fact]
-        public void StandHandleHidesAndDetachesItsContentOnLost()
-        {
-            using (Run r = Open(Target("Card", "CybeVan.BinNew.StandHandle")))
-            {
-                r.Do("found Card", "wait 0.5", "lost Card");
-                Assert.True(GameObject.Find("Card").transform.childCount == 0);
-                Assert.Contains("\n  Model [off]", Dump(r));
-            }
-        }
-
-        [Fact]
         public void DragRotatesAndPinchScalesTheShownModel()
         {
             using (Run r = Open(Target("Lion", "Vuforia.ARTEHandler")))

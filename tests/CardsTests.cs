@@ -273,5 +273,23 @@ namespace Tests
                 Assert.Contains("lion(Clone) [on]", Dump(r));
             }
         }
+    
+        [Fact]
+        public void WithAnEffectTheModelAppearsAfterTheBurstStarts()
+        {
+            string fx = "{`name`:`Fx`,`components`:[{`type`:`UnityEngine.EllipsoidParticleEmitter`}]}";
+            using (Run r = Open(Scene("Lion", "Vuforia.ARTEHandler", "{`effect`:`Fx`}", Model("Model") + "," + fx)))
+            {
+                UnityEngine.ParticleEmitter e = UnityEngine.GameObject.Find("Fx").GetComponent<UnityEngine.ParticleEmitter>();
+                Assert.False(e.emit);
+                r.Do("found Lion");
+                Assert.True(e.emit);
+                Assert.Contains("Model [off]", Dump(r));
+                r.Do("wait 0.4");
+                Assert.Contains("Model [on]", Dump(r));
+                r.Do("wait 0.5");
+                Assert.False(e.emit);
+            }
+        }
     }
 }
