@@ -243,7 +243,10 @@ namespace UnityEngine
             AssetBundle ab = new AssetBundle { root = r, bundleName = n, name = n ?? label };
             if (r.TryGetProperty("assets", out JsonElement aa)) foreach (JsonElement a in aa.EnumerateArray()) ab.assets.Add(MakeAsset(a));
             loaded.Add(ab);
-            if (r.TryGetProperty("prefabs", out JsonElement pp)) foreach (JsonElement p in pp.EnumerateArray()) { GameObject g = BuildPrefab(p, ab); ab.prefabs[g.name] = g; }
+            // Fields are set once every prefab exists, so a prefab may refer to one stated after it.
+            List<Action> fieldsLater = new List<Action>();
+            if (r.TryGetProperty("prefabs", out JsonElement pp)) foreach (JsonElement p in pp.EnumerateArray()) { GameObject g = BuildPrefab(p, ab, fieldsLater); ab.prefabs[g.name] = g; }
+            foreach (Action a in fieldsLater) a();
             return ab;
         }
         static Object MakeAsset(JsonElement a)
@@ -264,14 +267,19 @@ namespace UnityEngine
             }
             o.name = name; return o;
         }
-        internal static GameObject BuildPrefab(JsonElement def, AssetBundle ab)
+        internal static GameObject BuildPrefab(JsonElement def, AssetBundle ab, List<Action> fieldsLater = null)
         {
             bool was = Engine.buildingAsset, sus = Engine.suspend; Engine.buildingAsset = true; Engine.suspend = true;
             try
             {
                 List<KeyValuePair<Component, JsonElement>> fields = new List<KeyValuePair<Component, JsonElement>>();
                 GameObject g = Serializer.BuildObject(def, fields);
-                Serializer.ApplyFields(fields, new[] { g }, ab);
+                Action apply = () =>
+                {
+                    bool w = Engine.buildingAsset, su = Engine.suspend; Engine.buildingAsset = true; Engine.suspend = true;
+                    try { Serializer.ApplyFields(fields, new[] { g }, ab); } finally { Engine.buildingAsset = w; Engine.suspend = su; }
+                };
+                if (fieldsLater != null) fieldsLater.Add(apply); else apply();
                 return g;
             }
             finally { Engine.buildingAsset = was; Engine.suspend = sus; }

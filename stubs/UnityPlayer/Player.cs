@@ -13,6 +13,18 @@ namespace UnityPlayer
     {
         /// <summary>The classes that the native app calls by name: one GameObject each in the first scene.</summary>
         static readonly string[] HostObjects = { "ARStart", "ImportMessage", "ElnoTor.SArFramework" };
+        /// <summary>Host objects that have children and settings in the first scene, stated as a bundle's prefab
+        /// (README, Asset bundles). SArFramework: the common UI it hides while an app loads, and the resource
+        /// node with the logo (namespace SyroRen, uri logo: the package caches/SyroRen_logo of the app folder).</summary>
+        static readonly Dictionary<string, string> HostPrefabs = new Dictionary<string, string>
+        {
+            { "ElnoTor.SArFramework", @"{""name"":""first scene SArFramework"",""prefabs"":[{""name"":""SArFramework"",
+                ""components"":[{""type"":""ElnoTor.SArFramework"",""fields"":{""logoUi"":""logo""}}],
+                ""children"":[{""name"":""CommonUI"",""components"":[{""type"":""ElnoTor.UI.CommonUI.CommonUI""}]},
+                  {""name"":""Resource"",""components"":[{""type"":""ElnoTor.Resource.SArResource"",""fields"":{""resources"":[
+                    {""nameSpace"":""SyroRen"",""uri"":""logo"",""type"":""Prefab"",""replaceNode"":""Logo""}]}}],
+                   ""children"":[{""name"":""Logo""}]}]}]}" },
+        };
         readonly TextWriter output;
 
         public Player(string persistentDataPath, string streamingAssetsPath, TextWriter output, string resourcesPath = null)
@@ -27,9 +39,21 @@ namespace UnityPlayer
             {
                 Type t = Engine.FindType(name);
                 if (t == null) continue;
-                GameObject go = new GameObject(t.Name);
+                GameObject go;
+                string prefab;
+                if (HostPrefabs.TryGetValue(name, out prefab))
+                {
+                    AssetBundle b = AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes(prefab));
+                    go = UnityEngine.Object.Instantiate(b.LoadAsset<GameObject>(t.Name));
+                    go.name = t.Name;
+                    b.Unload(false);
+                }
+                else
+                {
+                    go = new GameObject(t.Name);
+                    go.AddComponent(t);
+                }
                 UnityEngine.Object.DontDestroyOnLoad(go);
-                go.AddComponent(t);
             }
             Engine.Frame();
         }

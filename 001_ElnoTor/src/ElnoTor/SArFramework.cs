@@ -10,7 +10,7 @@ using ElnoTor.Controller;
 using ElnoTor.Core;
 using ElnoTor.LSharp;
 using ElnoTor.Package;
-using ElnoTor.Package.SArPackageObject;
+using static ElnoTor.Package.SArPackageObject;
 using ElnoTor.Resource;
 using ElnoTor.UI.CommonUI;
 using UnityEngine;

@@ -140,7 +140,7 @@ namespace ElnoTor
 				Sensors.RestoreSensor ();
 
 				if (OnSyroRenLoadOver != null) {
-					OnSyroRenLoadOver (DefaultEventArg.Create (this.gameObject));
+					OnSyroRenLoadOver.Invoke (DefaultEventArg.Create (this.gameObject));
 				}
 			}	
 		}

@@ -77,7 +77,7 @@ namespace ElnoTor.Action
                 //开启模型
                 foreach (SArResourceEntity entity in res.Resources)
                 {
-                    if (entity.ResourceType == ResourceFormat.prefab)
+                    if (entity.ResourceType == SArResourceBind.ResourceType.Prefab)
                     {
                         entity.BindResource.Resource.SetActive(true);
                     }

@@ -5,7 +5,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using ElnoTor.SArLog;
+using static ElnoTor.Core.SArLog;
 using System.Linq;
 
 namespace ElnoTor.Core

@@ -57,7 +57,7 @@ namespace ElnoTor.LSharp
                 set_obj = inst.type.GetMethod("set_ActionComponent", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(UnityEngine.GameObject)) }));
                 get_Arg = inst.type.GetMethod("get_ArgInfo", CLRSharp.MethodParamList.constEmpty());
                 get_Event = inst.type.GetMethod("get_EventInfo", CLRSharp.MethodParamList.constEmpty());
-                set_app = inst.type.GetMethod("set_Applictaon", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(global::ElnoTor.LSharp.SyroRen)) }));
+                set_app = inst.type.GetMethod("set_Applictaon", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(global::ElnoTor.SyroRen)) }));
                 en = inst.type.GetMethod("OnEnable", CLRSharp.MethodParamList.constEmpty());
                 dis = inst.type.GetMethod("OnDisable", CLRSharp.MethodParamList.constEmpty());
             }

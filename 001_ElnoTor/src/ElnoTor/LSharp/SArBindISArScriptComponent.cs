@@ -70,7 +70,7 @@ namespace ElnoTor.LSharp
 
                 set_obj = inst.type.GetMethod("set_ComponentControllerGameObject", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(UnityEngine.GameObject)) }));
                 get_Event = inst.type.GetMethod("get_EventInfo", CLRSharp.MethodParamList.constEmpty());
-                set_app = inst.type.GetMethod("set_Applictaon", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(global::ElnoTor.LSharp.SyroRen)) }));
+                set_app = inst.type.GetMethod("set_Applictaon", CLRSharp.MethodParamList.Make(new CLRSharp.ICLRType[] { inst.type.env.GetType(typeof(global::ElnoTor.SyroRen)) }));
             }
             #region Method
             public SyroRen Appliction

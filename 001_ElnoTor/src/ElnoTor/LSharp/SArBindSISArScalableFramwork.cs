@@ -48,7 +48,7 @@ namespace ElnoTor.LSharp
         private class BindClass : global::ElnoTor.LSharp.ISArScalableFramwork
         {
             CLRSharp.CLRSharp_Instance inst;
-            global::ElnoTor.LSharp.SyroRen applictaion;
+            global::ElnoTor.SyroRen applictaion;
 
             IMethod getVesision;
             IMethod createAction;

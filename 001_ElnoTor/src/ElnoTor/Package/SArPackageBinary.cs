@@ -10,7 +10,7 @@ namespace ElnoTor.Package
     /// <summary>
     ///     二进制数据包
     /// </summary>
-    public class SArPackageBinary
+    public partial class SArPackageBinary
     {
 
         static Dictionary<int, PackageHelper> workCoroutine = new Dictionary<int, PackageHelper>();
@@ -18,7 +18,7 @@ namespace ElnoTor.Package
         /// <summary>
         /// 帮助类，帮助类中包含数据。
         /// </summary>
-        public class PackageHelper : IDisposable, ISArCoroutineWait
+        public partial class PackageHelper : IDisposable, ISArCoroutineWait
         {
             private string nameSpace;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace General.Sensor.Voice
 {
     /// <summary>
-    /// Each private method forwards to the Java static method of the same name and returns its
+    /// Each internal method forwards to the Java static method of the same name and returns its
     /// result unchanged.
     /// </summary>
     public static class VoiceCallHelper
@@ -41,34 +41,34 @@ namespace General.Sensor.Voice
         }
 
         
-        private static int InitVoice()
+        internal static int InitVoice()
         {
             return BindClass.CallStatic<int>("InitVoice", Content);
         }
         
-         private static int OpenVoice(string  keyword)
+         internal static int OpenVoice(string  keyword)
         {
             return BindClass.CallStatic<int>("OpenVoice", Content, keyword);
         }
-         private static string GetResult()
+         internal static string GetResult()
         {
             return BindClass.CallStatic<string>("GetResult");
         }
-         private static int StopVoice()
+         internal static int StopVoice()
         {
             return BindClass.CallStatic<int>("StopVoice");
         }
-         private static int CloseVoice()
+         internal static int CloseVoice()
         {
             return BindClass.CallStatic<int>("CloseVoice");
         }
 
-         private static int RunState()
+         internal static int RunState()
         {
             return BindClass.CallStatic<int>("RunState");
         }
 
-         private static int InitState()
+         internal static int InitState()
         {
             return BindClass.CallStatic<int>("InitState");
         }

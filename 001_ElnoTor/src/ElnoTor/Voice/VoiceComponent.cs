@@ -1,0 +1,73 @@
+using ElnoTor.Core;
+using General.Sensor.Voice;
+
+namespace ElnoTor.Voice
+{
+    /// <summary>
+    /// Speech recognition of the native app (through VoiceCallHelper): Open listens for the key
+    /// words, results are polled each frame while open, Close ends listening.
+    /// </summary>
+    public class VoiceComponent : SArSingletionUnity<VoiceComponent>
+    {
+        public delegate void VoiceComponentResultDelegate(string msg);
+        public delegate void VoiceComponentDelegate();
+
+        public event VoiceComponentResultDelegate OnGetResult;
+        public event VoiceComponentResultDelegate OnError;
+        public event VoiceComponentDelegate OnStart;
+        public event VoiceComponentDelegate OnEnd;
+
+        bool isInit;
+        bool isOpen;
+
+        public void Open(string[] keyWords)
+        {
+            if (!isInit)
+            {
+                VoiceCallHelper.InitVoice();
+                isInit = true;
+            }
+            int ret = VoiceCallHelper.OpenVoice(keyWords == null ? string.Empty : string.Join(",", keyWords));
+            if (ret < 0)
+            {
+                if (OnError != null)
+                {
+                    OnError("open voice error " + ret);
+                }
+                return;
+            }
+            isOpen = true;
+            if (OnStart != null)
+            {
+                OnStart();
+            }
+        }
+
+        public void Close()
+        {
+            if (!isOpen)
+            {
+                return;
+            }
+            isOpen = false;
+            VoiceCallHelper.StopVoice();
+            VoiceCallHelper.CloseVoice();
+            if (OnEnd != null)
+            {
+                OnEnd();
+            }
+        }
+
+        void Update()
+        {
+            if (isOpen)
+            {
+                string result = VoiceCallHelper.GetResult();
+                if (!string.IsNullOrEmpty(result) && OnGetResult != null)
+                {
+                    OnGetResult(result);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Text;
+using Assets.CybeVan.BinManager;
+using ElnoTor;
+using ElnoTor.Event;
+using ElnoTor.LSharp;
+using ElnoTor.Sensor;
+using General.Sensor;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The ElnoTor framework started by the native app's messages to SArFramework: an app folder
+    /// with config.xml and its packages (bundles packed by the project's own packer) in caches/.
+    /// </summary>
+    public class ElnoTorTests
+    {
+        const string Config = "<Root><Application><AppNameSpace>demo</AppNameSpace><AppUri>main</AppUri></Application>"
+            + "<Application><AppNameSpace>demo</AppNameSpace><AppUri>second</AppUri></Application></Root>";
+
+        const string Logo = "{`name`:`logo`,`prefabs`:["
+            + "{`name`:`LogoBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`SyroRen`,`uri`:`logo`,`bindResource`:`LogoUi`,`type`:`Prefab`}}]},"
+            + "{`name`:`LogoUi`,`components`:[{`type`:`UnityEngine.UI.Text`,`fields`:{`text`:`logo`}}]}]}";
+
+        /// <summary>The app: resources (loading screen, background, script DLL), script engine, Vuforia sensor, a script controller.</summary>
+        static string App(string name, string script)
+        {
+            return ("{`name`:`" + name + "`,`prefabs`:[{`name`:`" + name + "`,`components`:["
+            + "{`type`:`ElnoTor.SyroRen`,`fields`:{`screenDirection`:`LandscapeLeft`,`sensor`:`Sensor`,`appNamespace`:`demo`,`appUri`:`" + name + "`,`resourceManager`:`" + name + "`,`uiManager`:`loadui`,`backGround`:`bg`}},"
+            + "{`type`:`ElnoTor.Resource.SArResourceManager`}],"
+            + "`children`:["
+            + "{`name`:`Res`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:["
+            + "{`nameSpace`:`demo`,`uri`:`loadui`,`type`:`Prefab`,`isLocal`:true,`resouce`:`LoadUiBind`},"
+            + "{`nameSpace`:`demo`,`uri`:`bg`,`type`:`Texture`,`isLocal`:true,`resouce`:`BgBind`},"
+            + "{`nameSpace`:`demo`,`uri`:`script`,`type`:`TextAsset`,`isLocal`:true,`resouce`:`ScriptBind`}]}}],"
+            + "`children`:[{`name`:`LoadUiBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`loadui`,`bindResource`:`LoadUi`,`type`:`Prefab`}}]},"
+            + "{`name`:`BgBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`bg`,`bindResource`:`bg`,`type`:`Texture`}}]},"
+            + "{`name`:`ScriptBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`script`,`bindResource`:`script`,`type`:`TextAsset`}}]}]},"
+            + "{`name`:`Engine`,`components`:[{`type`:`ElnoTor.LSharp.SArScalableFramework`,`fields`:{`script`:{`nameSpace`:`demo`,`uri`:`script`},`mainClassName`:`Tests.ElnoScript.Main`}}]},"
+            + "{`name`:`Sensor`,`components`:[{`type`:`General.Sensor.VuforiaSensor`,`fields`:{`vuforiaPrefab`:`ARCamera`,`node`:[{`dataSetUri`:`Cards.unitypackage`,`images`:[{`id`:`lion01`,`imageName`:`Lion`}]}]}}]},"
+            + "{`name`:`Controller`,`components`:[{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Controller`}}]}]},"
+            + "{`name`:`LoadUi`,`components`:[{`type`:`SyroRenLoadUi`,`fields`:{`backgroundImage`:`Bg`,`backUiText`:`Msg`,`progressBar`:`Bar`}}],"
+            + "`children`:[{`name`:`Bg`,`components`:[{`type`:`UnityEngine.UI.Image`}]},{`name`:`Msg`,`components`:[{`type`:`UnityEngine.UI.Text`}]},{`name`:`Bar`,`components`:[{`type`:`UnityEngine.UI.Image`}]}]},"
+            + "{`name`:`ARCamera`,`components`:[{`type`:`Vuforia.VuforiaBehaviour`}],`children`:[{`name`:`Camera`,`components`:[{`type`:`UnityEngine.Camera`}]}]}],"
+            + "`assets`:[{`type`:`Texture2D`,`name`:`bg`,`width`:64,`height`:32},{`type`:`TextAsset`,`name`:`script`,`base64`:`" + script + "`}]}").Replace('`', '"');
+        }
+
+        static void Pack(Run r, string relativeToData, string text)
+        {
+            string p = Path.Combine(r.Data, relativeToData);
+            Directory.CreateDirectory(Path.GetDirectoryName(p));
+            using (var input = new MemoryStream(Encoding.UTF8.GetBytes(text.Replace('`', '"'))))
+            using (var output = File.Create(p))
+                ZipInterface.CompressStream(input, output);
+        }
+
+        /// <summary>An app folder: config.xml, the logo, the apps main and second, the packed dataset Cards with the target Lion.</summary>
+        static Run AppFolder()
+        {
+            Run r = new Run();
+            string script = Convert.ToBase64String(File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            r.File("app/config.xml", Config);
+            Pack(r, "app/caches/SyroRen_logo", Logo);
+            Pack(r, "app/caches/demo_main", App("main", script));
+            Pack(r, "app/caches/demo_second", App("second", script));
+            string xml = Path.Combine(r.Root, "Cards.xml");
+            File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/></Tracking></QCARConfig>");
+            File.WriteAllText(Path.ChangeExtension(xml, ".dat"), "dat");
+            using (var s = File.Create(Path.Combine(r.Data, "app/caches/Cards.unitypackage"))) s.ZipDataSet(xml);
+            return r;
+        }
+
+        [Fact]
+        public void AppStartLoadsTheAppPackageAndTellsTheHost()
+        {
+            using (Run r = AppFolder())
+            {
+                string o = r.Do("send SArFramework AppStart {\"packagePath\":\"app\"}", "wait 0.5", "dump", "wait 4", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"102001\",\"pamram\":\"\"}", o);
+                Assert.Contains("\"Type\":\"101002\"", o);
+            }
+        }
+    }
+}
+
+namespace Tests.ElnoScript
+{
+    /// <summary>The app's script DLL (this assembly, loaded again by the script engine): its main class.</summary>
+    public class Main : ISArScalableFramwork
+    {
+        public static ISArScalableFramwork CreateInstance() { Debug.Log("script main created"); return new Main(); }
+        public float Verision { get { return 2.0f; } }
+        public SyroRen Applictaion { set { Debug.Log("script main application " + (value == null ? "null" : value.name)); } }
+    }
+
+    /// <summary>A script controller: tells what the sensor found and lost.</summary>
+    public class Controller : ISArScriptController
+    {
+        public static ISArScriptController CreateInstance() { return new Controller(); }
+        public SyroRen Applictaon { set { } }
+        public GameObject ControllerGameObject { set { } }
+        public SArEvent[] Events { set { } }
+        public string[] EventInfo { get { return new string[0]; } }
+        public ISArEventArg EventArg { set { } }
+        public void OnSensorLost(ISArSensor sensor, SArMetaInf meta) { Debug.Log("script lost " + meta["Id"] + " " + meta["ImageName"]); }
+        public void OnSensorFound(ISArSensor sensor, SArMetaInf meta) { Debug.Log("script found " + meta["Id"] + " " + meta["ImageName"] + " " + meta.Image.IsFound); }
+        public void SendMessageStr(string message) { }
+        public void SendMessageInt(int value) { }
+    }
+}
