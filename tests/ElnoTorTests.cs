@@ -73,16 +73,96 @@ namespace Tests
             return r;
         }
 
+        const string Start = "send SArFramework AppStart {\"packagePath\":\"app\"}";
+
         [Fact]
-        public void AppStartLoadsTheAppPackageAndTellsTheHost()
+        public void AppStartShowsTheLogoThenStartsTheAppAndTellsTheHost()
         {
             using (Run r = AppFolder())
             {
-                string o = r.Do("send SArFramework AppStart {\"packagePath\":\"app\"}", "wait 0.5", "dump", "wait 4", "dump");
+                string o = r.Do(Start, "wait 0.5", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"102001\",\"pamram\":\"\"}", o);
-                Assert.Contains("\"Type\":\"101002\"", o);
+                Assert.Contains("LogoUi(Clone) [on]", o);
+                Assert.Contains("main [off]", o);
+                Assert.Contains("Msg [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"正在初始化\")}", o);
+                Assert.DoesNotContain("101002", o);
+                o = r.Do("wait 4", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"101002\",\"pamram\":\"\"}", o);
+                Assert.Contains("LogoUi(Clone) [off]", o);
+                Assert.Contains("log> script main created", o);
+                Assert.Contains("main [on]", o);
+                Assert.Contains("Lion [on]", o);
+                Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+                Assert.DoesNotContain("Exception", o);
             }
         }
+
+        [Fact]
+        public void FoundAndLostOfATargetReachTheScriptControllerWithItsMeta()
+        {
+            using (Run r = AppFolder())
+            {
+                string o = r.Do(Start, "wait 4.5", "found Lion", "lost Lion");
+                Assert.Contains("log> script found lion01 Lion True", o);
+                Assert.Contains("log> script lost lion01 Lion", o);
+            }
+        }
+
+        [Fact]
+        public void RevAppMessageReachesEverySubscriberAndTheUserProfileIsKept()
+        {
+            using (Run r = AppFolder())
+            {
+                var heard = new System.Collections.Generic.List<string>();
+                SArFramework.OnRevMessageDelegate listen = (session, type, platform, pamram) => heard.Add(session + "|" + type + "|" + platform + "|" + pamram);
+                SArFramework.OnRevMessage += listen;
+                try
+                {
+                    r.Do(Start, "wait 0.2",
+                        "send SArFramework RevAppMessage {\"Type\":\"202001\",\"SessionId\":\"7\",\"platform\":\"android\",\"pamram\":{\"UserId\":\"u1\",\"UserName\":\"Ann\",\"integral\":\"42\"}}",
+                        "send SArFramework RevAppMessage {\"Type\":\"x\",\"pamram\":{\"UserId\":\"u2\"}}");
+                }
+                finally { SArFramework.OnRevMessage -= listen; }
+                Assert.Equal("u1", SArFramework.UserId);
+                Assert.Equal("Ann", SArFramework.UserName);
+                Assert.Equal(42, SArFramework.UserIntegral);
+                Assert.Equal(new[] { "7|202001|android|{\"UserId\":\"u1\",\"UserName\":\"Ann\",\"integral\":\"42\"}", "|-1||{\"UserId\":\"u2\"}" }, heard);
+            }
+        }
+
+        [Fact]
+        public void LoadPrefabSwitchesToAnotherAppOfTheConfig()
+        {
+            using (Run r = AppFolder())
+            {
+                r.Do(Start, "wait 4.5");
+                SArFramework.Instance.LoadPrefab("demo", "second");
+                string o = r.Do("wait 0.5", "dump");
+                Assert.Contains("LogoUi(Clone) [on]", o);
+                Assert.DoesNotContain("  main [", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("wait 4", "dump");
+                Assert.Contains("  second [on]", o.Substring(o.LastIndexOf("dump>")));
+            }
+        }
+
+        [Fact]
+        public void AResourceLoadsItsEntityFromItsPackageAndFreesItOnClean()
+        {
+            using (Run r = AppFolder())
+            {
+                r.Do(Start, "wait 0.5");
+                var res = SArFramework.Instance.GetComponentInChildren<ElnoTor.Resource.SArResource>(true);
+                Assert.True(res.IsLoad("logo"));
+                res.Clean();
+                Assert.False(res.IsLoad("logo"));
+                Assert.DoesNotContain("LogoBind", r.Do("wait 0.1", "dump").Substring(r.Output.LastIndexOf("dump>")));
+                SArTaskManagerRun(res.Resotre());
+                r.Do("wait 0.5");
+                Assert.Equal("LogoUi", res.GetGameObject("logo").name);
+            }
+        }
+
+        static void SArTaskManagerRun(System.Collections.IEnumerator e) { ElnoTor.Core.SArTaskManager.Run(e); }
     }
 }
 

@@ -556,6 +556,7 @@ namespace General.Sensor
             void Start()
             {
                 mImageTargetBehaviour = GetComponent<TrackableBehaviour>();
+                mImageTargetBehaviour.RegisterTrackableEventHandler(this);
             }
 
 
