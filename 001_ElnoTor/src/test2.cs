@@ -4,12 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.script.ScEngine.lshaprp;
-using BindType;
 using CLRSharp;
-using Debugger;
-using FingerGestures_LuaBind;
 using CybeVan.Track;
-using UIEventTrigger_Bind;
 using UnityEngine;
 
 using UnityEngine.UI;
@@ -38,7 +34,7 @@ public class test2: MonoBehaviour
 		var t3 =typeof (CameraDevice).Assembly;
 	    var t4 = typeof (FingerGestures).Assembly;
 	    var t5 = typeof (ARHandle).Assembly;
-	    var t6 = typeof (Image).Assembly;
+	    var t6 = typeof (UnityEngine.UI.Image).Assembly;
 
 	    FingerGestures.OnDragBegin += FingerGesturesOnOnDragBegin;
 
@@ -148,7 +144,7 @@ public class test2: MonoBehaviour
     /// </summary>
     string procTypeName(Type type)
     {
-	    name = type.FullName == null ? type.Name : type.FullName;
+	    var name = type.FullName == null ? type.Name : type.FullName;
 	    name = name.Replace("+", ".");
 	    return name;
     }

@@ -53,6 +53,7 @@ namespace UnityEngine
             ResumeRoutines(false);
             RunInvokes();
             foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "LateUpdate"); }
+            OnGUIPass();
             ResumeRoutines(true);
             foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); a(); }
             RunDestroys();

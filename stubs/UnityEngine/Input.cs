@@ -286,7 +286,7 @@ namespace UnityEngine
         public bool IsSleeping() { return velocity == Vector3.zero; }
         internal override void OnFrame()
         {
-            if (isKinematic) return;
+            if (isKinematic) { Physics.Contacts(this); return; }
             if (useGravity) velocity += Physics.gravity * Time.deltaTime;
             velocity *= Math.Max(0, 1 - drag * Time.deltaTime);
             transform.position += velocity * Time.deltaTime;

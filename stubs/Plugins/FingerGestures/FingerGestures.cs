@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class FingerGestures : MonoBehaviour
+public partial class FingerGestures : MonoBehaviour
 {
     public enum SwipeDirection { Right, Left, Up, Down, None }
 
