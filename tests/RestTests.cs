@@ -68,6 +68,8 @@ namespace Tests
                 Assert.Contains("Boom(Clone) [on] " + Regex.Match(o, @"Bird\(Clone\) \[on\] (pos=\S+ \S+ \S+)").Groups[1].Value, last);   // where the bird was hit
                 Assert.DoesNotContain("Bullet(Clone)", last);
                 Assert.NotEqual(bird, PositionIn(last, "Bird(Clone)"));
+                r.Do("key Escape");   // Android's back key ends the game
+                Assert.True(r.Player.Quit);
             }
         }
 
