@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine members that the ElnoTor framework calls besides the others: matrix
-// inverse, Vector2.SqrMagnitude, Quaternion.SetLookRotation, SystemInfo.processorType and
-// immediate-mode GUI (no rendering here, so a GUI button is never pressed).
+// inverse, Vector2.SqrMagnitude, Quaternion.SetLookRotation and SystemInfo.processorType.
 using System;
 using System.Runtime.InteropServices;
 
@@ -51,11 +50,5 @@ namespace UnityEngine
     public static partial class SystemInfo
     {
         public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
-    }
-
-    public static partial class GUI
-    {
-        public static bool Button(Rect position, string text) { return false; }
-        public static void Box(Rect position, string text) { }
     }
 }
