@@ -124,7 +124,7 @@ namespace Vuforia
             }
         }
 
-        void OnDeStroy()
+        void OnDestroy()
         {
             if (augmentationPath != null)
             {
