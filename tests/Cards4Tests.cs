@@ -11,7 +11,7 @@ namespace Tests
         const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
 
         /// <summary>Opens a package whose scene holds the AR camera and the given objects, with the given assets.</summary>
-        static Run Open(string assets, string objects, string targets = "", string commands = null)
+        internal static Run Open(string assets, string objects, string targets = "", string commands = null)
         {
             Run r = new Run();
             r.File("pkg/configs.xml", string.Format(Config, targets))
@@ -134,7 +134,7 @@ namespace Tests
             }
         }
 
-        static string Target(string name, string handler, string fields, string children = "")
+        internal static string Target(string name, string handler, string fields, string children = "")
         {
             return "{`name`:`" + name + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + name + "`}},{`type`:`Vuforia." + handler + "`,`fields`:{" + fields + "}}],`children`:[" + children + "]}";
         }

@@ -15,7 +15,7 @@ namespace Tests
     public class RestTests
     {
         /// <summary>A package whose scene bundle holds the given assets, prefabs and scene objects, opened as the native app opens it.</summary>
-        static Run Open(string assets, string prefabs, string objects)
+        internal static Run Open(string assets, string prefabs, string objects)
         {
             Run r = new Run();
             r.File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>")

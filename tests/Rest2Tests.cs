@@ -1,0 +1,107 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The on-screen test panel, UiTrigger, and the animal battle, run from the player.</summary>
+    public class Rest2Tests
+    {
+        static string Action(string name, string actionName)
+        {
+            return "{`name`:`" + name + "`,`components`:[{`type`:`ElnoTor.Action.General.SArActionComplex`,`fields`:{`actionName`:`" + actionName + "`,`complexHandles`:[]}}]}";
+        }
+
+        static string Event(string action) { return "{`handles`:[{`action`:`" + action + "`}]}"; }
+
+        [Fact]
+        public void TheTestPanelFiresTheShowThenTheHideEventsAndTapsTheAnimatedModels()
+        {
+            string objects = "{`name`:`Main Camera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`}]},"
+                + Action("Show", "show lion") + "," + Action("Hide", "hide lion") + "," + Action("Tap", "tap model") + ","
+                + "{`name`:`Controller`,`components`:[{`type`:`ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState`,`fields`:{`showHideNodes`:["
+                + "{`id`:`lion01`,`showEvent`:" + Event("Show") + ",`hideEvent`:" + Event("Hide") + "}]}}]},"
+                + "{`name`:`Panel`,`components`:[{`type`:`Assets.Script.ElnoTor.Controller.TestController`,`fields`:{`controllerSimpleWithState`:`Controller`}}],`children`:["
+                + "{`name`:`Models`,`components`:[{`type`:`ElnoTor.ComponentController.SArComponentControllerInput`,`fields`:{`onClickEvent`:" + Event("Tap") + "}}],`children`:["
+                + "{`name`:`Lion`,`position`:[1,0,0],`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}}]},{`name`:`Stone`}]}]}";
+            using (Run r = RestTests.Open("{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1}", "", objects))
+            {
+                // The panel's first button stands 4 px from the top, 100 px high; the second under it.
+                string o = r.Do("tap 640 666");
+                Assert.Contains("actionName is show lion", o);
+                Assert.DoesNotContain("hide lion", o);
+                o = r.Do("wait 1.8");
+                Assert.DoesNotContain("hide lion", o);
+                o = r.Do("wait 0.3");
+                Assert.Contains("actionName is hide lion", o);
+                Assert.DoesNotContain("tap model", o);
+
+                o = r.Do("tap 640 562");
+                Assert.Contains("log> transform:Models", o);
+                Assert.Contains("log> gameName:Lion", o);
+                Assert.DoesNotContain("gameName:Stone", o);
+                Assert.Single(Regex.Matches(o, "actionName is tap model"));
+                Assert.Single(Regex.Matches(o, "click event touch"));
+                Vector3 at = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 0));
+                Assert.Contains("log> clickpos:" + at, o);
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+            static string Animal(string name, string animal, string body, string material)
+        {
+            string[] stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
+            return "{`name`:`" + name + "`,`active`:false,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:["
+                + string.Join(",", stages.Select(s => "`" + animal + "_" + s + "`")) + "]}}],`children`:[{`name`:`" + body.Split('/')[0] + "`,`children`:["
+                + "{`name`:`" + body.Split('/')[1] + "`,`components`:[{`type`:`UnityEngine.SkinnedMeshRenderer`,`fields`:{`material`:`" + material + "`}}]}]}]}";
+        }
+
+        [Fact]
+        public void TwoAnimalCardsMeetInTheArenaFightAndTheRedTigerBeatsTheBlueMouse()
+        {
+            string[] stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
+            string assets = string.Join(",", new[] { "Tiger", "Mouse" }.SelectMany(a => stages.Select(s => "{`type`:`AnimationClip`,`name`:`" + a + "_" + s + "`,`length`:1}"))
+                .Concat(Enumerable.Range(0, 13).Select(i => "{`type`:`AudioClip`,`name`:`voice" + i + "`,`length`:0.5}"))
+                .Concat(new[] { "ele", "tig", "mse" }.SelectMany(m => Enumerable.Range(0, 4).Select(i => "{`type`:`Material`,`name`:`" + m + i + "`}"))));
+            string materials = string.Join(",", new[] { "Ele", "Tig", "Mse" }.Select(m => "`" + m + "Material`:[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "`" + m.ToLower() + i + "`")) + "]"));
+            string objects = "{`name`:`Arena`,`components`:[{`type`:`UnityEngine.MeshRenderer`},{`type`:`TargetManage`,`fields`:{`VictoryEffect`:`Victory`," + materials + "}}],"
+                + "`children`:[{`name`:`RedPosition`,`position`:[-1,0,0]},{`name`:`BluePosition`,`position`:[1,0,0]},{`name`:`Fighting`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]}]},"
+                + "{`name`:`Victory`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]},"
+                + Animal("TigerRed", "Tiger", "Tiger_Red_Geo/Tiger_Red_Body", "tig0") + "," + Animal("MouseBlue", "Mouse", "Mouse_Blue_Geo/Mouse_Blue_Mouse_Body", "mse2") + ","
+                + "{`name`:`Board`,`components`:[" + string.Join(",", Enumerable.Range(0, 13).Select(i => "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`voice" + i + "`}}")) + "],`children`:["
+                + Cards4Tests.Target("TigerCard", "ShiTouTEHandler", "`Animial`:`TigerRed`,`type`:`Tiger_Red`") + ","
+                + Cards4Tests.Target("MouseCard", "ShiTouTEHandler", "`Animial`:`MouseBlue`,`type`:`Mouse_Blue`") + "]}";
+            using (Run r = Cards4Tests.Open(assets, objects))
+            {
+                string o = r.Do("found TigerCard", "wait 0.7", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("TigerRed(Clone) [on] pos=(0.00, 0.00, 0.00) scale=(1.20, 1.20, 1.20) {Animation(plays Tiger_ComeOut), FingerEvent, AnimationAndAudio}", o);
+                Assert.Contains("AudioSource(plays voice2)", o);   // the tiger's come-out voice
+                o = r.Do("found MouseCard", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Arena [on] pos=(0.00, 0.00, 0.00) scale=(500.00, 500.00, 500.00) {MeshRenderer, TargetManage, FingerEvent}", o);
+                Assert.Contains("TigerRed(Clone) [on] pos=(-1.00, 0.00, 0.00) scale=(0.80, 0.80, 0.80) {Animation(plays Tiger_Fight_Ready), AnimationAndAudio}", o);
+                Assert.Contains("MouseBlue(Clone) [on] pos=(1.00, 0.00, 0.00) scale=(2.33, 2.33, 2.33) {Animation(plays Mouse_Fight_Ready), AnimationAndAudio}", o);
+                Assert.False(TargetManage.Instance.isCanDistinguish);
+                o = r.Do("wait 1", "dump");
+                Assert.Contains("{Animation(plays Tiger_Fighting1), AnimationAndAudio}", o.Substring(o.LastIndexOf("dump>")));
+                Assert.True(GameObject.Find("Fighting").GetComponent<ParticleSystem>().isPlaying);
+                o = r.Do("wait 2", "dump");
+                Assert.Contains("host> vibrate", o);
+                Assert.Contains("log> talkIndex : 9", o);
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("{Animation(plays Tiger_Fight_end), AnimationAndAudio}", o);
+                Assert.Contains("{Animation(plays Mouse_Fight_end), AnimationAndAudio}", o);
+                Assert.Contains("AudioSource(plays voice9)", o);
+                Assert.Equal("mse3", GameObject.Find("Mouse_Blue_Mouse_Body").GetComponent<Renderer>().material.name);
+                ParticleSystem victory = GameObject.Find("Victory").GetComponent<ParticleSystem>();
+                Assert.False(victory.isPlaying);
+                r.Do("wait 1");
+                Assert.True(victory.isPlaying);
+                Assert.Equal("Arena", victory.transform.parent.name);
+                Assert.Equal(new Vector3(-1, 0, 0), victory.transform.localPosition);   // at the red winner
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+    }
+}
