@@ -58,7 +58,7 @@ namespace Tests
         }
 
         /// <summary>An app folder: config.xml, the logo, the apps main and second, the packed dataset Cards with the target Lion.</summary>
-        static Run AppFolder()
+        internal static Run AppFolder()
         {
             Run r = new Run();
             string script = Convert.ToBase64String(File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
@@ -73,7 +73,7 @@ namespace Tests
             return r;
         }
 
-        const string Start = "send SArFramework AppStart {\"packagePath\":\"app\"}";
+        internal const string Start = "send SArFramework AppStart {\"packagePath\":\"app\"}";
 
         [Fact]
         public void AppStartShowsTheLogoThenStartsTheAppAndTellsTheHost()

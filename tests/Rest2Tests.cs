@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -48,7 +50,53 @@ namespace Tests
                 Assert.DoesNotContain("Exception", r.Output);
             }
         }
-            static string Animal(string name, string animal, string body, string material)
+            static string Trigger(string fields) { return "{`type`:`UiTrigger`,`fields`:{" + fields + "}}"; }
+
+        static string Panel(string name) { return "{`name`:`" + name + "`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`Vuforia.Ui.UiControl`}]}"; }
+
+        [Fact]
+        public void UiTriggersOpenTheirPanelsOnStartAndOnTheSecondTapAndCloseAllWhenTheirModelGoes()
+        {
+            string objects = "{`name`:`Ui`,`components`:[{`type`:`Vuforia.Ui.UiGroup`}],`children`:[" + Panel("Intro") + "," + Panel("Help") + "]},"
+                + Cards4Tests.Target("Card", "ARTEHandler", "`needGesture`:false", "{`name`:`Lion`,`components`:[" + Trigger("`isLoadTrigger`:true,`triggerUi`:`Intro`") + "],`children`:["
+                + "{`name`:`Box`,`components`:[{`type`:`UnityEngine.BoxCollider`,`fields`:{`size`:[2,2,2]}}," + Trigger("`isClickTrigger`:true,`clickNumberTrigger`:2,`triggerUi`:`Help`") + "]}]}");
+            using (Run r = Cards4Tests.Open("", objects))
+            {
+                Func<string, string> state = n => GameObject.Find("Ui").transform.Find(n).gameObject.activeSelf ? "on" : "off";
+                Assert.Equal("off", state("Intro"));
+                r.Do("found Card", "wait 0.1");
+                Assert.Equal("on", state("Intro"));   // the model's trigger starts
+                Assert.Equal("off", state("Help"));
+                r.Do("tap 640 360");
+                Assert.Equal("off", state("Help"));
+                r.Do("tap 640 360");
+                Assert.Equal("on", state("Help"));
+                r.Do("lost Card", "wait 0.1");
+                Assert.Equal("off", state("Intro"));
+                Assert.Equal("off", state("Help"));
+                r.Do("found Card", "wait 0.1", "tap 640 360");
+                Assert.Equal("off", state("Help"));   // the count of two again after the close
+                Assert.Equal("off", state("Intro"));
+                r.Do("tap 640 360");
+                Assert.Equal("on", state("Help"));
+                r.Do("tap 100 100");                  // a tap on nothing closes every panel
+                Assert.Equal("off", state("Help"));
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+
+        [Fact]
+        public void AnAppStartUnpacksItsPackedDatasetToTheSameBytes()
+        {
+            using (Run r = ElnoTorTests.AppFolder())
+            {
+                r.Do(ElnoTorTests.Start, "wait 4.5");
+                foreach (string ext in new[] { ".xml", ".dat" })
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(r.Root, "Cards" + ext)), File.ReadAllBytes(Path.Combine(r.Data, "app/caches/Cards/Cards" + ext)));
+            }
+        }
+
+        static string Animal(string name, string animal, string body, string material)
         {
             string[] stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
             return "{`name`:`" + name + "`,`active`:false,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:["
