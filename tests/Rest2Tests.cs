@@ -96,30 +96,38 @@ namespace Tests
             }
         }
 
-        static string Animal(string name, string animal, string body, string material)
+        static readonly string[] Stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
+
+        /// <summary>An animal template of the given kind and team: its clips, and its body under the child names the game looks for, in the team's base skin.</summary>
+        static string Animal(string kind, string team)
         {
-            string[] stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
-            return "{`name`:`" + name + "`,`active`:false,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:["
-                + string.Join(",", stages.Select(s => "`" + animal + "_" + s + "`")) + "]}}],`children`:[{`name`:`" + body.Split('/')[0] + "`,`children`:["
-                + "{`name`:`" + body.Split('/')[1] + "`,`components`:[{`type`:`UnityEngine.SkinnedMeshRenderer`,`fields`:{`material`:`" + material + "`}}]}]}]}";
+            string geo = kind == "Elephant" ? "Ele_" + team + "_Geo/Ele_" + team + "_Elephant_Body_Geo" : kind == "Mouse" ? "Mouse_" + team + "_Geo/Mouse_" + team + "_Mouse_Body" : "Tiger_" + team + "_Geo/Tiger_" + team + "_Body";
+            string material = kind.Substring(0, 3).ToLower().Replace("mou", "mse") + (team == "Red" ? 0 : 2);
+            return "{`name`:`" + kind + team + "`,`active`:false,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:["
+                + string.Join(",", Stages.Select(s => "`" + kind + "_" + s + "`")) + "]}}],`children`:[{`name`:`" + geo.Split('/')[0] + "`,`children`:["
+                + "{`name`:`" + geo.Split('/')[1] + "`,`components`:[{`type`:`UnityEngine.SkinnedMeshRenderer`,`fields`:{`material`:`" + material + "`}}]}]}]}";
         }
 
-        [Fact]
-        public void TwoAnimalCardsMeetInTheArenaFightAndTheRedTigerBeatsTheBlueMouse()
+        /// <summary>The arena (TargetManage with its positions, fight particles, victory effect, skins), the voices on the board, and a red and a blue animal card.</summary>
+        static Run Battle(string red, string blue)
         {
-            string[] stages = { "Fight_Ready", "Fighting1", "Fighting2", "ComeOut", "Fight_end" };
-            string assets = string.Join(",", new[] { "Tiger", "Mouse" }.SelectMany(a => stages.Select(s => "{`type`:`AnimationClip`,`name`:`" + a + "_" + s + "`,`length`:1}"))
+            string assets = string.Join(",", new[] { "Tiger", "Mouse", "Elephant" }.SelectMany(a => Stages.Select(s => "{`type`:`AnimationClip`,`name`:`" + a + "_" + s + "`,`length`:1}"))
                 .Concat(Enumerable.Range(0, 13).Select(i => "{`type`:`AudioClip`,`name`:`voice" + i + "`,`length`:0.5}"))
                 .Concat(new[] { "ele", "tig", "mse" }.SelectMany(m => Enumerable.Range(0, 4).Select(i => "{`type`:`Material`,`name`:`" + m + i + "`}"))));
             string materials = string.Join(",", new[] { "Ele", "Tig", "Mse" }.Select(m => "`" + m + "Material`:[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "`" + m.ToLower() + i + "`")) + "]"));
             string objects = "{`name`:`Arena`,`components`:[{`type`:`UnityEngine.MeshRenderer`},{`type`:`TargetManage`,`fields`:{`VictoryEffect`:`Victory`," + materials + "}}],"
                 + "`children`:[{`name`:`RedPosition`,`position`:[-1,0,0]},{`name`:`BluePosition`,`position`:[1,0,0]},{`name`:`Fighting`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]}]},"
-                + "{`name`:`Victory`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]},"
-                + Animal("TigerRed", "Tiger", "Tiger_Red_Geo/Tiger_Red_Body", "tig0") + "," + Animal("MouseBlue", "Mouse", "Mouse_Blue_Geo/Mouse_Blue_Mouse_Body", "mse2") + ","
+                + "{`name`:`Victory`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]}," + Animal(red, "Red") + "," + Animal(blue, "Blue") + ","
                 + "{`name`:`Board`,`components`:[" + string.Join(",", Enumerable.Range(0, 13).Select(i => "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`voice" + i + "`}}")) + "],`children`:["
-                + Cards4Tests.Target("TigerCard", "ShiTouTEHandler", "`Animial`:`TigerRed`,`type`:`Tiger_Red`") + ","
-                + Cards4Tests.Target("MouseCard", "ShiTouTEHandler", "`Animial`:`MouseBlue`,`type`:`Mouse_Blue`") + "]}";
-            using (Run r = Cards4Tests.Open(assets, objects))
+                + Cards4Tests.Target(red + "Card", "ShiTouTEHandler", "`Animial`:`" + red + "Red`,`type`:`" + red + "_Red`") + ","
+                + Cards4Tests.Target(blue + "Card", "ShiTouTEHandler", "`Animial`:`" + blue + "Blue`,`type`:`" + blue + "_Blue`") + "]}";
+            return Cards4Tests.Open(assets, objects);
+        }
+
+        [Fact]
+        public void TwoAnimalCardsMeetInTheArenaFightAndTheRedTigerBeatsTheBlueMouse()
+        {
+            using (Run r = Battle("Tiger", "Mouse"))
             {
                 string o = r.Do("found TigerCard", "wait 0.7", "dump");
                 o = o.Substring(o.LastIndexOf("dump>"));
@@ -148,6 +156,36 @@ namespace Tests
                 Assert.True(victory.isPlaying);
                 Assert.Equal("Arena", victory.transform.parent.name);
                 Assert.Equal(new Vector3(-1, 0, 0), victory.transform.localPosition);   // at the red winner
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+            [Fact]
+        public void TheBlueMouseBeatsTheRedElephantAndALostCardSendsTheOtherAnimalBackToItsCard()
+        {
+            using (Run r = Battle("Elephant", "Mouse"))
+            {
+                string o = r.Do("found ElephantCard", "wait 0.7", "found MouseCard", "wait 4.2", "dump");
+                Assert.Contains("log> talkIndex : 6", o);
+                Assert.Equal("ele1", GameObject.Find("Ele_Red_Elephant_Body_Geo").GetComponent<Renderer>().material.name);
+                ParticleSystem victory = GameObject.Find("Victory").GetComponent<ParticleSystem>();
+                Assert.True(victory.isPlaying);
+                Assert.Equal(new Vector3(1, 0, 0), victory.transform.localPosition);   // at the blue winner
+
+                o = r.Do("lost MouseCard", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Arena [on] pos=", o);
+                Assert.Contains("{MeshRenderer(disabled), TargetManage, FingerEvent}", o);
+                Assert.Matches(@"ElephantCard \[on\][^\n]*\n\s+ElephantRed\(Clone\) \[on\] pos=\(0.00, 0.00, 0.00\) scale=\([^)]*\) \{Animation\(plays Elephant_ComeOut\), AnimationAndAudio, FingerEvent\}", o);
+                Assert.Equal("ele0", GameObject.Find("Ele_Red_Elephant_Body_Geo").GetComponent<Renderer>().material.name);
+                Assert.Contains("MouseBlue(Clone) [off]", o);
+                Assert.False(TargetManage.Instance.transform.Find("Fighting").gameObject.activeSelf);
+                Assert.True(TargetManage.Instance.isCanDistinguish);
+
+                o = r.Do("found MouseCard", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Single(Regex.Matches(o, @"MouseBlue\(Clone\)"));   // the pooled one comes back
+                Assert.Contains("{Animation(plays Elephant_Fight_Ready), AnimationAndAudio}", o);
+                Assert.Contains("MouseBlue(Clone) [on] pos=(1.00, 0.00, 0.00) scale=(2.33, 2.33, 2.33) {Animation(plays Mouse_Fight_Ready), AnimationAndAudio}", o);
                 Assert.DoesNotContain("Exception", r.Output);
             }
         }
