@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The on-screen test panel, UiTrigger, and the animal battle, run from the player.</summary>
+    /// <summary>The on-screen test panel, UiTrigger, the packed dataset of an app start, and the animal battle, run from the player.</summary>
     public class Rest2Tests
     {
         static string Action(string name, string actionName)
