@@ -17,7 +17,19 @@ namespace Tests
         readonly StringWriter output = new StringWriter();
         Player player;
 
-        public Run() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Streaming); }
+        public Run() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Streaming); FreshProcess(); }
+
+        /// <summary>A new app process starts with these statics empty; here one test process runs many players, and a
+        /// player cut off mid-load would leave them held (the next package load then waits on them for ever).</summary>
+        static void FreshProcess()
+        {
+            ElnoTor.Core.SArLog.Enable = true;
+            foreach (var (type, field) in new[] { (typeof(ElnoTor.Package.SArPackageBinary), "workCoroutine"), (typeof(ElnoTor.Package.SArPackageObject), "workCoroutine"), (typeof(ElnoTor.Package.SArPackageObject), "loadBundles") })
+            {
+                object set = type.GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                set.GetType().GetMethod("Clear").Invoke(set, null);
+            }
+        }
 
         public Run File(string relativeToData, string text)
         {
