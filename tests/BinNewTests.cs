@@ -9,10 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Content packages by id: configs.xml's binId, .bin files made by the project's own packer (BinNode).</summary>
-    public class BinNewTests : System.IDisposable
+    public class BinNewTests
     {
-        /// <summary>ARStart keeps the last package's binId for a package without one (see the report), so it is reset here.</summary>
-        public void Dispose() { StaticValue.importBinId = 0; }
 
         /// <summary>A fresh app start: no waiting screen from an earlier test's player (its load may have been cut off with it).</summary>
         public BinNewTests()
@@ -68,6 +66,20 @@ namespace Tests
                 Assert.Contains("Mane [on]", o);
                 Assert.Contains("Cub [off] pos=(0.00, 0.00, 5.00)", o);
                 Assert.DoesNotContain("1010010", o);
+            }
+        }
+
+        [Fact]
+        public void APackageWithoutABinIdAfterOneWithItLoadsItsScene()
+        {
+            using (Run r = new Run())
+            {
+                r.File("pkg/configs.xml", Go(507)).File("next/configs.xml", "<package><sceneName>Main</sceneName></package>")
+                    .File("next/Main", "{`name`:`next`,`scenes`:[{`name`:`Main`,`objects`:[{`name`:`Cube`}]}]}");
+                r.Do(Start, "wait 0.2");
+                string o = r.Do("send ARStart GoToScene {'packagePath':'next/'}", "wait 0.3", "dump");
+                Assert.Contains("Cube [on]", o);
+                Assert.Single(Regex.Matches(o, "host> .*1010010"));
             }
         }
 

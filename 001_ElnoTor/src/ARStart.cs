@@ -105,6 +105,8 @@ public class ARStart : MonoBehaviour
 	private Package parseXML(String path)
 	{
 		Package package = new Package();
+		// Each package states its own binId; one without it loads its scene bundle.
+		StaticValue.importBinId = 0;
 		string localSceneFile = Application.persistentDataPath + "/" + path +"/configs.xml";
 		// With no configs.xml the returned package has default fields, and GoToScene goes on to
 		// read its scenePath and targets.
