@@ -18,7 +18,7 @@ namespace Tests
     /// </summary>
     public class ElnoTorTests
     {
-        const string Config = "<Root><Application><AppNameSpace>demo</AppNameSpace><AppUri>main</AppUri></Application>"
+        internal const string Config = "<Root><Application><AppNameSpace>demo</AppNameSpace><AppUri>main</AppUri></Application>"
             + "<Application><AppNameSpace>demo</AppNameSpace><AppUri>second</AppUri></Application></Root>";
 
         const string Logo = "{`name`:`logo`,`prefabs`:["
@@ -26,7 +26,8 @@ namespace Tests
             + "{`name`:`LogoUi`,`components`:[{`type`:`UnityEngine.UI.Text`,`fields`:{`text`:`logo`}}]}]}";
 
         /// <summary>The app: resources (loading screen, background, script DLL), script engine, Vuforia sensor, a script controller.</summary>
-        static string App(string name, string script)
+        /// <summary>children and assets: more objects under the app and more assets of its bundle (JSON, ` for ").</summary>
+        internal static string App(string name, string script, string children = "", string assets = "")
         {
             return ("{`name`:`" + name + "`,`prefabs`:[{`name`:`" + name + "`,`components`:["
             + "{`type`:`ElnoTor.SyroRen`,`fields`:{`screenDirection`:`LandscapeLeft`,`sensor`:`Sensor`,`appNamespace`:`demo`,`appUri`:`" + name + "`,`resourceManager`:`" + name + "`,`uiManager`:`loadui`,`backGround`:`bg`}},"
@@ -41,14 +42,14 @@ namespace Tests
             + "{`name`:`ScriptBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`script`,`bindResource`:`script`,`type`:`TextAsset`}}]}]},"
             + "{`name`:`Engine`,`components`:[{`type`:`ElnoTor.LSharp.SArScalableFramework`,`fields`:{`script`:{`nameSpace`:`demo`,`uri`:`script`},`mainClassName`:`Tests.ElnoScript.Main`}}]},"
             + "{`name`:`Sensor`,`components`:[{`type`:`General.Sensor.VuforiaSensor`,`fields`:{`vuforiaPrefab`:`ARCamera`,`node`:[{`dataSetUri`:`Cards.unitypackage`,`images`:[{`id`:`lion01`,`imageName`:`Lion`}]}]}}]},"
-            + "{`name`:`Controller`,`components`:[{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Controller`}}]}]},"
+            + "{`name`:`Controller`,`components`:[{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Controller`}}]}" + children + "]},"
             + "{`name`:`LoadUi`,`components`:[{`type`:`SyroRenLoadUi`,`fields`:{`backgroundImage`:`Bg`,`backUiText`:`Msg`,`progressBar`:`Bar`}}],"
             + "`children`:[{`name`:`Bg`,`components`:[{`type`:`UnityEngine.UI.Image`}]},{`name`:`Msg`,`components`:[{`type`:`UnityEngine.UI.Text`}]},{`name`:`Bar`,`components`:[{`type`:`UnityEngine.UI.Image`}]}]},"
             + "{`name`:`ARCamera`,`components`:[{`type`:`Vuforia.VuforiaBehaviour`}],`children`:[{`name`:`Camera`,`components`:[{`type`:`UnityEngine.Camera`}]}]}],"
-            + "`assets`:[{`type`:`Texture2D`,`name`:`bg`,`width`:64,`height`:32},{`type`:`TextAsset`,`name`:`script`,`base64`:`" + script + "`}]}").Replace('`', '"');
+            + "`assets`:[{`type`:`Texture2D`,`name`:`bg`,`width`:64,`height`:32},{`type`:`TextAsset`,`name`:`script`,`base64`:`" + script + "`}" + assets + "]}").Replace('`', '"');
         }
 
-        static void Pack(Run r, string relativeToData, string text)
+        internal static void Pack(Run r, string relativeToData, string text)
         {
             string p = Path.Combine(r.Data, relativeToData);
             Directory.CreateDirectory(Path.GetDirectoryName(p));
@@ -58,13 +59,14 @@ namespace Tests
         }
 
         /// <summary>An app folder: config.xml, the logo, the apps main and second, the packed dataset Cards with the target Lion.</summary>
-        static Run AppFolder()
+        /// <summary>children and assets: more of the app main (see App).</summary>
+        internal static Run AppFolder(string children = "", string assets = "")
         {
             Run r = new Run();
             string script = Convert.ToBase64String(File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
             r.File("app/config.xml", Config);
             Pack(r, "app/caches/SyroRen_logo", Logo);
-            Pack(r, "app/caches/demo_main", App("main", script));
+            Pack(r, "app/caches/demo_main", App("main", script, children, assets));
             Pack(r, "app/caches/demo_second", App("second", script));
             string xml = Path.Combine(r.Root, "Cards.xml");
             File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/></Tracking></QCARConfig>");
@@ -73,14 +75,16 @@ namespace Tests
             return r;
         }
 
-        const string Start = "send SArFramework AppStart {\"packagePath\":\"app\"}";
+        internal const string Start = "send SArFramework AppStart {\"packagePath\":\"app\"}";
 
         [Fact]
         public void AppStartShowsTheLogoThenStartsTheAppAndTellsTheHost()
         {
             using (Run r = AppFolder())
             {
+                // The loading screen shows its first text for a few frames, after the config upgrade.
                 string o = r.Do(Start, "wait 0.5", "dump");
+                for (int i = 0; i < 20 && !o.Contains("正在初始化"); i++) o = r.Do("wait 0.05", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"102001\",\"pamram\":\"\"}", o);
                 Assert.Contains("LogoUi(Clone) [on]", o);
                 Assert.Contains("main [off]", o);
@@ -135,7 +139,7 @@ namespace Tests
         {
             using (Run r = AppFolder())
             {
-                r.Do(Start, "wait 4.5");
+                r.Do(Start, "wait 5");
                 SArFramework.Instance.LoadPrefab("demo", "second");
                 string o = r.Do("wait 0.5", "dump");
                 Assert.Contains("LogoUi(Clone) [on]", o);
@@ -150,7 +154,7 @@ namespace Tests
         {
             using (Run r = AppFolder())
             {
-                r.Do(Start, "wait 0.5");
+                r.Do(Start, "wait 0.8");
                 var res = SArFramework.Instance.GetComponentInChildren<ElnoTor.Resource.SArResource>(true);
                 Assert.True(res.IsLoad("logo"));
                 res.Clean();
@@ -187,7 +191,7 @@ namespace Tests.ElnoScript
         public ISArEventArg EventArg { set { } }
         public void OnSensorLost(ISArSensor sensor, SArMetaInf meta) { Debug.Log("script lost " + meta["Id"] + " " + meta["ImageName"]); }
         public void OnSensorFound(ISArSensor sensor, SArMetaInf meta) { Debug.Log("script found " + meta["Id"] + " " + meta["ImageName"] + " " + meta.Image.IsFound); }
-        public void SendMessageStr(string message) { }
-        public void SendMessageInt(int value) { }
+        public void SendMessageStr(string message) { Debug.Log("script str " + message); }
+        public void SendMessageInt(int value) { Debug.Log("script int " + value); }
     }
 }

@@ -15,7 +15,8 @@ namespace UnityPlayer
         static readonly string[] HostObjects = { "ARStart", "ImportMessage", "ElnoTor.SArFramework" };
         /// <summary>Host objects that have children and settings in the first scene, stated as a bundle's prefab
         /// (README, Asset bundles). SArFramework: the common UI it hides while an app loads, and the resource
-        /// node with the logo (namespace SyroRen, uri logo: the package caches/SyroRen_logo of the app folder).</summary>
+        /// node with the logo (namespace SyroRen, uri logo: the package caches/SyroRen_logo of the app folder);
+        /// its api and file server settings are the environment's CONTENT_SERVER when that is set.</summary>
         static readonly Dictionary<string, string> HostPrefabs = new Dictionary<string, string>
         {
             { "ElnoTor.SArFramework", @"{""name"":""first scene SArFramework"",""prefabs"":[{""name"":""SArFramework"",
@@ -44,6 +45,8 @@ namespace UnityPlayer
                 string prefab;
                 if (HostPrefabs.TryGetValue(name, out prefab))
                 {
+                    string server = Environment.GetEnvironmentVariable("CONTENT_SERVER");
+                    if (!string.IsNullOrEmpty(server)) prefab = prefab.Replace(@"""logoUi"":""logo""", @"""logoUi"":""logo"",""serverAddr"":" + System.Text.Json.JsonSerializer.Serialize(server) + @",""fileServerAddr"":" + System.Text.Json.JsonSerializer.Serialize(server));
                     AssetBundle b = AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes(prefab));
                     go = UnityEngine.Object.Instantiate(b.LoadAsset<GameObject>(t.Name));
                     go.name = t.Name;
@@ -201,7 +204,7 @@ namespace UnityPlayer
 
     public static class Program
     {
-        const string Usage = "usage: UnityPlayer [--data DIR] [--streaming DIR] [--resources DIR] [COMMAND_FILE]";
+        const string Usage = "usage: UnityPlayer [--data DIR] [--streaming DIR] [--resources DIR] [--content-server URL] [COMMAND_FILE]";
 
         public static int Main(string[] args)
         {
@@ -211,6 +214,7 @@ namespace UnityPlayer
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--streaming" && i + 1 < args.Length) streaming = args[++i];
                 else if (args[i] == "--resources" && i + 1 < args.Length) resources = args[++i];
+                else if (args[i] == "--content-server" && i + 1 < args.Length) Environment.SetEnvironmentVariable("CONTENT_SERVER", args[++i]);
                 else if (args[i].StartsWith("-")) { Console.Error.WriteLine(Usage); return 2; }
                 else file = args[i];
             }

@@ -191,11 +191,12 @@ namespace ElnoTor
                 commonui.SetActive(false);
             }
 
-            SArAnalysis.SaveAndSendAnalysisMsg();
-
             var jnode = SArJson.Parse(packagePath);
 
             this.packagePath = jnode.GetDictItem("packagePath").AsString();
+
+            // The analytics file lies in the package folder, so it is started once that is known.
+            SArAnalysis.SaveAndSendAnalysisMsg();
 
             // Starts the startup chain: read config, show logo, register types, then start the
             // first app.
@@ -296,6 +297,7 @@ namespace ElnoTor
         IEnumerator initSdk()
         {
             loadXmlFile();
+            yield return StartCoroutine(upgrade());
             yield return StartCoroutine(loadLogo());
             yield return StartCoroutine(initGlobalConfig());
             // First() throws when the config held no Application element.

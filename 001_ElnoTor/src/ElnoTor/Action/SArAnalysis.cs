@@ -67,13 +67,13 @@ public class SArAnalysis
         {
             try
             {
-                // Server address comes from the Resources text asset "Server", with a built-in
-                // default when it is absent.
+                // Server address comes from the Resources text asset "Server", else the
+                // framework's api server setting.
                 SArGeneralTool.analysisServerAddr = Resources.Load<TextAsset>("Server").text;
             }
             catch
             {
-                SArGeneralTool.analysisServerAddr = "http://analysis.example/api/";
+                SArGeneralTool.analysisServerAddr = SArGeneralTool.webServerAddr;
             }
             filePath = Application.persistentDataPath + "/" + SArFramework.PackagePath + "/analysis.txt";
             getParam();

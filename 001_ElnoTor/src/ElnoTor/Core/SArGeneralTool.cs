@@ -13,9 +13,10 @@ namespace ElnoTor.Core
     public static class SArGeneralTool
     { 
         public const string CacheFilePath = "caches";
-        public static readonly string webServerAddr = "http://cymerio.example/CymeRioUnity/";
-        public static readonly string fileServerAddr = "http://files.example/Unity/";
-        public static string analysisServerAddr = "http://cymerio.example/CymeRioAnalysis/";
+        /// <summary>The api and file servers are the framework's settings (SArFramework serverAddr, fileServerAddr).</summary>
+        public static string webServerAddr { get { return SArFramework.Instance == null ? null : SArFramework.ServerAddr; } }
+        public static string fileServerAddr { get { return SArFramework.Instance == null ? null : SArFramework.FileServerAddr; } }
+        public static string analysisServerAddr;
         public static readonly string appSecret = "YOUR_APP_SECRET";
         public static readonly string appkey = "YOUR_APP_KEY";
         public static readonly string ConfigFileName = "config.xml";
