@@ -63,8 +63,16 @@ namespace ElnoTor.Resource
             }
         }
         
+        /// <summary>
+        /// Hands the bound asset to the component that uses it: an AudioSource gets the clip.
+        /// </summary>
         public void BindResource<T>(T component)where T : Component
         {
+            AudioSource audio = component as AudioSource;
+            if (audio != null)
+            {
+                audio.clip = bindResource as AudioClip;
+            }
         }
         public string NameSpace
         {

@@ -110,6 +110,7 @@ namespace ElnoTor.SArInput {
                         if(isPinch) isPinch = false;
 
                         if(Input.touches[0].phase == TouchPhase.Began){
+                            tmpPosition[0] = Input.touches[0].position;
                             if (!clickUi) {
                                 clickObject = SArStandInput.FindObject(Input.touches[0].position);
                             }

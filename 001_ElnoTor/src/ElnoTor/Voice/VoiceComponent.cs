@@ -5,7 +5,7 @@ namespace ElnoTor.Voice
 {
     /// <summary>
     /// Speech recognition of the native app (through VoiceCallHelper): Open listens for the key
-    /// words, results are polled each frame while open, Close ends listening.
+    /// words, the app sends each result to this object (OnVoiceResult) while open, Close ends listening.
     /// </summary>
     public class VoiceComponent : SArSingletionUnity<VoiceComponent>
     {
@@ -58,15 +58,15 @@ namespace ElnoTor.Voice
             }
         }
 
-        void Update()
+        /// <summary>
+        /// The native app's answer (UnitySendMessage to this object) with the recognised text; it
+        /// reaches the subscribers while listening.
+        /// </summary>
+        void OnVoiceResult(string result)
         {
-            if (isOpen)
+            if (isOpen && !string.IsNullOrEmpty(result) && OnGetResult != null)
             {
-                string result = VoiceCallHelper.GetResult();
-                if (!string.IsNullOrEmpty(result) && OnGetResult != null)
-                {
-                    OnGetResult(result);
-                }
+                OnGetResult(result);
             }
         }
     }

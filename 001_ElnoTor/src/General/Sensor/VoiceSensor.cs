@@ -36,7 +36,11 @@ namespace General.Sensor
             VoiceComponent.Instance.OnStart += pOnStart;
             VoiceComponent.Instance.OnEnd += pOnEnd;
             VoiceComponent.Instance.OnError += pOnError;
-            
+            if (OnInitOver != null)
+            {
+                OnInitOver(this);
+            }
+
         }
         /// <summary>
         /// 开启传感器

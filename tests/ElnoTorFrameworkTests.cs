@@ -1,0 +1,219 @@
+using System;
+using System.Linq;
+using ElnoTor;
+using ElnoTor.Event;
+using ElnoTor.LSharp;
+using ElnoTor.Action;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The ElnoTor framework at work in a started app (ElnoTorTests.AppFolder): controllers turn found/lost,
+    /// touches and messages into SArEvents, whose actions show, move and play the model of the package lion.
+    /// </summary>
+    public class ElnoTorFrameworkTests
+    {
+        /// <summary>The model package: the bind with the lion (animation, sound, collider), loaded into the node Model.</summary>
+        const string Lion = "{`name`:`lion`,`prefabs`:[{`name`:`LionModel`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`lion`,`bindResource`:`LionModel`,`type`:`Prefab`}},"
+            + "{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:[`roar`]}},{`type`:`UnityEngine.BoxCollider`}]}],"
+            + "`assets`:[{`type`:`AnimationClip`,`name`:`roar`,`length`:1.0}]}";
+
+        /// <summary>A sound package: the bind of the clip.</summary>
+        static string Sound(string uri, float length)
+        {
+            return "{`name`:`" + uri + "`,`prefabs`:[{`name`:`" + uri + "Bind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`" + uri + "`,`bindResource`:`" + uri + "`,`type`:`MusicClip`}}]}],"
+                + "`assets`:[{`type`:`AudioClip`,`name`:`" + uri + "`,`length`:" + length + "}]}";
+        }
+
+        static string Handles(params string[] actions)
+        {
+            return "{`handles`:[" + string.Join(",", actions.Select(a => a.StartsWith("{") ? a : "{`action`:`" + a + "`}")) + "]}";
+        }
+
+        static string Obj(string name, string type, string fields, string more = "")
+        {
+            return ",{`name`:`" + name + "`,`components`:[{`type`:`" + type + "`,`fields`:{" + fields + "}}" + more + "]}";
+        }
+
+        /// <summary>The app's objects for the jobs: the model node with its input controller, the one-to-one state
+        /// controller of the target lion01, and one object per action.</summary>
+        static readonly string Children =
+            ",{`name`:`Model`,`position`:[0,0,5],`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`demo`,`uri`:`lion`,`type`:`Prefab`,`replaceNode`:`LionNode`},"
+            + "{`nameSpace`:`demo`,`uri`:`voice`,`type`:`MusicClip`,`replaceNode`:`VoiceNode`}]}},{`type`:`UnityEngine.AudioSource`},"
+            + "{`type`:`ElnoTor.ComponentController.SArComponentControllerInput`,`fields`:{`onClickEvent`:" + Handles("Anim", "Audio") + ",`onRotationEvent`:" + Handles("Rotate") + ",`onScaleEvent`:" + Handles("Pinch") + "}}],"
+            + "`children`:[{`name`:`LionNode`},{`name`:`VoiceNode`}]}"
+            + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState",
+                "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show", "Complex") + ",`hideEvent`:" + Handles("Hide") + "}],"
+                + "`stateChangeEvent`:[{`needState`:2,`onStateChangeEvent`:" + Handles("{`action`:`SendStr`,`pamrams`:[{`type`:`String`,`vArg`:`two`}]}") + "}]")
+            + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`actionName`:`show`,`res`:`Model`")
+            + Obj("Hide", "ElnoTor.Action.SArLogicActionHide", "`actionName`:`hide`,`res`:`Model`")
+            + Obj("Complex", "ElnoTor.Action.General.SArActionComplex", "`complexHandles`:[{`action`:`SendInt`,`pamrams`:[{`type`:`Int`,`vArg`:`5`}]},"
+                + "{`action`:`SetState`,`pamrams`:[{`type`:`Int`,`vArg`:`2`}]},{`action`:`Script`}]")
+            + Obj("SetState", "ElnoTor.Controller.ControllerUseState.Action.SArActionStateSet", "`stateController`:`Ctl`")
+            + Obj("SendInt", "ElnoTor.Controller.ScriptAction.SArActionSendMessageInt", "", ",{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Controller`}}")
+            + Obj("SendStr", "ElnoTor.Controller.ScriptAction.SArActionSendMessageStr", "", ",{`type`:`ElnoTor.ComponentController.SArComponentControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Component`}}")
+            + Obj("Script", "ElnoTor.Action.General.SArActionScript", "`actionName`:`script`,`className`:`Tests.ElnoScript.Action`,`args`:[{`type`:`String`,`vArg`:`hello`}]")
+            + Obj("Empty", "ElnoTor.Controller.SArControllerTest", "")
+            + Obj("Rotate", "ElnoTor.Action.General.SArActionRotation", "`rotationResource`:`Model`")
+            + Obj("Pinch", "ElnoTor.Action.Genral.SArActionPinch", "`scaleMax`:3,`scaleMin`:0.5,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`}")
+            + Obj("Anim", "DraraRaDK.Action.General.privifen.SArActionAnimPlay", "`onAnimStart`:{},`onAnimOver`:{},`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`,`animClipName`:`roar`}")
+            + Obj("Audio", "DraraRaDK.Action.General.privifen.SArActionAudioPlay", "`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`voice`}");
+
+        static Run App(string children = null)
+        {
+            Run r = ElnoTorTests.AppFolder(children ?? Children);
+            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
+            ElnoTorTests.Pack(r, "app/caches/demo_voice", Sound("voice", 2));
+            ElnoTorTests.Pack(r, "app/caches/demo_ch", Sound("ch", 1));
+            ElnoTorTests.Pack(r, "app/caches/demo_en", Sound("en", 1.5f));
+            r.Do(ElnoTorTests.Start, "wait 5");
+            return r;
+        }
+
+        static string Ui(string name, float x, string more = "")
+        {
+            return "{`name`:`" + name + "`,`position`:[" + x + ",100,0],`components`:[{`type`:`UnityEngine.RectTransform`}" + more + "]}";
+        }
+
+        /// <summary>The card's Chinese/English panel (a canvas centred on the screen): the found lion01 fills it (names, voices of the packages ch, en) and shows its buttons.</summary>
+        static readonly string CardUi =
+            Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("UiData", "Canvas") + "}]")
+            + ",{`name`:`Voices`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`demo`,`uri`:`ch`,`type`:`MusicClip`,`replaceNode`:`ChNode`},{`nameSpace`:`demo`,`uri`:`en`,`type`:`MusicClip`,`replaceNode`:`EnNode`}]}}],`children`:[{`name`:`ChNode`},{`name`:`EnNode`}]}"
+            + Obj("UiData", "DraraRaDK.Action.General.privifen.SArActionUiDataControl", "`chName`:`狮子`,`cnPyName`:`shi zi`,`enName`:`lion`,`canvas`:`Canvas`,"
+                + "`chpamram`:{`resource`:`Voices`,`nameSpace`:`demo`,`uri`:`ch`},`enpamram`:{`resource`:`Voices`,`nameSpace`:`demo`,`uri`:`en`}")
+            + ",{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`},{`type`:`DraraRaDK.Action.General.privifen.SArActionChEnUi`,"
+            + "`fields`:{`chBtn`:`chBtn`,`enBtn`:`enBtn`,`chText`:`chName`,`enText`:`enName`,`pyText`:`pyName`,`chSound`:`chBtn`,`enSound`:`enBtn`}}],`children`:["
+            + Ui("chBtn", 100, ",{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`},{`type`:`UnityEngine.AudioSource`}") + ","
+            + Ui("enBtn", 300, ",{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`},{`type`:`UnityEngine.AudioSource`}") + ","
+            + Ui("chName", 600, ",{`type`:`UnityEngine.UI.Text`}") + "," + Ui("pyName", 800, ",{`type`:`UnityEngine.UI.Text`}") + "," + Ui("enName", 1000, ",{`type`:`UnityEngine.UI.Text`}") + "]}";
+
+        static string Last(Run r) { string o = r.Do("dump"); return o.Substring(o.LastIndexOf("dump>")); }
+
+        [Fact]
+        public void FoundShowsTheTargetsModelLostHidesItAndItsResourcesAreFreedLater()
+        {
+            using (Run r = App())
+            {
+                r.Do("found Lion", "wait 0.5");
+                string d = Last(r);
+                Assert.Contains("    Model [on]", d);
+                Assert.Contains("      LionModel [on]", d);
+                r.Do("lost Lion", "wait 0.1");
+                d = Last(r);
+                Assert.Contains("    Model [off]", d);
+                Assert.Contains("      LionModel [off]", d);
+                r.Do("wait 9");
+                Assert.DoesNotContain("LionModel", Last(r));
+                r.Do("found Lion", "wait 0.5");
+                Assert.Contains("      LionModel [on]", Last(r));
+            }
+        }
+
+        [Fact]
+        public void ComplexActionsSendToTheControllersAndTheStateControllerFiresTheMatchingState()
+        {
+            using (Run r = App())
+            {
+                string o = r.Do("found Lion", "wait 0.5");
+                Assert.Contains("log> script int 5", o);
+                Assert.Contains("log> script component str two", o);
+                Assert.Contains("log> script action Ctl hello", o);
+                o = r.Do("lost Lion", "found Lion", "wait 0.5");
+                Assert.Equal(2, o.Split("script int 5").Length - 1);
+                Assert.Equal(1, o.Split("script component str two").Length - 1);
+            }
+        }
+
+        [Fact]
+        public void TouchesOnTheModelPlayItsAnimationAndSoundSwipesTurnItAndPinchesScaleIt()
+        {
+            using (Run r = App())
+            {
+                r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                string d = Last(r);
+                Assert.Contains("Model [on] pos=(0.00, 0.00, 5.00) scale=(1.00, 1.00, 1.00) {SArResource, AudioSource(plays voice), SArComponentControllerInput}", d);
+                Assert.Contains("LionModel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {SArResourceBind, Animation(plays roar), BoxCollider}", d);
+                Transform model = GameObject.Find("Model").transform;
+                r.Do("drag 400 360 1040 360");
+                Assert.InRange(model.localEulerAngles.y, 1f, 359f);
+                r.Do("pinch 640 360 400", "wait 0.3");
+                Assert.True(GameObject.Find("LionModel").transform.localScale.x > 1.2f);
+            }
+        }
+
+        [Fact]
+        public void TheCardsChineseAndEnglishUiShowsItsTextsAndPlaysTheirVoices()
+        {
+            using (Run r = App(CardUi))
+            {
+                r.Do("found Lion", "wait 0.5");
+                string d = Last(r);
+                Assert.Contains("chBtn [on]", d);
+                Assert.Contains("chName [off]", d);
+                r.Do("tap 740 460", "wait 0.1");
+                d = Last(r);
+                Assert.Contains("chBtn [on] pos=(100.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Image, Button, AudioSource(plays ch)}", d);
+                Assert.Contains("chName [on] pos=(600.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"狮子\")}", d);
+                Assert.Contains("pyName [on] pos=(800.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"shi zi\")}", d);
+                Assert.Contains("enName [off]", d);
+                r.Do("tap 940 460", "wait 0.1");
+                d = Last(r);
+                Assert.Contains("enBtn [on] pos=(300.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Image, Button, AudioSource(plays en)}", d);
+                Assert.Contains("enName [on] pos=(1000.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"lion\")}", d);
+                Assert.Contains("chName [off]", d);
+                Assert.DoesNotContain("plays ch", d);
+            }
+        }
+
+        [Fact]
+        public void TheVoiceSensorListensForItsKeywordsThroughTheNativeAppAndHearsItsResult()
+        {
+            Run r = ElnoTorTests.AppFolder();
+            string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, ",{`name`:`Voice`,`components`:[{`type`:`General.Sensor.VoiceSensor`,`fields`:{`mkeyWord`:[`lion`,`tiger`]}}]}").Replace("\"sensor\":\"Sensor\"", "\"sensor\":\"Voice\""));
+            using (r)
+            {
+                string o = r.Do(ElnoTorTests.Start, "wait 5");
+                Assert.Contains("host> com.cymerio.voice.SARVoice.InitVoice currentActivity", o);
+                Assert.Contains("host> com.cymerio.voice.SARVoice.OpenVoice currentActivity lion,tiger", o);
+                var heard = new System.Collections.Generic.List<string>();
+                ElnoTor.Voice.VoiceComponent.Instance.OnGetResult += heard.Add;
+                r.Do("send VoiceComponent OnVoiceResult tiger");
+                Assert.Equal(new[] { "tiger" }, heard);
+                Assert.Equal("tiger", GameObject.Find("Voice").GetComponent<General.Sensor.VoiceSensor>().text);
+            }
+        }
+    }
+}
+
+namespace Tests.ElnoScript
+{
+    /// <summary>A script action: tells who invoked it with its first argument.</summary>
+    public class Action : ISArScriptAction
+    {
+        public static ISArScriptAction CreateInstance() { return new Action(); }
+        public SyroRen Applictaon { set { } }
+        public GameObject ActionComponent { set { } }
+        public SArEvent[] Events { set { } }
+        public string[] ArgInfo { get { return new string[0]; } }
+        public string[] EventInfo { get { return new string[0]; } }
+        public void Invoke(ISArEventArg arg, SArActionPamram[] pamrams) { Debug.Log("script action " + arg.Sender.name + " " + pamrams[0].GetPamram()); }
+        public void OnEnable() { }
+        public void OnDisable() { }
+    }
+
+    /// <summary>A script component controller: tells the messages it gets.</summary>
+    public class Component : ISArComponentController
+    {
+        public static ISArComponentController CreateInstance() { return new Component(); }
+        public SyroRen Applictaon { set { } }
+        public GameObject ComponentControllerGameObject { set { } }
+        public string[] EventInfo { get { return new string[0]; } }
+        public ISArEventArg EventArg { set { } }
+        public SArEvent[] Events { set { } }
+        public void SendMessageStr(string message) { Debug.Log("script component str " + message); }
+        public void SendMessageInt(int value) { Debug.Log("script component int " + value); }
+    }
+}
