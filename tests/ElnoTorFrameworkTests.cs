@@ -185,6 +185,184 @@ namespace Tests
                 Assert.Equal("tiger", GameObject.Find("Voice").GetComponent<General.Sensor.VoiceSensor>().text);
             }
         }
+
+        static string Script(string name, string arg)
+        {
+            return Obj(name, "ElnoTor.Action.General.SArActionScript", "`actionName`:`" + name + "`,`className`:`Tests.ElnoScript.Action`,`args`:[{`type`:`String`,`vArg`:`" + arg + "`}]");
+        }
+
+        [Fact]
+        public void CoordinateControllersKeepTheTrackedPoseAndRaiseTheirEventsAndTheCamerasFollowTheTracking()
+        {
+            string children = Obj("Coords", "ElnoTor.Controller.ControllerUseState.SArCoordinatesController",
+                    "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("OnShow") + ",`hideEvent`:" + Handles("OnHide") + "}],`Upevent`:[" + Handles("OnUp") + "]")
+                + Obj("CoordsW", "ElnoTor.Controller.ControllerUseState.SArCoordinatesWController", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:{},`hideEvent`:{}}],`Upevent`:[" + Handles("OnUpLater") + "]")
+                + Script("OnShow", "show") + Script("OnHide", "hide") + Script("OnUp", "up") + Script("OnUpLater", "up later")
+                + Obj("SceneCam", "UnityEngine.Camera", "", ",{`type`:`ElnoTor.CameraComponent.SArCamera`,`fields`:{`useCamera`:`SceneCam`}}").Replace("{`name`:`SceneCam`,", "{`name`:`SceneCam`,`position`:[0,10,0],")
+                + Obj("Coordinate", "ElnoTor.Coordinate.SArCoordinateMainTracks", "`MainImageId`:`lion01`,`useCamera`:`SceneCam`");
+            Run r = ElnoTorTests.AppFolder();
+            string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, children)
+                .Replace("\"backGround\":\"bg\"", "\"backGround\":\"bg\",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"")
+                .Replace("{\"name\":\"Camera\",", "{\"name\":\"Camera\",\"position\":[0,2,0],"));
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5");
+                Transform lion = GameObject.Find("Lion").transform, tracking = GameObject.Find("ARCamera(Clone)").transform.Find("Camera");
+                lion.position = new Vector3(0, 0, 4);
+                string o = r.Do("found Lion", "wait 0.1");
+                Assert.Contains("log> script action Coords up", o);
+                Assert.Contains("log> script action Coords show", o);
+                Assert.DoesNotContain("up later", o);
+                Assert.Contains("log> script action CoordsW up later", r.Do("wait 0.3"));
+                var coords = GameObject.Find("Coords").GetComponent<ElnoTor.Controller.ControllerUseState.SArCoordinatesController>();
+                Assert.Same(lion, coords.TrackImageDIS["lion01"].TrackImageTra);
+
+                // The scene camera stands 5 times as high as the tracking camera and follows it at that scale;
+                // the user coordinate frame sits where the main image lies seen from it: 5 * (lion - tracking) + scene camera.
+                tracking.position = new Vector3(1, 2, 3);
+                r.Do("wait 0.1");
+                Assert.Equal(new Vector3(5, 10, 15), GameObject.Find("SceneCam").transform.position);
+                Assert.Equal(new Vector3(0, 0, 20), GameObject.Find("Coordinate").transform.position);
+
+                o = r.Do("lost Lion", "wait 0.1");
+                Assert.Contains("log> script action Coords hide", o);
+                Assert.False(coords.TrackImageDIS.ContainsKey("lion01"));
+            }
+        }
+
+        [Fact]
+        public void ComponentControllersRaiseTheirEventsOnEnableDisableAndTurns()
+        {
+            string children = ",{`name`:`Model`,`components`:[{`type`:`ElnoTor.Resource.SArResource`}],`children`:[{`name`:`Life`,`components`:[{`type`:`ElnoTor.ComponentController.SArComponentControllerEnableOrDisableEvent`,"
+                    + "`fields`:{`onStartEvent`:" + Handles("OnStart") + ",`onEnableEvent`:" + Handles("OnEnable") + ",`onDisableEvent`:" + Handles("OnDisable") + "}}]}]}"
+                + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show") + ",`hideEvent`:" + Handles("Hide") + "}]")
+                + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`") + Obj("Hide", "ElnoTor.Action.SArLogicActionHide", "`res`:`Model`")
+                + Obj("Screen", "ElnoTor.ComponentController.SArComponentControlRotation", "`OnDirectionChange`:" + Handles("OnScreen"))
+                + Obj("Device", "ElnoTor.Extern.SArOrientationControl", "`OnOrientationChangeLandscapeRight`:" + Handles("OnRight") + ",`OnOrientationChangePortrait`:" + Handles("OnPortrait"))
+                + Script("OnStart", "start") + Script("OnEnable", "enable") + Script("OnDisable", "disable") + Script("OnScreen", "screen") + Script("OnRight", "right") + Script("OnPortrait", "portrait");
+            using (Run r = App(children))
+            {
+                string o = r.Do("found Lion", "wait 0.5");
+                Assert.Contains("log> script action Life enable", o);
+                Assert.Contains("log> script action Life start", o);
+                Assert.Contains("log> script action Life disable", r.Do("lost Lion"));
+                o = r.Do("turn LandscapeRight", "turn FaceUp", "turn Portrait");
+                Assert.Contains("log> script action Device right", o);
+                Assert.Contains("log> script action Device portrait", o);
+                // The system turns the screen.
+                UnityEngine.Screen.orientation = ScreenOrientation.Portrait;
+                Assert.Contains("log> script action Screen screen", r.Do("wait 0.1"));
+            }
+        }
+
+        [Fact]
+        public void OnADesktopTheMouseClicksTheModel()
+        {
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            try
+            {
+                using (Run r = App())
+                {
+                    r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                    Assert.Contains("LionModel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {SArResourceBind, Animation(plays roar), BoxCollider}", Last(r));
+                }
+            }
+            finally { Application.platform = RuntimePlatform.Android; }
+        }
+
+        [Fact]
+        public void TheUiSticksSendJoyMovesAndTheirEventsAndTurnThePlayer()
+        {
+            string children = ",{`name`:`Hero`}"
+                + ",{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:["
+                + "{`name`:`Stick`,`position`:[-300,-200,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`ElnoTor.SArInput.InputComponent`,"
+                + "`fields`:{`player`:`Hero`,`joyStick`:`Knob`,`onJoyStart`:" + Handles("OnJoyStart") + ",`onJoyMove`:" + Handles("OnJoyMove") + ",`onJoyEnd`:" + Handles("OnJoyEnd") + "}}],"
+                + "`children`:[{`name`:`Knob`,`position`:[50,0,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`,`fields`:{`raycastTarget`:false}}]}]},"
+                + "{`name`:`Pad`,`position`:[300,-200,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`ElnoTor.SArInput.JoyComponent`}]}]}"
+                + Script("OnJoyStart", "start") + Script("OnJoyMove", "move") + Script("OnJoyEnd", "end");
+            using (Run r = App(children))
+            {
+                var moves = new System.Collections.Generic.List<Vector2>();
+                ElnoTor.SArInput.SArStandInput.Instance.OnJoyMove += moves.Add;
+                string o = r.Do("drag 340 160 380 160");
+                Assert.Contains("log> script action Hero start", o);
+                Assert.Contains("log> script action Hero move", o);
+                Assert.Contains("log> script action Hero end", o);
+                // Ten steps of 4 pixels; the first is under the UI's drag threshold.
+                Assert.Equal(36f, moves.Sum(m => m.x), 3);
+                moves.Clear();
+                r.Do("drag 940 160 940 200");
+                Assert.Equal(36f, moves.Sum(m => m.y), 3);
+                // The stick's knob lies to the right: the player turns that way and walks on.
+                Transform hero = GameObject.Find("Hero").transform;
+                Assert.True(hero.position.x > 0 && hero.rotation.eulerAngles.y > 1, hero.position + " " + hero.rotation.eulerAngles);
+            }
+        }
+
+        /// <summary>The app main with the children, more SyroRen fields, the tracking camera 2 high, and the targets Lion (lion01) and Tiger (tiger01).</summary>
+        static Run TwoTargets(string children, string syroRenFields)
+        {
+            Run r = ElnoTorTests.AppFolder();
+            string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, children)
+                .Replace("\"backGround\":\"bg\"", "\"backGround\":\"bg\"" + syroRenFields)
+                .Replace("{\"name\":\"Camera\",", "{\"name\":\"Camera\",\"position\":[0,2,0],")
+                .Replace("{\"id\":\"lion01\",\"imageName\":\"Lion\"}", "{\"id\":\"lion01\",\"imageName\":\"Lion\"},{\"id\":\"tiger01\",\"imageName\":\"Tiger\"}"));
+            string xml = System.IO.Path.Combine(r.Root, "Cards.xml");
+            System.IO.File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/><ImageTarget name=\"Tiger\" size=\"1 1\"/></Tracking></QCARConfig>");
+            using (var f = System.IO.File.Create(System.IO.Path.Combine(r.Data, "app/caches/Cards.unitypackage"))) General.Sensor.VuforiaDatasetTool.ZipDataSet(f, xml);
+            return r;
+        }
+
+        [Fact]
+        public void TheFarDistanceCoordinateSystemCentresOnTheTrackedImages()
+        {
+            string children = Obj("SceneCam", "UnityEngine.Camera", "", ",{`type`:`ElnoTor.CameraComponent.SArCamera`,`fields`:{`useCamera`:`SceneCam`}}").Replace("{`name`:`SceneCam`,", "{`name`:`SceneCam`,`position`:[0,10,0],")
+                + Obj("Coordinate", "ElnoTor.Coordinate.SArCoordinateFarDisCenterTracks", "`useCamera`:`SceneCam`");
+            Run r = TwoTargets(children, ",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"");
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5");
+                GameObject.Find("Lion").transform.position = new Vector3(-1, 0, 4);
+                GameObject.Find("Tiger").transform.position = new Vector3(3, 0, 4);
+                r.Do("found Lion", "wait 0.1");
+                Assert.Equal(new Vector3(-5, 0, 20), GameObject.Find("Coordinate").transform.position);
+                // Two images: the frame lies between them, (1, 0, 4) seen from the scene camera.
+                r.Do("found Tiger", "wait 0.1");
+                Assert.Equal(new Vector3(5, 0, 20), GameObject.Find("Coordinate").transform.position);
+            }
+        }
+
+        [Fact]
+        public void TheGroupedCoordinateControllerRaisesPerFrameOnceAndGroupEvents()
+        {
+            string children = Obj("Coords", "ElnoTor.Controller.ControllerUseState.SArCoordinatesComponentController",
+                    "`ResNode`:[{`Resource`:[{`id`:`lion01`,`res`:`ResL`},{`id`:`tiger01`,`res`:`ResT`}]}],"
+                    + "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("EachLion") + ",`hideEvent`:" + Handles("LionGone") + "},{`id`:`tiger01`,`showEvent`:" + Handles("EachTiger") + ",`hideEvent`:{}}],"
+                    + "`PerformOnceNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("OnceLion") + ",`hideEvent`:{}},{`id`:`tiger01`,`showEvent`:{},`hideEvent`:{}}],"
+                    + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`tiger01`],`Componentshowevent`:" + Handles("Both") + "}]")
+                + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResT", "ElnoTor.Resource.SArResource", "")
+                + Script("EachLion", "lion") + Script("LionGone", "lion gone") + Script("EachTiger", "tiger") + Script("OnceLion", "lion once") + Script("Both", "both");
+            using (Run r = TwoTargets(children, ""))
+            {
+                Func<string, string, int> count = (o, what) => o.Split("script action Coords " + what + "\n").Length - 1;
+                Func<string[], string> next = commands => { int from = r.Output.Length; return r.Do(commands).Substring(from); };
+                r.Do(ElnoTorTests.Start, "wait 5");
+                string o = next(new[] { "found Lion", "wait 0.3" });
+                Assert.Equal(1, count(o, "lion once"));
+                Assert.InRange(count(o, "lion"), 5, 12);
+                o = next(new[] { "found Tiger", "wait 0.3" });
+                Assert.InRange(count(o, "both"), 5, 12);
+                Assert.Equal(0, count(o.Substring(o.IndexOf("both")), "lion") + count(o, "tiger"));
+                o = next(new[] { "lost Tiger", "wait 0.3" });
+                Assert.Equal(0, count(o, "both") + count(o, "tiger"));
+                Assert.InRange(count(o, "lion"), 5, 12);
+                o = next(new[] { "lost Lion", "wait 0.3" });
+                Assert.Equal(1, count(o, "lion gone"));
+                Assert.Equal(0, count(o.Substring(o.IndexOf("lion gone")), "lion"));
+            }
+        }
     }
 }
 

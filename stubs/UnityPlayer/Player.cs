@@ -135,6 +135,10 @@ namespace UnityPlayer
                             Touches(frames);
                             break;
                         }
+                    case "turn":
+                        Input.Turn((DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), w[1], true));
+                        Engine.Frame();
+                        break;
                     case "key":
                         Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
                         Engine.Frame(); Engine.Frame();

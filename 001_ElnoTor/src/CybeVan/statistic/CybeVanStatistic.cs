@@ -1,6 +1,6 @@
 using Assets.Script.CybeVan.Adapter;
 using CybeVan.Core.Tool;
-using CybeVan.input;
+using ElnoTor.SArInput;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +12,7 @@ namespace CybeVan.statistic
     /// Collects one viewing record per card sighting and sends it to the host app when that card's
     /// tracking is lost.
     /// </summary>
-    public class CybeVanStatistic : CybeVanInput.IInputStatistics
+    public class CybeVanStatistic : SArStandInput.IInputStatistics
     {
         public interface IStatisticNode
         {
@@ -22,7 +22,7 @@ namespace CybeVan.statistic
         public delegate void OnTrackLostDelegate(TrackableBehaviour image);
         public event OnTrackLostDelegate OnTrackLost;
 
-        public delegate void OnInputHappendDelegate(CybeVanInput.InputEvent inputType);
+        public delegate void OnInputHappendDelegate(SArStandInput.InputEvent inputType);
         public event OnInputHappendDelegate OnInputHappend;
 
         LinkedList<IStatisticNode> nodes = new LinkedList<IStatisticNode>();
@@ -122,7 +122,7 @@ namespace CybeVan.statistic
             private set;
         }
 
-        public void InputEventHappen(CybeVanInput.InputEvent inputType)
+        public void InputEventHappen(SArStandInput.InputEvent inputType)
         {
             if(OnInputHappend != null)
             {
@@ -169,23 +169,23 @@ namespace CybeVan.statistic
                 
             }
 
-            private void OnInputHappend(CybeVanInput.InputEvent inputType)
+            private void OnInputHappend(SArStandInput.InputEvent inputType)
             {
                 switch (inputType)
                 {
-                    case CybeVanInput.InputEvent.Click:
+                    case SArStandInput.InputEvent.Click:
                         ++clickNumber;
                         break;
-                    case CybeVanInput.InputEvent.Drag:
+                    case SArStandInput.InputEvent.Drag:
                         ++dragNumber;
                         break;
-                    case CybeVanInput.InputEvent.LongPress:
+                    case SArStandInput.InputEvent.LongPress:
                         ++longpressNumber;
                         break;
-                    case CybeVanInput.InputEvent.Swipe:
+                    case SArStandInput.InputEvent.Swipe:
                         ++swipeNumber;
                         break;
-                    case CybeVanInput.InputEvent.Pinch:
+                    case SArStandInput.InputEvent.Pinch:
                         ++scaleNumber;
                         break;
                 }

@@ -17,7 +17,8 @@ namespace ElnoTor.Core
         /// <returns></returns>
         public static Camera GetMainCamera()
         {
-            return SArCameraExtendFunction.mainCamera;
+            // A camera destroyed with its app counts as none, so callers' "?? Camera.main" takes over.
+            return SArCameraExtendFunction.mainCamera != null ? SArCameraExtendFunction.mainCamera : null;
         }
 
         /// <summary>
