@@ -133,6 +133,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TestScriptWritesTheBindClassAndItsRegistrationForWWW()
+        {
+            string file = Path.GetFullPath("D:\\debug.txt");
+            File.Delete(file);
+            using (Run r = Open("", "", "{`name`:`Tool`,`components`:[{`type`:`ElnoTor.zpTest.TestScript`}]}"))
+            {
+                string text = File.ReadAllText(file);
+                Assert.Contains("public class WWWBind: BindClass<UnityEngine.WWW> {", text);
+                Assert.Contains("RegUseSelfDefineFunc.RegFunc(typeof(UnityEngine.WWW), new WWWBind());", text);
+            }
+        }
+
+        [Fact]
         public void Test2WritesABindingLineForEachExportedTypeOfItsAssemblies()
         {
             string file = Path.GetFullPath("f:\\lua.txt");
