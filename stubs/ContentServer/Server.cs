@@ -11,54 +11,27 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
 
 namespace ContentServer
 {
-    public sealed class Server : IDisposable
+    public sealed class Server : Loopback.LoopbackServer
     {
         const int MaxBody = 1 << 20;
-        readonly HttpListener listener = new HttpListener();
-        readonly string folder;
         readonly List<string> requests = new List<string>();
 
         /// <summary>The base address to give the app as its server setting (SArFramework serverAddr, fileServerAddr).</summary>
-        public string Address { get; private set; }
+        public override string Address { get { return Root; } }
 
         /// <summary>The paths answered so far, in order (e.g. "resourceUnity_findModelInfo.do", "files/demo/demo_lion").</summary>
         public string[] Requests { get { lock (requests) return requests.ToArray(); } }
 
         /// <summary>Starts serving the folder; port 0 takes a free one.</summary>
-        public Server(string folder, int port = 0)
-        {
-            this.folder = Path.GetFullPath(folder);
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
-            }
-            Address = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(Address);
-            listener.Start();
-            new Thread(Loop) { IsBackground = true, Name = "ContentServer" }.Start();
-        }
+        public Server(string folder, int port = 0) : base(folder, port) { }
 
-        void Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext c;
-                try { c = listener.GetContext(); } catch (Exception) { return; }
-                try { Answer(c); } catch (Exception) { c.Response.StatusCode = 500; }
-                try { c.Response.Close(); } catch (Exception) { }
-            }
-        }
-
-        void Answer(HttpListenerContext c)
+        protected override void Answer(HttpListenerContext c)
         {
             string path = c.Request.Url.AbsolutePath.TrimStart('/');
             lock (requests) requests.Add(path);
@@ -127,32 +100,13 @@ namespace ContentServer
             var item = new { etag = etag, path = Address + "files/" + Uri.EscapeDataString(space) + "/" + Uri.EscapeDataString(name), pragma = "cache", time = "-1", expires = "-1" };
             return JsonSerializer.Serialize(new { sts = 0, biz = new[] { item } });
         }
-
-        public void Dispose()
-        {
-            try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
-        }
     }
 
     public static class Program
     {
         public static int Main(string[] args)
         {
-            string folder = null; int port = 0;
-            for (int i = 0; i < args.Length; i++)
-            {
-                if (args[i] == "--port" && i + 1 < args.Length) port = int.Parse(args[++i]);
-                else if (!args[i].StartsWith("-")) folder = args[i];
-                else folder = null;
-            }
-            if (folder == null || !Directory.Exists(folder)) { Console.Error.WriteLine("usage: ContentServer [--port N] CONTENT_FOLDER"); return 2; }
-            using (Server s = new Server(folder, port))
-            {
-                Console.WriteLine("CONTENT_SERVER=" + s.Address);
-                Console.WriteLine("serving " + Path.GetFullPath(folder) + "; stop with Ctrl+C");
-                Thread.Sleep(Timeout.Infinite);
-            }
-            return 0;
+            return Loopback.LoopbackServer.Run(args, "ContentServer [--port N] CONTENT_FOLDER", "CONTENT_SERVER", (f, p) => new Server(f, p));
         }
     }
 }
