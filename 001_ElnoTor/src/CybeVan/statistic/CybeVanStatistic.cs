@@ -76,6 +76,7 @@ namespace CybeVan.statistic
             node.Value = stat;
             nodes.AddLast(node);
             IsOpenInput = true;
+            SArStandInput.Instance.RegStatisticsDevice(this);
         }
 
         public void TrackImageLost(TrackableBehaviour image, string id)
