@@ -13,9 +13,9 @@ namespace Tests
     {
         const string Clips = "{`type`:`AnimationClip`,`name`:`idle`,`length`:1},{`type`:`AnimationClip`,`name`:`jump`,`length`:0.5},"
             + "{`type`:`AnimationClip`,`name`:`wave`,`length`:0.5},{`type`:`AudioClip`,`name`:`bgm`,`length`:10},{`type`:`AudioClip`,`name`:`night`,`length`:10}";
-        const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,10,0],`rotation`:[90,0,0],"
+        internal const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,10,0],`rotation`:[90,0,0],"
             + "`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
-        const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`]}}],"
+        internal const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`]}}],"
             + "`children`:[{`name`:`Joy`,`components`:[{`type`:`EasyJoystick`}]},{`name`:`BtnA`,`components`:[{`type`:`EasyButton`}]},"
             + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]}]}";
 
@@ -54,7 +54,7 @@ namespace Tests
         }
 
         /// <summary>A player with the part's statics as a new start of the app has them (the tests share one process).</summary>
-        static Run Fresh()
+        internal static Run Fresh()
         {
             foreach (System.Type t in new[] { typeof(CybeVan.Core.Tool.Singletion<CybeVan.Core.Input.ARStandInput>), typeof(CybeVan.Core.Tool.Singletion<CybeVan.Core.Tool.GlobalSubject>) })
                 t.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);

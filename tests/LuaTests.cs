@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using System.Reflection;
 using Assets.Script.CybeVan.Adapter;
 using Assets.script.ScEngine.uLua;
@@ -65,6 +66,25 @@ function OnTrackLost(t) StaticValue.isLock = true; StaticValue.sendMsg('lost ' .
                 Assert.True(StaticValue.isLock);
                 Assert.Equal(7UL, ModelShow.loadSceneId);
                 StaticValue.isLock = false;
+            }
+        }
+
+        [Fact]
+        public void ALuaFunctionAddedToAnARStandInputEventIsCalledOnThatGestureUntilRemoved()
+        {
+            const string script = @"
+local input
+local function onClick(p) StaticValue.sendMsg('click ' .. p.x .. ' stop=' .. tostring(input.Stop)) end
+function Start() input = ARStandInput.Instance; input.OnClick = input.OnClick + onClick end
+function OnTrackLost(t) input.OnClick = input.OnClick - onClick end
+";
+            using (Run r = Cards002Tests.Fresh())
+            {
+                r.File("pkg/configs.xml", Config).File("pkg/Main", Bundle("x", null, Cards002Tests.Camera, Cards002Tests.Touch, Card("Card", "Lion", script, false)));
+                string o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "tap 100 600", "wait 0.1");
+                Assert.Contains("host> currentActivity.unityMessageHandler click 100 stop=false", o);
+                o = r.Do("lost Lion", "tap 100 600", "wait 0.1");
+                Assert.Single(Regex.Matches(o, "unityMessageHandler click"));
             }
         }
 

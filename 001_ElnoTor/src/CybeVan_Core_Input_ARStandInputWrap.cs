@@ -16,9 +16,9 @@ public class CybeVan_Core_Input_ARStandInputWrap
 	/// </summary>
 	public static void Register(LuaState L)
 	{
-		// Every RegFunction and RegVar must sit between this call and EndStaticLibs so that it
-		// lands in the ARStandInput table.
-		L.BeginStaticLibs("ARStandInput");
+		// Every RegFunction and RegVar must sit between this call and EndClass so that it lands
+		// in the ARStandInput table, whose vars are the members of the ARStandInput instance.
+		L.BeginClass(typeof(ARStandInput), typeof(object));
 		L.RegFunction("Set", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.Set));
 		L.RegFunction("OpenJoystick", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.OpenJoystick));
 		L.RegFunction("CloseJoystick", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.CloseJoystick));
@@ -29,6 +29,7 @@ public class CybeVan_Core_Input_ARStandInputWrap
 		L.RegVar("Stop", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.get_Stop), new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.set_Stop));
 		// No setter is registered, so JoystickState is read-only from Lua.
 		L.RegVar("JoystickState", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.get_JoystickState), null);
+		L.RegVar("Instance", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.get_Instance), null);
 		// Each event is registered as a variable. Reading it yields an EventObject, and writing it
 		// performs the += or -= subscription.
 		L.RegVar("OnClick", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.get_OnClick), new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.set_OnClick));
@@ -57,8 +58,15 @@ public class CybeVan_Core_Input_ARStandInputWrap
 		L.RegFunction("DoubleClickEvent", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.CybeVan_Core_Input_ARStandInput_DoubleClickEvent));
 		L.RegFunction("ClickObjectEvent", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.CybeVan_Core_Input_ARStandInput_ClickObjectEvent));
 		L.RegFunction("ClickEvent", new LuaCSFunction(CybeVan_Core_Input_ARStandInputWrap.CybeVan_Core_Input_ARStandInput_ClickEvent));
-		// This closes the table opened by BeginStaticLibs, and no registration may follow it.
-		L.EndStaticLibs();
+		// This closes the table opened by BeginClass, and no registration may follow it.
+		L.EndClass();
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_Instance(IntPtr L)
+	{
+		ToLua.PushObject(L, ARStandInput.Instance);
+		return 1;
 	}
 
 	/// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for ToLua's LuaState: one Lua 5.4 state (KeraLua), the static libraries that the wraps
-// register, the table of C# objects handed to Lua and their metatable (members by reflection).
+// Stand-in for ToLua's LuaState: one Lua 5.4 state (KeraLua), the static libraries and classes that
+// the wraps register, the table of C# objects handed to Lua and their metatable (members by reflection).
 //
 // Lua errors are never raised from C# (a longjmp across managed frames is not safe on .NET): a C#
 // function that fails returns [ERR, message] and the Lua function wrapped around it raises the error.
@@ -149,6 +149,9 @@ return ERR, wrap, finishlib, setmetatable({}, {__mode = 'v'}), {}
         {
             if (get != null) { PushFunction(get); lua.SetField(-3, name); }
             if (set != null) { PushFunction(set); lua.SetField(-2, name); }
+            if (cls == null) return;
+            if (get != null) classes[cls][0][name] = get;
+            if (set != null) classes[cls][1][name] = set;
         }
 
         public void EndStaticLibs()
@@ -156,6 +159,35 @@ return ERR, wrap, finishlib, setmetatable({}, {__mode = 'v'}), {}
             lua.RawGetInteger(LuaRegistry.Index, libRef);
             lua.Insert(-4);
             lua.Call(3, 0);
+        }
+
+        // Class wraps: the class table is a static lib named after the type, and its vars are also
+        // members of the type's objects (getter with (obj), setter with (obj, value)).
+        readonly Dictionary<Type, Dictionary<string, LuaCSFunction>[]> classes = new Dictionary<Type, Dictionary<string, LuaCSFunction>[]>();
+        Type cls;
+
+        public int BeginClass(Type t, Type baseType, string name = null)
+        {
+            BeginStaticLibs(name ?? t.Name);
+            cls = t;
+            classes[t] = new[] { new Dictionary<string, LuaCSFunction>(), new Dictionary<string, LuaCSFunction>() };
+            return 0;
+        }
+
+        public void EndClass()
+        {
+            EndStaticLibs();
+            cls = null;
+        }
+
+        // The getter (which 0) or setter (1) of a class wrap var of o's type or a base type.
+        LuaCSFunction ClassVar(object o, int which, string name)
+        {
+            Dictionary<string, LuaCSFunction>[] c;
+            LuaCSFunction f;
+            for (Type t = o.GetType(); name != null && t != null; t = t.BaseType)
+                if (classes.TryGetValue(t, out c) && c[which].TryGetValue(name, out f)) return f;
+            return null;
         }
 
         /// <summary>Releases f at the next Collect, not while a call through it may still run.</summary>
@@ -304,6 +336,13 @@ return ERR, wrap, finishlib, setmetatable({}, {__mode = 'v'}), {}
             object o = ToLua.CheckSelf(L);
             Lua l = Lua.FromIntPtr(L);
             string name = l.Type(2) == LuaType.String ? l.ToString(2, false) : null;
+            LuaCSFunction get = Get(L).ClassVar(o, 0, name);
+            if (get != null)
+            {
+                l.PushBoolean(false);
+                int n = get(L);
+                return n < 0 ? n : 2;
+            }
             if (name != null)
             {
                 bool isMethod;
@@ -328,6 +367,12 @@ return ERR, wrap, finishlib, setmetatable({}, {__mode = 'v'}), {}
         {
             object o = ToLua.CheckSelf(L);
             Lua l = Lua.FromIntPtr(L);
+            LuaCSFunction set = Get(L).ClassVar(o, 1, l.Type(2) == LuaType.String ? l.ToString(2, false) : null);
+            if (set != null)
+            {
+                l.Remove(2);
+                return set(L);
+            }
             if (l.Type(2) == LuaType.String && Reflect.TrySet(L, o, l.ToString(2, false), 3)) return 0;
             if (Reflect.TrySetItem(L, o, 2, 3)) return 0;
             throw new LuaException("field or property " + l.ToString(2, false) + " does not exist or cannot be set in " + LuaMisc.GetTypeName(o.GetType()));
