@@ -367,13 +367,14 @@ return ERR, wrap, finishlib, setmetatable({}, {__mode = 'v'}), {}
         {
             object o = ToLua.CheckSelf(L);
             Lua l = Lua.FromIntPtr(L);
-            LuaCSFunction set = Get(L).ClassVar(o, 1, l.Type(2) == LuaType.String ? l.ToString(2, false) : null);
+            string name = l.Type(2) == LuaType.String ? l.ToString(2, false) : null;
+            LuaCSFunction set = Get(L).ClassVar(o, 1, name);
             if (set != null)
             {
                 l.Remove(2);
                 return set(L);
             }
-            if (l.Type(2) == LuaType.String && Reflect.TrySet(L, o, l.ToString(2, false), 3)) return 0;
+            if (name != null && Reflect.TrySet(L, o, name, 3)) return 0;
             if (Reflect.TrySetItem(L, o, 2, 3)) return 0;
             throw new LuaException("field or property " + l.ToString(2, false) + " does not exist or cannot be set in " + LuaMisc.GetTypeName(o.GetType()));
         }
