@@ -50,6 +50,8 @@ namespace Tests
                 Assert.False(guide.enabled);
                 o = r.Do("lost Page", "wait 0.1");
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':100,'data':{'eventId':504,'imageTargetName':'Page'", o);
+                string gone = Path.Combine(r.Root, "gone.png");
+                Assert.EndsWith("player> no file " + gone + "\n", r.Do("camera " + gone).ReplaceLineEndings("\n"));
             }
         }
 

@@ -104,8 +104,10 @@ namespace UnityPlayer
                     case "camera":
                         {
                             var set = Engine.FindType("Vuforia.CameraDevice")?.GetMethod("SetFrame", new[] { typeof(string) });
+                            string file = line.Substring(6).Trim();
                             if (set == null) output.WriteLine("player> no camera device");
-                            else set.Invoke(null, new object[] { line.Substring(6).Trim() });
+                            else if (file.Length > 0 && !File.Exists(file)) output.WriteLine("player> no file " + file);
+                            else set.Invoke(null, new object[] { file });
                             Engine.Frame();
                             break;
                         }
