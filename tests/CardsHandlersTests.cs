@@ -10,10 +10,12 @@ namespace Tests
         const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`}]}";
         const string Child = "{`name`:`Model`,`components`:[{`type`:`UnityEngine.MeshRenderer`},{`type`:`UnityEngine.BoxCollider`}]}";
 
-        static Run Open(params string[] objects)
+        static Run Open(params string[] objects) { return Open(null, objects); }
+        static Run Open(System.Action<Run> files, params string[] objects)
         {
             StaticValue.isLock = false;
             Run r = new Run();
+            if (files != null) files(r);
             string scene = "{`name`:`main`,`scenes`:[{`name`:`Main`,`objects`:[" + Camera + "," + string.Join(",", objects) + "]}]}";
             r.File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>").File("pkg/Main", scene);
             r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2");
@@ -36,6 +38,26 @@ namespace Tests
                 Assert.Contains("{MeshRenderer, BoxCollider}", Dump(r));
                 r.Do("lost Card");
                 Assert.Contains("{MeshRenderer(disabled), BoxCollider(disabled)}", Dump(r));
+            }
+        }
+
+        [Fact]
+        public void AFoundCardPlaysItsVideoAndPausesTheOthersAndALossPausesItsOwn()
+        {
+            const string video = "{`name`:`Video`,`components`:[{`type`:`VideoPlaybackBehaviour`,`fields`:{`m_path`:`v.mp4`,`m_autoPlay`:true}}]}";
+            using (Run r = Open(x => File.WriteAllBytes(Path.Combine(x.Streaming, "v.mp4"), LSharpTests.Movie(1)),
+                Target("A", "TrackableEventHandler", children: video), Target("B", "TrackableEventHandler", children: video)))
+            {
+                VideoPlaybackBehaviour a = GameObject.Find("A").GetComponentInChildren<VideoPlaybackBehaviour>(), b = GameObject.Find("B").GetComponentInChildren<VideoPlaybackBehaviour>();
+                r.Do("found A", "wait 0.1");
+                Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, a.CurrentState);
+                r.Do("found B", "wait 0.1");
+                Assert.Equal(VideoPlayerHelper.MediaState.PAUSED, a.CurrentState);
+                Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, b.CurrentState);
+                r.Do("lost B", "wait 0.2");
+                Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, b.CurrentState);
+                r.Do("wait 0.2");
+                Assert.Equal(VideoPlayerHelper.MediaState.PAUSED, b.CurrentState);
             }
         }
 

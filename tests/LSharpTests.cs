@@ -74,7 +74,7 @@ public class LSharpSengine : ILSharpScriptInterface
         }
 
         /// <summary>A movie file the video stand-in reads the length of: an mvhd box of 5 s (timescale 1000).</summary>
-        static byte[] Movie(byte tag)
+        internal static byte[] Movie(byte tag)
         {
             byte[] b = new byte[64];
             System.Text.Encoding.ASCII.GetBytes("mvhd").CopyTo(b, 4);

@@ -54,7 +54,8 @@ namespace UnityEngine
         }
         public static Object FindObjectOfType(Type type) { return Engine.FindObjects(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type).ToArray(); }
+        /// <summary>An array of the type asked for, as the engine gives (callers cast it to that type's array).</summary>
+        public static Object[] FindObjectsOfType(Type type) { Object[] found = Engine.FindObjects(type).ToArray(); Array r = Array.CreateInstance(type, found.Length); Array.Copy(found, r, found.Length); return (Object[])r; }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjects(typeof(T)).Cast<T>().ToArray(); }
         internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.id = ++nextId; return o; }
     }
