@@ -28,15 +28,20 @@ namespace Tests
             return p;
         }
 
+        /// <summary>A colouring page whose model's renderer Skin&lt;n&gt; has the material asset skin; the guide plane is Guide.</summary>
+        static string ColouringPage(string page, string n)
+        {
+            return "{`name`:`" + page + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + page + "`}},"
+                + "{`type`:`Vuforia.TuSeTEHandler`,`fields`:{`mPlaneTest`:`Guide`,`mRenders`:[`Skin" + n + "`]}}],`children`:["
+                + "{`name`:`Model" + n + "`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`roar`}}],"
+                + "`children`:[{`name`:`Skin" + n + "`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`skin`}}]}]}]}";
+        }
+
         [Fact]
         public void ColouringPutsTheCameraFrameOnTheModelOnceThePageIsInView()
         {
             using (Run r = Open("{`type`:`AudioClip`,`name`:`roar`,`length`:2},{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1},{`type`:`Material`,`name`:`skin`},{`type`:`Material`,`name`:`guide`}",
-                "{`name`:`Page`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Page`}},"
-                + "{`type`:`Vuforia.TuSeTEHandler`,`fields`:{`mPlaneTest`:`Guide`,`mRenders`:[`Skin`]}}],`children`:["
-                + "{`name`:`Model`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}},{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`roar`}}],"
-                + "`children`:[{`name`:`Skin`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`skin`}}]}]},"
-                + "{`name`:`Guide`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guide`}}]}]}"))
+                ColouringPage("Page", "") + "," + ColouringPage("Page2", "2") + ",{`name`:`Guide`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guide`}}]}"))
             {
                 string o = r.Do("camera " + Png(r, 64, 48), "found Page", "wait 0.5", "dump");
                 Renderer guide = GameObject.Find("Guide").GetComponent<Renderer>();
@@ -52,6 +57,11 @@ namespace Tests
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':100,'data':{'eventId':504,'imageTargetName':'Page'", o);
                 string gone = Path.Combine(r.Root, "gone.png");
                 Assert.EndsWith("player> no file " + gone + "\n", r.Do("camera " + gone).ReplaceLineEndings("\n"));
+                // The second page's model has the same material asset; its capture stays on its own model.
+                o = r.Do("camera " + Png(r, 32, 16), "found Page2", "wait 2", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Skin2 [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {MeshRenderer(texture 32x16)}", o);
+                Assert.Contains("{MeshRenderer(disabled)(texture 64x48)}", o);
             }
         }
 

@@ -208,10 +208,12 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         bool en = true; Material[] mats = new Material[0];
+        [NonSerialized] Material own;
         public bool enabled { get { return en; } set { en = value; } }
         public bool isVisible { get { return en && gameObject.activeInHierarchy; } }
-        public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = value == null ? new Material[0] : new[] { value }; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
+        /// <summary>The renderer's own instance of its material: made from the shared one at the first read, which it then replaces.</summary>
+        public Material material { get { if (mats.Length > 0 && mats[0] != null && mats[0] != own) mats[0] = own = new Material(mats[0]); return sharedMaterial; } set { sharedMaterial = value; } }
+        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = value == null ? new Material[0] : new[] { value }; } }
         public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
         public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, lossyAbs()); } }

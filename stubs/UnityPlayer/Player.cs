@@ -198,7 +198,7 @@ namespace UnityPlayer
                 if ((c is Behaviour && !((Behaviour)c).enabled) || (c is Renderer && !((Renderer)c).enabled) || (c is Collider && !((Collider)c).enabled)) s += "(disabled)";
                 if (c is Animation && ((Animation)c).PlayingClip != null) s += "(plays " + ((Animation)c).PlayingClip + ")";
                 if (c is AudioSource && ((AudioSource)c).PlayingClip != null) s += "(plays " + ((AudioSource)c).PlayingClip + ")";
-                Texture tex = c is Renderer && ((Renderer)c).material != null ? ((Renderer)c).material.mainTexture : c is UnityEngine.UI.Graphic ? ((UnityEngine.UI.Graphic)c).mainTexture : null;
+                Texture tex = c is Renderer && ((Renderer)c).sharedMaterial != null ? ((Renderer)c).sharedMaterial.mainTexture : c is UnityEngine.UI.Graphic ? ((UnityEngine.UI.Graphic)c).mainTexture : null;
                 if (tex != null) s += "(texture " + tex.width + "x" + tex.height + ")";
                 if (c is UnityEngine.UI.Text) s += "(\"" + ((UnityEngine.UI.Text)c).text + "\")";
                 parts.Add(s);
