@@ -283,6 +283,7 @@ namespace Tests
             using (Run r = Fresh())
             {
                 Texture2D frame = new Texture2D(64, 48);
+                frame.SetPixels32(Enumerable.Repeat(new Color32(10, 20, 30, 255), 64 * 48).ToArray());
                 r.File("frame.png", "").File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>");
                 File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), frame.EncodeToPNG());
                 r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + guide + "," + card).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
@@ -294,6 +295,7 @@ namespace Tests
                 o = r.Do("wait 1.5", "dump");
                 Assert.Contains("Paint [on]", Line(o, "Paint"));
                 Assert.Contains("MeshRenderer(texture 64x48)", Line(o, "Paper"));
+                Assert.Contains("tmpdata 100 is 20 200 is 30", o);   // the RGB24 texture's raw data: 3 bytes a pixel
                 Assert.Contains("Guide [off]", Line(o, "Guide"));
                 Material m = Find("Paper").GetComponent<Renderer>().material;
                 Assert.Equal(48f / 64 / (1280f / 720), m.GetFloat("_xScale"), 3);

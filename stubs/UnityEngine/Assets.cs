@@ -100,7 +100,8 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public byte[] GetRawTextureData() { byte[] b = new byte[pixels.Length * 4]; for (int i = 0; i < pixels.Length; i++) { b[i * 4] = pixels[i].r; b[i * 4 + 1] = pixels[i].g; b[i * 4 + 2] = pixels[i].b; b[i * 4 + 3] = pixels[i].a; } return b; }
+        /// <summary>RGB24: 3 bytes a pixel; other formats as RGBA.</summary>
+        public byte[] GetRawTextureData() { int n = format == TextureFormat.RGB24 ? 3 : 4; byte[] b = new byte[pixels.Length * n]; for (int i = 0; i < pixels.Length; i++) { b[i * n] = pixels[i].r; b[i * n + 1] = pixels[i].g; b[i * n + 2] = pixels[i].b; if (n == 4) b[i * 4 + 3] = pixels[i].a; } return b; }
         public void LoadRawTextureData(byte[] b)
         {
             int bpp = format == TextureFormat.RGB24 ? 3 : format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGB565 ? 2 : 4;
