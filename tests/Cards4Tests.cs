@@ -119,8 +119,11 @@ namespace Tests
                 string o = r.Do("found Duck", "wait 0.2", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':1010,'data':{'gameObjectName':'Duck','path':'pkg','audioName':'Duck'}}", o);
                 Assert.Contains("Model [on]", o);
-                r.File("pkg/Duck.wav", "RIFF");
-                o = r.Do("wait 0.3", "send Duck doneChangeAudio", "wait 0.1", "dump");
+                byte[] wav = new byte[44 + 3 * 8000];   // a 3 s recording: the WAV header's byte rate (offset 28) is 8000
+                System.Text.Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0);
+                System.BitConverter.GetBytes(8000).CopyTo(wav, 28);
+                File.WriteAllBytes(Path.Combine(r.Data, "pkg", "Duck.wav"), wav);
+                o = r.Do("wait 0.3", "send Duck doneChangeAudio", "wait 2", "dump");
                 Assert.Contains("{AudioSource(plays Duck), ModelSingleTap, FingerEvent}", o.Substring(o.LastIndexOf("dump>")));
                 o = r.Do("lost Duck", "wait 0.1", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':1011,'data':''}", o);

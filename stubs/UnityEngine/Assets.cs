@@ -40,15 +40,16 @@ namespace UnityEngine
             return new AudioClip { name = name, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
         }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback r) { return Create(name, lengthSamples, channels, frequency, stream); }
-        internal static AudioClip FromFile(string f)
+        internal static AudioClip FromFile(string f) { return FromBytes(File.ReadAllBytes(f), Path.GetFileNameWithoutExtension(f)); }
+        internal static AudioClip FromBytes(byte[] b, string name)
         {
             // A WAV's length comes from its header; other formats are taken as 1 s.
-            byte[] b = File.ReadAllBytes(f); float len = 1;
+            float len = 1;
             if (b.Length > 44 && Encoding.ASCII.GetString(b, 0, 4) == "RIFF")
             {
                 int rate = BitConverter.ToInt32(b, 28); int byteRate = BitConverter.ToInt32(b, 28); len = byteRate > 0 ? (b.Length - 44) / (float)byteRate : 1;
             }
-            return new AudioClip { name = Path.GetFileNameWithoutExtension(f), length = len };
+            return new AudioClip { name = name, length = len };
         }
     }
 
@@ -418,7 +419,7 @@ namespace UnityEngine
         public AssetBundle assetBundle { get { if (bundle == null && err == null && bytes.Length > 0) bundle = AssetBundle.FromBytes(bytes, url); return bundle; } }
         public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public Texture2D textureNonReadable { get { return texture; } }
-        public AudioClip audioClip { get { return new AudioClip { name = Path.GetFileNameWithoutExtension(url), length = 1 }; } }
+        public AudioClip audioClip { get { return AudioClip.FromBytes(bytes, Path.GetFileNameWithoutExtension(url)); } }
         public AudioClip GetAudioClip(bool threeD) { return audioClip; }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return audioClip; }
         public void LoadImageIntoTexture(Texture2D t) { t.LoadImage(bytes); }
