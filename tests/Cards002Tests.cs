@@ -303,6 +303,24 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggingTheSunSlidersHandleTurnsTheSunAroundThePivot()
+        {
+            // The slider's handle area is 400 px wide at the bottom middle of the screen, its handle in the middle (value 0 of -90..90).
+            const string bar = "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`SunBar`,`position`:[0,-300,0],"
+                + "`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Slider`,`fields`:{`handleRect`:`Handle`}}],`children`:[{`name`:`Area`,"
+                + "`components`:[{`type`:`UnityEngine.RectTransform`,`fields`:{`sizeDelta`:[400,20]}}],`children`:[{`name`:`Handle`,"
+                + "`components`:[{`type`:`UnityEngine.RectTransform`,`fields`:{`sizeDelta`:[20,20]}},{`type`:`UnityEngine.UI.Image`}]}]}]}]}";
+            const string sky = "{`name`:`Sky`,`components`:[{`type`:`CybeVan.Extension.XrKDd`,"
+                + "`fields`:{`sun`:`Sun`,`sunRotation`:`Lion`,`minAngle`:-90,`maxAngle`:90,`xrqs`:[],`sibleBar`:`SunBar`}}]}";
+            using (Run r = Open(bar + ",{`name`:`Sun`,`position`:[10,0,0]}," + Card("Lion", "", sky)))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "drag 640 60 740 60", "dump");
+                Assert.Contains("Sun [on] pos=(7.07, 0.00, -7.07)", Line(o, "Sun"));
+                Assert.Contains("Handle [on] pos=(100.00, 0.00, 0.00)", Line(o, "Handle"));
+            }
+        }
+
+        [Fact]
         public void ASceneThatNeedsAnotherCardIsChosenOnlyWhileThatCardIsSeen()
         {
             string lion = Card("Lion", "", Scene("Both", "`needTrackImages`:[`Tiger`]", Model("Cat")), Scene("Alone", "", Model("Owl")));

@@ -113,16 +113,31 @@ namespace UnityEngine.UI
         public bool allowSwitchOff { get; set; }
         internal void Off(Toggle keep) { foreach (Toggle t in Engine.FindObjects(typeof(Toggle)).Cast<Toggle>()) if (t != keep && t.group == this) t.isOn = false; }
     }
-    public partial class Slider : Selectable
+    /// <summary>A drag on the handle (or a press beside it, which jumps there) moves the value from left to right along the handle's parent rect; the handle follows the value.</summary>
+    public partial class Slider : Selectable, EventSystems.IDragHandler
     {
         [Serializable] public partial class SliderEvent : UnityEvent<float> { }
-        float v;
+        float v, offset;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1;
         public bool wholeNumbers { get; set; }
-        public float value { get { return v; } set { float n = Mathf.Clamp(value, minValue, maxValue); if (wholeNumbers) n = Mathf.Round(n); if (n == v) return; v = n; onValueChanged.Invoke(v); } }
+        public RectTransform handleRect { get; set; }
+        RectTransform area { get { return handleRect == null ? null : handleRect.parent as RectTransform; } }
+        public float value { get { return v; } set { float n = Mathf.Clamp(value, minValue, maxValue); if (wholeNumbers) n = Mathf.Round(n); if (n == v) return; v = n; MoveHandle(); onValueChanged.Invoke(v); } }
         public float normalizedValue { get { return maxValue == minValue ? 0 : (v - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
+        void MoveHandle() { if (area != null) handleRect.localPosition = new Vector3(area.rect.xMin + normalizedValue * area.rect.width, handleRect.localPosition.y, handleRect.localPosition.z); }
+        float LocalX(RectTransform r, Vector2 screen) { Vector2 l; RectTransformUtility.ScreenPointToLocalPointInRectangle(r, screen, null, out l); return l.x; }
+        public override void OnPointerDown(EventSystems.PointerEventData e)
+        {
+            if (!IsInteractable()) return;
+            offset = 0;
+            if (area != null && RectTransformUtility.RectangleContainsScreenPoint(handleRect, e.position)) offset = LocalX(handleRect, e.position); else OnDrag(e);
+        }
+        public virtual void OnDrag(EventSystems.PointerEventData e)
+        {
+            if (IsInteractable() && area != null && area.rect.width > 0) normalizedValue = Mathf.Clamp01((LocalX(area, e.position) - area.rect.xMin - offset) / area.rect.width);
+        }
     }
     public partial class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
     public partial class InputField : Selectable
