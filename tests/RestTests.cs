@@ -40,9 +40,12 @@ namespace Tests
             string prefabs = "{`name`:`Bullet`,`tag`:`Bullet`,`components`:[{`type`:`UnityEngine.BoxCollider`,`fields`:{`size`:[2,2,2]}},{`type`:`UnityEngine.Rigidbody`,`fields`:{`isKinematic`:true}}]},"
                 + "{`name`:`Boom`}," + Obstacle.Replace("NAME", "Rock").Replace("TYPE", "Static") + "," + Obstacle.Replace("NAME", "Bird").Replace("TYPE", "Move");
             string objects = "{`name`:`Main Camera`,`tag`:`MainCamera`,`components`:[{`type`:`UnityEngine.Camera`}]},"
-                + "{`name`:`Rifle`,`position`:[0,-5,20],`children`:[{`name`:`Fire`,`position`:[0,1,0]}]},{`name`:`Plane`},"
+                + "{`name`:`Rifle`,`position`:[0,-5,20],`children`:[{`name`:`Fire`,`position`:[0,1,0]}]},{`name`:`Gun`,`active`:false,`children`:[{`name`:`Fire`,`position`:[0,1,0]}]},{`name`:`Plane`},"
                 + "{`name`:`Score`,`components`:[{`type`:`UnityEngine.UI.Text`}]},"
-                + "{`name`:`Game`,`components`:[{`type`:`RifleController`,`fields`:{`WeaponPres`:[`Rifle`],`BulletPres`:[`Bullet`],`BomdPres`:[`Boom`],"
+                // A UI button at the bottom middle of the screen, wired in the scene to the game's ChangeWeapon(1).
+                + "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`Next`,`position`:[0,-350,0],`components`:[{`type`:`UnityEngine.RectTransform`},"
+                + "{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`,`fields`:{`onClick`:{`m_PersistentCalls`:{`m_Calls`:[{`m_Target`:`Game`,`m_MethodName`:`ChangeWeapon`,`m_Mode`:`Int`,`m_Arguments`:{`m_IntArgument`:1}}]}}}}]}]},"
+                + "{`name`:`Game`,`components`:[{`type`:`RifleController`,`fields`:{`WeaponPres`:[`Rifle`,`Gun`],`BulletPres`:[`Bullet`],`BomdPres`:[`Boom`],"
                 + "`ObstacleStaticPres`:[`Rock`],`ObstaclesMovePres`:[`Bird`],`ScoreText`:`Score`}}]}";
             using (Run r = Open("", prefabs, objects))
             {
@@ -50,6 +53,7 @@ namespace Tests
                 float floor = -(float)Math.Tan(Math.PI / 6) * new Vector3(0, -5, 20).magnitude - 30;
                 string o = r.Do("wait 2.1", "tap 640 10", "dump");
                 Assert.Contains("log> Invalid click", o);
+                Assert.Contains("Gun [on] " + Regex.Match(o, @"Rifle \[off\] (pos=\S+ \S+ \S+)").Groups[1].Value, o);   // the button's tap changed the weapon
                 Assert.DoesNotContain("Bullet(Clone)", o);
                 Assert.Equal(floor, PositionIn(o, "Plane").y, 1);
                 Vector3 bird = PositionIn(o, "Bird(Clone)"), rock = PositionIn(o, "Rock(Clone)");
