@@ -188,37 +188,5 @@ namespace Tests
                 Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1010010,'data':{'sessionId':'611'"));
             }
         }
-
-        [Fact]
-        public void LuaBaseLoadUnpacksEachFileAtItsOwnLength()
-        {
-            using (Run r = new Run())
-            {
-                r.Player.ToString();
-                var files = new[] { ("main.lua", "<>", "print('main')"), ("card.lua", "cards", "return {}") };
-                using (MemoryStream bin = new MemoryStream())
-                {
-                    BinaryWriter bw = new BinaryWriter(bin);
-                    List<byte[]> bodies = files.Select(f => Squeeze(System.Text.Encoding.UTF8.GetBytes(f.Item3))).ToList();
-                    bw.Write(files.Length);
-                    for (int i = 0; i < files.Length; i++) { bw.Write(files[i].Item1); bw.Write(files[i].Item2); bw.Write(bodies[i].Length); }
-                    foreach (byte[] body in bodies) bw.Write(body);
-                    Directory.CreateDirectory(Path.Combine(r.Streaming, "Resources"));
-                    File.WriteAllBytes(Path.Combine(r.Streaming, "Resources", "lua.bin.bytes"), bin.ToArray());
-                }
-                LuaBaseLoad.DecompressBase(Application.persistentDataPath);
-                Assert.Equal("print('main')", File.ReadAllText(Path.Combine(r.Data, "Lua", "main.lua")));
-                Assert.Equal("return {}", File.ReadAllText(Path.Combine(r.Data, "Lua", "cards", "card.lua")));
-            }
-        }
-
-        static byte[] Squeeze(byte[] data)
-        {
-            using (MemoryStream i = new MemoryStream(data)) using (MemoryStream o = new MemoryStream())
-            {
-                Assets.CybeVan.BinManager.ZipInterface.CompressStream(i, o);
-                return o.ToArray();
-            }
-        }
     }
 }

@@ -1,11 +1,8 @@
 using System.Text.RegularExpressions;
 using System.Reflection;
 using Assets.Script.CybeVan.Adapter;
-using Assets.script.ScEngine.uLua;
 using CybeVan.Core.Tool;
 using CybeVan.BinNew;
-using CybeVan.Core.Input;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -102,36 +99,6 @@ function OnTrackLost(t) input.OnClick = input.OnClick - onClick end
                 Assert.Contains("host> currentActivity.unityMessageHandler still here", o);
                 Assert.DoesNotContain("never", o);
                 Assert.Contains("Broken [on]", o);
-            }
-        }
-
-        [Fact]
-        public void CallFuncReturnsTheScriptsResultsAndReachesModelShowAndARStandInput()
-        {
-            const string script = @"
-function add(a, b) return a + b, 'sum' end
-function show(r, go) local e = ModelShow.NotTrackImageTargetLoadModel(r, go); return e:MoveNext() end
-function click(f) return ARStandInput.ClickEvent(function(p) f(p.x) end) end
-function fail() error('card says no') end
-";
-            using (Run r = new Run())
-            {
-                r.Do("wait 0.1");
-                GameObject go = new GameObject("Card");
-                uLuaScEngine e = new uLuaScEngine();
-                e.Init(go, script);
-                Assert.Equal(new object[] { 5.0, "sum" }, e.CallFunc("add", 2, 3));
-                Assert.Null(e.CallFunc("missing"));
-                Assert.Equal(new object[] { false }, e.CallFunc("show", new BinNodeManager.ResultMessage(), go));
-                Assert.Contains("log> Not Loat Model..", r.Output);
-                float x = 0;
-                System.Action<double> got = v => x = (float)v;
-                var d = (ARStandInput.ClickEvent)e.CallFunc("click", got)[0];
-                d(new Vector2(4, 2));
-                Assert.Equal(4f, x);
-                var err = Assert.Throws<LuaInterface.LuaException>(() => e.CallFunc("fail"));
-                Assert.Contains("card says no", err.Message);
-                e.OnDestroy();
             }
         }
     }

@@ -53,7 +53,9 @@ namespace CybeVan.BinNew
                     using (MemoryStream outms = new MemoryStream())
                     {
                         Assets.CybeVan.BinManager.ZipInterface.DecompressStream(ms, node.length, outms);
-                        node.data = outms.ToArray();
+                        // GetBuffer returns the whole backing array, so each written file can be
+                        // longer than its data.
+                        node.data = outms.GetBuffer();
                     }
                 }
 

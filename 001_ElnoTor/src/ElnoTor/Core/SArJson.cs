@@ -102,15 +102,10 @@ namespace ElnoTor.Core
         /// <summary>
         /// A new JSON object.
         /// </summary>
-        public class JsonNode_Object : IJsonNode
+        public class JsonNode_Object
         {
             readonly Node node = new Node(new JsonObject());
 
-            public IJsonNode GetDictItem(string key) { return node.GetDictItem(key); }
-            public bool TryGetDictItem(string key, out IJsonNode value) { return node.TryGetDictItem(key, out value); }
-            public string AsString() { return node.AsString(); }
-            public int AsInt() { return node.AsInt(); }
-            public IEnumerable<IJsonNode> AsList() { return node.AsList(); }
             public void SetDictValue(string key, string value) { node.SetDictValue(key, value); }
             public override string ToString() { return node.ToString(); }
         }

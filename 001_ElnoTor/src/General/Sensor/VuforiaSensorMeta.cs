@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 using ElnoTor.Sensor;
 using UnityEngine;
 using Vuforia;
@@ -31,20 +29,12 @@ namespace General.Sensor
 
         public partial class VuforiaConfigNode
         {
-            List<string> imageNames = new List<string>();
-
             /// <summary>
-            /// Fills this node from a dataset XML: its path and the names of its image targets.
+            /// Fills this node from a dataset XML: its path.
             /// </summary>
             public void LoadXML(string path)
             {
                 dataSetUri = path;
-                imageNames = XElement.Load(path).Descendants("ImageTarget").Select(o => (string)o.Attribute("name")).ToList();
-            }
-
-            public IEnumerable<string> ImageNames
-            {
-                get { return imageNames; }
             }
         }
     }

@@ -218,8 +218,6 @@ namespace ShowbBaby.v125_1
                     {
                         string xmlFilePath = dataSetPath + "/" + dataSetNames[num] + ".xml";
                         string dataFilePath = dataSetPath + "/" + dataSetNames[num] + ".dat";
-                        // The name first, as Read takes it.
-                        bw.Write(dataSetNames[num]);
                         //xml 长度信息
                         long oldPosition = bw.BaseStream.Position;
                         bw.Write(0);
