@@ -14,11 +14,14 @@ namespace Tests
         static string Model(string name) { return "{`name`:`" + name + "`,`position`:[0,0,0],`components`:" + ModelComponents + "}"; }
 
         /// <summary>A scene bundle with one image target of that name, carrying the handler type, and children.</summary>
-        static string Scene(string target, string handler, string handlerFields = "{}", string children = "", string prefabs = "")
+        static string Scene(string target, string handler, string handlerFields = "{}", string children = "", string prefabs = "", string more = "")
         {
-            return "{`name`:`main`," + Assets + ",`prefabs`:[" + prefabs + "],`scenes`:[{`name`:`Main`,`objects`:[" + Camera + ",{`name`:`" + target + "`,`components`:["
-                + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},{`type`:`" + handler + "`,`fields`:" + handlerFields + "}],"
-                + "`children`:[" + children + "]}]}]}";
+            return "{`name`:`main`," + Assets + ",`prefabs`:[" + prefabs + "],`scenes`:[{`name`:`Main`,`objects`:[" + Camera + "," + Card(target, handler, handlerFields, children) + more + "]}]}";
+        }
+        static string Card(string target, string handler, string handlerFields = "{}", string children = "")
+        {
+            return "{`name`:`" + target + "`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},"
+                + "{`type`:`" + handler + "`,`fields`:" + handlerFields + "}],`children`:[" + children + "]}";
         }
         /// <summary>The AR camera 10 units before the cards, looking at them; its child Overlay is where auto-lock models float.</summary>
         const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`}],`children`:[{`name`:`Overlay`}]}";
@@ -55,6 +58,23 @@ namespace Tests
     
         static string Bundle(params string[] prefabs) { return "{`name`:`b`," + Assets + ",`prefabs`:[" + string.Join(",", prefabs) + "]}"; }
         const string LionTarget = "<target><targetName>Lion</targetName><augmentationPath>lion</augmentationPath></target>";
+
+        [Fact]
+        public void CardsWhoseTargetsNameTheSameBundleEachShowTheModel()
+        {
+            string[] cards = { "BeeCard", "BeeCardBack", "HoneyCard" };
+            string scene = Scene(cards[0], "Vuforia.ARDTEHandler", more: "," + Card(cards[1], "Vuforia.ARDTEHandler") + "," + Card(cards[2], "Vuforia.LvCardDTEHandler"));
+            string targets = string.Concat(cards.Select(c => LionTarget.Replace("Lion<", c + "<")));
+            using (Run r = Open(scene, targets, "lion", Bundle(Model("lion"))))
+            {
+                foreach (string card in cards)
+                {
+                    r.Do("found " + card, "wait 0.2");
+                    Assert.Matches(card + @" \[on\][^\n]*\n\s+lion\(Clone\) \[on\]", Dump(r));
+                    r.Do("lost " + card);
+                }
+            }
+        }
 
         [Fact]
         public void ARDTEHandlerLoadsTheModelFromTheTargetsBundleAndShowsIt()

@@ -142,7 +142,7 @@ namespace Vuforia {
 						prefab = Instantiate (request.asset) as GameObject;
 						// Unload(false) frees the bundle but keeps the instantiated model and the
 						// assets it uses.
-						bundle.Unload (false);
+						AssetBundleManager.Unload (url, false);
 						
 						if (prefab) {
 							// The model stays inactive until StartAugmentation, so it is not shown

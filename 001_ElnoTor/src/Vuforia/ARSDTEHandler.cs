@@ -192,7 +192,7 @@ namespace Vuforia
                         // Unload(false) keeps the instantiated prefab's assets while releasing the
                         // bundle.
                         prefab = Instantiate(request.asset) as GameObject;
-                        bundle.Unload(false);
+                        AssetBundleManager.Unload(url, false);
                         if (prefab)
                         {
                             prefab.SetActive(false);

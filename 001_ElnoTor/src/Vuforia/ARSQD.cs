@@ -190,7 +190,7 @@ namespace Vuforia
                         // before the prefab check.
                         prefab = Instantiate(request.asset) as GameObject;
 						// Unload(false) frees the bundle data but keeps the instantiated model.
-						bundle.Unload(false);
+						AssetBundleManager.Unload(url, false);
                         if (prefab)
                         {
                             // Kept hidden until StartAugmentation, and its starting transform is

@@ -209,7 +209,7 @@ namespace Vuforia {
 						yield return request;
 						
 						prefab = Instantiate (request.asset) as GameObject;
-						bundle.Unload (false);
+						AssetBundleManager.Unload (url, false);
 						
 						if (prefab) {
 							prefab.SetActive(false);

@@ -222,7 +222,7 @@ namespace Vuforia
                         prefab = Instantiate(request.asset) as GameObject;
                         // Passing false frees the bundle data but keeps the instantiated prefab
                         // and the assets it uses.
-                        bundle.Unload(false);
+                        AssetBundleManager.Unload(url, false);
                         if (prefab)
                         {
                             // The prefab stays inactive until StartAugmentation, which runs after

@@ -173,7 +173,7 @@ namespace Vuforia
                         prefab = Instantiate(request.asset) as GameObject;
                         // Unload(false) frees the bundle but keeps assets already loaded from it,
                         // so the instance keeps its meshes and textures.
-                        bundle.Unload(false);
+                        AssetBundleManager.Unload(url, false);
                         if (prefab)
                         {
                             prefab.SetActive(false);

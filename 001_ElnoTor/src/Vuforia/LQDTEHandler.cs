@@ -189,7 +189,7 @@ namespace Vuforia
                         prefab = Instantiate(request.asset) as GameObject;
                         // Unload(false) frees the bundle's compressed data but keeps the
                         // instantiated prefab and the assets it references.
-                        bundle.Unload(false);
+                        AssetBundleManager.Unload(url, false);
 
                         if (prefab)
                         {

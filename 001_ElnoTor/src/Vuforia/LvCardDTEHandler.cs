@@ -197,7 +197,7 @@ namespace Vuforia
 						prefab = Instantiate(request.asset) as GameObject;
 						
 						//Clear the cache
-						bundle.Unload(false);
+						AssetBundleManager.Unload(url, false);
 						if(prefab){
 							// Kept inactive until StartAugmentation. The pose is read before
 							// reparenting, so the prefab's own values are later applied as offsets

@@ -216,7 +216,7 @@ namespace Vuforia
 							prefab = Instantiate (request.asset) as GameObject;
 							// Unload(false) frees the bundle but keeps the instance just created,
 							// which is why the cache holds instances rather than bundles.
-							bundle.Unload(false);
+							AssetBundleManager.Unload(url, false);
 							if (prefab != null) {
 								// The instance stays inactive until StartAugmentation, so it never
 								// appears while the target is not tracked.

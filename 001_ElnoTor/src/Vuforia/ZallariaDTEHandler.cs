@@ -181,7 +181,7 @@ namespace Vuforia
                         yield return request;
                         prefab = UnityEngine.Object.Instantiate(request.asset) as GameObject;
                         // Passing false keeps the assets the instantiated model already uses.
-                        bundle.Unload(false);
+                        AssetBundleManager.Unload(url, false);
                         // 将得到的prefab加到Dictionary中
                         if(prefab != null){
                             // The model starts inactive and stays hidden until StartAugmentation,
