@@ -64,9 +64,10 @@ namespace Tests
         public void ABilingualCardShowsItsModelsWithTheChineseEnglishPanel()
         {
             const string set = "{`name`:`set`,`assets`:[{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1},{`type`:`AudioClip`,`name`:`talk`,`length`:3}],"
-                + "`prefabs`:[{`name`:`Set`,`components`:[{`type`:`Assets.ZalroVanLib.Controler.InputControl`},{`type`:`Assets.ZalroVanLib.Controler.ModelCollectionControl`,`fields`:{`mode`:`All`,`models`:[{`prefab`:`Lion`,`scale`:[1,1,1],`rotation`:[0,0,0,1],"
-                + "`animations`:[{`animName`:`Take 001`},{`animName`:`Take 002`,`animMusic`:{`musicClips`:[`talk`]}}]}]}}],"
-                + "`children`:[{`name`:`Lion`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`m_Animations`:[`Take 002`]}},{`type`:`UnityEngine.BoxCollider`}]}]}]}";
+                + "`prefabs`:[{`name`:`Set`,`components`:[{`type`:`Assets.ZalroVanLib.Controler.InputControl`},{`type`:`Assets.ZalroVanLib.Controler.ModelCollectionControl`,`fields`:{`models`:[{`prefab`:`Lion`,`scale`:[1,1,1],`rotation`:[0,0,0,1],"
+                + "`animations`:[{`animName`:`Take 001`},{`animName`:`Take 002`,`animMusic`:{`musicClips`:[`talk`]}}]},{`prefab`:`Cub`,`scale`:[1,1,1],`rotation`:[0,0,0,1]}]}}],"
+                + "`children`:[{`name`:`Lion`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`m_Animations`:[`Take 002`]}},{`type`:`UnityEngine.BoxCollider`}]},"
+                + "{`name`:`Cub`,`components`:[{`type`:`UnityEngine.Animation`}]}]}]}";
             using (Run r = Open("{`type`:`AudioClip`,`name`:`lionCh`,`length`:2},{`type`:`AudioClip`,`name`:`lionEn`,`length`:2}",
                 Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},{`type`:`Vuforia.ARTDLVZHandler`},"
                 + "{`type`:`Assets.ZalroVanLib.Controler.UiDataControl`,`fields`:{`chName`:`Shizi`,`cnPyName`:`shi zi`,`enName`:`Lion`,`chClip`:`lionCh`,`enClip`:`lionEn`}}]}",

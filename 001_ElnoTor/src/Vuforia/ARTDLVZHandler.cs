@@ -289,7 +289,7 @@ namespace Vuforia
             {
                 foreach (var model in prefab.Models)
                 {
-                    model.AnimAudioSource.Stop();
+                    if (model.AnimAudioSource != null) model.AnimAudioSource.Stop();
                 }
             }
         }

@@ -276,7 +276,7 @@ namespace Vuforia
             // while the card is tracked.
             foreach (var item in prefab.Models)
             {
-                item.AnimAudioSource.Stop();
+                if (item.AnimAudioSource != null) item.AnimAudioSource.Stop();
             }
         }
     }
@@ -535,7 +535,7 @@ namespace Vuforia
             // Stops the narration of every model, including those not currently shown.
             foreach (var item in Models)
             {
-                item.AnimAudioSource.Stop();
+                if (item.AnimAudioSource != null) item.AnimAudioSource.Stop();
             }
         }
                    

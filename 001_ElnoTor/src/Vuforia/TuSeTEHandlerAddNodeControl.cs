@@ -582,7 +582,7 @@ namespace Vuforia
         {
             foreach (var item in this.models)
             {
-                item.AnimAudioSource.Stop();
+                if (item.AnimAudioSource != null) item.AnimAudioSource.Stop();
             }
         }
     }
