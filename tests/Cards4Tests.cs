@@ -95,6 +95,13 @@ namespace Tests
                 o = r.Do("lost Card", "wait 0.1", "dump");
                 Assert.Contains("'eventId':503,'imageTargetName':'Card'", o);
                 Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
+                for (int i = 0; i < 2; i++)
+                {
+                    o = r.Do("found Card", "wait 0.1", "dump");
+                    Assert.Contains("Lion [on]", o.Substring(o.LastIndexOf("dump>")));
+                    o = r.Do("lost Card", "wait 0.1", "dump");
+                    Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
+                }
             }
         }
 
@@ -114,6 +121,8 @@ namespace Tests
                 o = r.Do("lost Duck", "wait 0.1", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':1011,'data':''}", o);
                 Assert.Contains("Model [off]", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("found Duck", "wait 0.1", "lost Duck", "wait 0.1", "found Duck", "wait 0.1", "dump");
+                Assert.Contains("Model [on]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
 

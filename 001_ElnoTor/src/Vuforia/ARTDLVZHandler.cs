@@ -270,7 +270,9 @@ namespace Vuforia
             }
 
             // Cleared on every exit path, so a later found event can start a new load and a lost
-            // event can cache the content.
+            // event can cache the content; a frame passes first, so a load served from the cache
+            // clears the handle that OnTrackingFound stores after it.
+            yield return null;
             waitForOver = null;
             Debug.Log("load over...." + mTrackableBehaviour.TrackableName);
         }

@@ -406,7 +406,10 @@ namespace Vuforia
 
                 }
             }
-            // Cleared even when nothing was loaded, so the next detection can try again.
+            // Cleared even when nothing was loaded, so the next detection can try again; a frame
+            // passes first, so a load served from the pool clears the handle that
+            // OnTrackingFound stores after it.
+            yield return null;
             waitForOver = null;
             CybeVanLogger.Log("load over...."+mTrackableBehaviour.TrackableName);
         }
