@@ -53,6 +53,28 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ADownloadedColouringPageStopsItsMusicAndDropsItsEffectWhenLost()
+        {
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`music`,`length`:9},{`type`:`Material`,`name`:`guide`}",
+                Target("Page", "TuSeDTHandler", "`mPlaneTest`:`Guide`,`backGroundAudio`:`music`,`TeXiao`:`Spark`")
+                + ",{`name`:`Guide`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guide`}}]},{`name`:`Spark`,`active`:false}",
+                "<target><targetName>Page</targetName><augmentationPath>page.bundle</augmentationPath><prefab>Model</prefab></target>"))
+            {
+                r.File("pkg/page.bundle", "{`name`:`page`,`assets`:[{`type`:`Material`,`name`:`skin`}],`prefabs`:[{`name`:`Model`,`components`:[{`type`:`Assets.scripts.TuSeSetting`,`fields`:{`mRenders`:[`Skin`]}}],"
+                    + "`children`:[{`name`:`Skin`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`skin`}}]}]}]}");
+                string o = r.Do("camera " + Png(r, 64, 48), "found Page", "wait 2", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Model(Clone) [on]", o);
+                Assert.Contains("Spark(Clone) [on]", o);
+                Assert.Contains("AudioSource(plays music)", o);
+                o = r.Do("lost Page", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.DoesNotContain("Spark(Clone)", o);
+                Assert.DoesNotContain("(plays music)", o);
+            }
+        }
+
         const string Panel = "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`Panel`,"
             + "`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.AudioSource`},{`type`:`Assets.ZalroVanLib.Controler.ChEnUi`,`fields`:{`chBtn`:`Ch`,`enBtn`:`En`,`chText`:`ChName`,`enText`:`EnName`,`pyText`:`Py`,`sound`:`Panel`}}],`children`:["
             + "{`name`:`Ch`,`position`:[100,100,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`}]},"

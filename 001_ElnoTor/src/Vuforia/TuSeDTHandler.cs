@@ -470,12 +470,12 @@ namespace Vuforia
                     runCoroutine = null;
                 }
 
+                StopAugmentation();
                 if (prefab != null)
                 {
                     Destroy(prefab);
                     prefab = null;
                 }
-                StopAugmentation();
                 mPlaneTest.gameObject.SetActive(false);
                 mPlaneTest.transform.SetParent(null);
                 Debug.Log("Lost ................");
