@@ -155,17 +155,38 @@ namespace Tests
             }
         }
 
+        /// <summary>Starts package 612, a scene whose card LionT asks for the package requestId, with the WaitUi of package 610.</summary>
+        static void Cards(Run r, ulong requestId)
+        {
+            PackModel(r, "pkg/ui.bin", 610, 1, 0, "{`name`:`uib`,`prefabs`:[{`name`:`WaitUi`}]}", false, ("WaitUi", new Vector3(0, 0, 9), true));
+            Pack(r, "pkg/scene.bin", new BinNode("Cards", 612, 1, 0, null), "{`name`:`cardsb`,`scenes`:[{`name`:`Cards`,`objects`:[{`name`:`LionCard`,`components`:["
+                + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`LionT`}},{`type`:`CybeVan.BinNew.StandHandle`,`fields`:{`requestId`:`" + requestId + "`}}]}]}]}");
+            r.File("pkg/configs.xml", Go(612, "<uiId>610</uiId>"));
+            r.Do(Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1", Reply(1010014, 610, "`mainVersion`:`1`,`version`:`0`"));
+        }
+
+        [Fact]
+        public void ACardWhosePackageIsASceneWithDatasetsLoadsItAndHasNoReferencesToFetch()
+        {
+            using (Run r = new Run())
+            {
+                r.File("src/Cards.xml", "<QCARConfig/>").File("src/Cards.dat", "DAT");
+                Cards(r, 613);
+                Pack(r, "down/scene.bin", new BinNode("Main", 613, 1, 0, null, new List<string> { Path.Combine(r.Data, "src/Cards.xml") }), "{`name`:`sceneb`,`scenes`:[{`name`:`Main`,`objects`:[{`name`:`Stage`}]}]}");
+                string o = r.Do("found LionT", "wait 0.2", Reply(1010011, 613, "`path`:`" + Path.Combine(r.Data, "down/scene.bin") + "`"), "wait 0.5", "dump");
+                Assert.Contains("Stage [on]", o);
+                Assert.Equal("DAT", File.ReadAllText(Path.Combine(r.Data, "pkg/Cards.dat")));
+                Assert.DoesNotContain("Exception", o);
+            }
+        }
+
         [Fact]
         public void ACardLoadsItsPackageUnderTheCardWithTheWaitUiAndCachesItWhenLost()
         {
             using (Run r = new Run())
             {
-                PackModel(r, "pkg/ui.bin", 610, 1, 0, "{`name`:`uib`,`prefabs`:[{`name`:`WaitUi`}]}", false, ("WaitUi", new Vector3(0, 0, 9), true));
                 PackModel(r, "down/lion.bin", 611, 1, 0, Lion, true, ("Lion", new Vector3(1, 2, 3), true), ("Cub", new Vector3(0, 0, 5), true));
-                Pack(r, "pkg/scene.bin", new BinNode("Cards", 612, 1, 0, null), "{`name`:`cardsb`,`scenes`:[{`name`:`Cards`,`objects`:[{`name`:`LionCard`,`components`:["
-                    + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`LionT`}},{`type`:`CybeVan.BinNew.StandHandle`,`fields`:{`requestId`:`611`}}]}]}]}");
-                r.File("pkg/configs.xml", Go(612, "<uiId>610</uiId>"));
-                r.Do(Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1");
+                Cards(r, 611);
                 string o = r.Do("found LionT", "wait 0.2", "dump");
                 Assert.Contains("{'what':1010010,'data':{'sessionId':'611'", o);
                 Assert.Contains("WaitUi [on] pos=(0.00, 0.00, 9.00)", o);

@@ -442,7 +442,7 @@ namespace CybeVan.BinNew
         public IEnumerable<ulong> ParseRefBins()
         {
             IsReading = true;
-            if (refIds == null || refIds.Count == 0)
+            if (refIds == null)
             {
                 using (var fs = File.OpenRead(Path))
                 {
