@@ -24,10 +24,16 @@ namespace Tests
         /// <summary>A model package: prefab poses taken from objects made here; the bundle is a JSON bundle text.</summary>
         internal static void PackModel(Run r, string file, ulong id, int mainv, int v, string bundle, bool inTarget, params (string name, Vector3 pos, bool on)[] poses)
         {
+            PackModel(r, file, id, mainv, v, bundle, inTarget, null, poses);
+        }
+
+        /// <summary>The same, for a package that references the packages refs.</summary>
+        internal static void PackModel(Run r, string file, ulong id, int mainv, int v, string bundle, bool inTarget, List<ulong> refs, params (string name, Vector3 pos, bool on)[] poses)
+        {
             r.Player.ToString();
             List<GameObject> objs = new List<GameObject>();
             foreach (var p in poses) { GameObject g = new GameObject(p.name); g.transform.position = p.pos; g.SetActive(p.on); objs.Add(g); }
-            Pack(r, file, new BinNode(inTarget, id, mainv, v, null, objs.ToArray()), bundle);
+            Pack(r, file, new BinNode(inTarget, id, mainv, v, refs, objs.ToArray()), bundle);
             foreach (GameObject g in objs) Object.DestroyImmediate(g);
         }
 
@@ -185,7 +191,10 @@ namespace Tests
         {
             using (Run r = new Run())
             {
-                PackModel(r, "down/lion.bin", 611, 1, 0, Lion, true, ("Lion", new Vector3(1, 2, 3), true), ("Cub", new Vector3(0, 0, 5), true));
+                PackModel(r, "down/lion.bin", 611, 1, 0, Lion, true, new List<ulong> { 620, 621 }, ("Lion", new Vector3(1, 2, 3), true), ("Cub", new Vector3(0, 0, 5), true));
+                string[] refs = { Reply(1010011, 620, "`path`:`" + Path.Combine(r.Data, "down/fur.bin") + "`"), Reply(1010011, 621, "`path`:`" + Path.Combine(r.Data, "down/paw.bin") + "`"), "wait 0.3" };
+                PackModel(r, "down/fur.bin", 620, 1, 0, "{`name`:`furb`,`prefabs`:[{`name`:`Fur`}]}", false, ("Fur", Vector3.zero, true));
+                PackModel(r, "down/paw.bin", 621, 1, 0, "{`name`:`pawb`,`prefabs`:[{`name`:`Paw`}]}", false, ("Paw", Vector3.zero, true));
                 Cards(r, 611);
                 string o = r.Do("found LionT", "wait 0.2", "dump");
                 Assert.Contains("{'what':1010010,'data':{'sessionId':'611'", o);
@@ -194,6 +203,9 @@ namespace Tests
                 string shown = o.Substring(o.LastIndexOf("dump>"));
                 Assert.Contains("  LionCard [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {ImageTargetBehaviour, StandHandle}\n    Lion [on] pos=(1.00, 2.00, 3.00)", shown.Replace("\r", ""));
                 Assert.Contains("WaitUi [off]", shown);
+                Assert.Contains("{'what':1010010,'data':{'sessionId':'620'", o);
+                Assert.Contains("{'what':1010010,'data':{'sessionId':'621'", o);
+                Assert.DoesNotContain("Exception", r.Do(refs));
 
                 o = r.Do("lost LionT", "wait 0.1", "dump");
                 string lost = o.Substring(o.LastIndexOf("dump>")).Replace("\r", "");

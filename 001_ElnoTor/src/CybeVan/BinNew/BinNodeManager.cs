@@ -174,9 +174,9 @@ namespace CybeVan.BinNew
         }
 
         /// <summary>
-        /// Resolves a package id to a loaded bundle and runs callBack with the result. A shared
-        /// ResultState lets a parent and its referenced children all mark failure. Once the state
-        /// reports failure, later calls return immediately.
+        /// Resolves a package id to a loaded bundle and runs callBack with the result. The state
+        /// reads not successful while the call works and after a failure; a call handed such a
+        /// state returns immediately.
         /// </summary>
         public IEnumerator GetBinPackage(ulong id, IRemoteIdGet remote, Func<ResultMessage, GameObject, IEnumerator> callBack, GameObject go, ResultState state, bool downAllRefId = true)
         {
@@ -321,9 +321,10 @@ namespace CybeVan.BinNew
                 {
                     foreach (var selfId in innodes)
                     {
-                        // Referenced packages start without waiting, share the same state, and
-                        // keep downAllRefId on, so references are fetched recursively.
-                        SingletionUnity3d<Task>.Instance.StartCoroutine(GetBinPackage(selfId, remote, null, go, state));
+                        // Referenced packages start without waiting, each with a state of its own
+                        // (one in work reads as not successful), and keep downAllRefId on, so
+                        // references are fetched recursively.
+                        SingletionUnity3d<Task>.Instance.StartCoroutine(GetBinPackage(selfId, remote, null, go, new ResultState() { IsSuccess = true }));
                     }
 
                 }
