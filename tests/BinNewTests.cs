@@ -168,8 +168,9 @@ namespace Tests
             Pack(r, "pkg/scene.bin", new BinNode("Cards", 612, 1, 0, null), "{`name`:`cardsb`,`scenes`:[{`name`:`Cards`,`objects`:[{`name`:`LionCard`,`components`:["
                 + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`LionT`}},{`type`:`CybeVan.BinNew.StandHandle`,`fields`:{`requestId`:`" + requestId + "`}}]}]}]}");
             r.File("pkg/configs.xml", Go(612, "<uiId>610</uiId>"));
-            r.Do(Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1", Reply(1010014, 610, "`mainVersion`:`1`,`version`:`0`"));
+            r.Do(CardsStart);
         }
+        static readonly string[] CardsStart = { Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1", Reply(1010014, 610, "`mainVersion`:`1`,`version`:`0`") };
 
         [Fact]
         public void ACardWhosePackageIsASceneWithDatasetsLoadsItAndHasNoReferencesToFetch()
@@ -219,6 +220,14 @@ namespace Tests
                 Assert.Equal(1, Count(again, "Lion ["));
                 Assert.Contains("    Cub [on] pos=(0.00, 0.00, 5.00)", again);
                 Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1010010,'data':{'sessionId':'611'"));
+
+                r.Do("lost LionT");
+                r.Do(CardsStart);
+                o = r.Do("found LionT", "wait 0.2", "dump");
+                Assert.Contains("WaitUi [on] pos=(0.00, 0.00, 9.00)", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do(Reply(1010011, 611, "`path`:`" + Path.Combine(r.Data, "down/lion.bin") + "`"), "wait 0.3", "dump");
+                Assert.Contains("    Lion [on] pos=(1.00, 2.00, 3.00)", o.Substring(o.LastIndexOf("dump>")));
+                r.Do(refs);
             }
         }
 

@@ -34,6 +34,7 @@ namespace CybeVan.BinNew
                 item.Bundle = null;
             }
             Singletion<BinNodeManager>.Instance.caches.Clear();
+            PrefabCaches.Clear();
         }
 
 

@@ -65,6 +65,14 @@ namespace CybeVan.BinNew
             Instance.caches[id] = prefabs;
         }
 
+        /// <summary>
+        /// Empties the cache at a new start, whose scene change destroys the cached objects.
+        /// </summary>
+        public static void Clear()
+        {
+            Instance.caches.Clear();
+        }
+
         public static List<GameObject> GetCaches(ulong id)
         {
             // A ulong is never below zero, so this branch never returns.
