@@ -128,6 +128,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ABilingualCardWithItsModelsInTheScenePlaysItsVoiceWhileAModelIsNotYetShown()
+        {
+            const string node = "{`prefab`:`{0}`,`scale`:[1,1,1],`rotation`:[0,0,0,1],`animations`:[{`animName`:`Take 001`}]}";
+            const string model = "{`name`:`{0}`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}}]}";
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`lionCh`,`length`:2},{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1}",
+                Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},"
+                + "{`type`:`Vuforia.ARTELVZHandler`,`fields`:{`models`:[" + node.Replace("{0}", "Lion") + "," + node.Replace("{0}", "Cub") + "]}},"
+                + "{`type`:`Assets.ZalroVanLib.Controler.UiDataControl`,`fields`:{`chName`:`Shizi`,`chClip`:`lionCh`}}],`children`:[" + model.Replace("{0}", "Lion") + "," + model.Replace("{0}", "Cub") + "]}"))
+            {
+                string o = r.Do("found Card", "wait 0.1", "tap 740 460", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Lion [on]", o);
+                Assert.Contains("Cub [off]", o);
+                Assert.Contains("AudioSource(plays lionCh)", o);
+            }
+        }
+
+        [Fact]
         public void VoiceChangeAsksTheHostToRecordAndPlaysTheRecordedVoice()
         {
             using (Run r = Open("", "{`name`:`Duck`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Duck`}},{`type`:`Vuforia.VoiceChangeTDHandler`}]}",
