@@ -24,10 +24,16 @@ namespace Tests
         /// <summary>A model package: prefab poses taken from objects made here; the bundle is a JSON bundle text.</summary>
         internal static void PackModel(Run r, string file, ulong id, int mainv, int v, string bundle, bool inTarget, params (string name, Vector3 pos, bool on)[] poses)
         {
+            PackModel(r, file, id, mainv, v, bundle, inTarget, null, poses);
+        }
+
+        /// <summary>The same, for a package that references the packages refs.</summary>
+        internal static void PackModel(Run r, string file, ulong id, int mainv, int v, string bundle, bool inTarget, List<ulong> refs, params (string name, Vector3 pos, bool on)[] poses)
+        {
             r.Player.ToString();
             List<GameObject> objs = new List<GameObject>();
             foreach (var p in poses) { GameObject g = new GameObject(p.name); g.transform.position = p.pos; g.SetActive(p.on); objs.Add(g); }
-            Pack(r, file, new BinNode(inTarget, id, mainv, v, null, objs.ToArray()), bundle);
+            Pack(r, file, new BinNode(inTarget, id, mainv, v, refs, objs.ToArray()), bundle);
             foreach (GameObject g in objs) Object.DestroyImmediate(g);
         }
 
@@ -155,17 +161,42 @@ namespace Tests
             }
         }
 
+        /// <summary>Starts package 612, a scene whose card LionT asks for the package requestId, with the WaitUi of package 610.</summary>
+        static void Cards(Run r, ulong requestId)
+        {
+            PackModel(r, "pkg/ui.bin", 610, 1, 0, "{`name`:`uib`,`prefabs`:[{`name`:`WaitUi`}]}", false, ("WaitUi", new Vector3(0, 0, 9), true));
+            Pack(r, "pkg/scene.bin", new BinNode("Cards", 612, 1, 0, null), "{`name`:`cardsb`,`scenes`:[{`name`:`Cards`,`objects`:[{`name`:`LionCard`,`components`:["
+                + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`LionT`}},{`type`:`CybeVan.BinNew.StandHandle`,`fields`:{`requestId`:`" + requestId + "`}}]}]}]}");
+            r.File("pkg/configs.xml", Go(612, "<uiId>610</uiId>"));
+            r.Do(CardsStart);
+        }
+        static readonly string[] CardsStart = { Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1", Reply(1010014, 610, "`mainVersion`:`1`,`version`:`0`") };
+
+        [Fact]
+        public void ACardWhosePackageIsASceneWithDatasetsLoadsItAndHasNoReferencesToFetch()
+        {
+            using (Run r = new Run())
+            {
+                r.File("src/Cards.xml", "<QCARConfig/>").File("src/Cards.dat", "DAT");
+                Cards(r, 613);
+                Pack(r, "down/scene.bin", new BinNode("Main", 613, 1, 0, null, new List<string> { Path.Combine(r.Data, "src/Cards.xml") }), "{`name`:`sceneb`,`scenes`:[{`name`:`Main`,`objects`:[{`name`:`Stage`}]}]}");
+                string o = r.Do("found LionT", "wait 0.2", Reply(1010011, 613, "`path`:`" + Path.Combine(r.Data, "down/scene.bin") + "`"), "wait 0.5", "dump");
+                Assert.Contains("Stage [on]", o);
+                Assert.Equal("DAT", File.ReadAllText(Path.Combine(r.Data, "pkg/Cards.dat")));
+                Assert.DoesNotContain("Exception", o);
+            }
+        }
+
         [Fact]
         public void ACardLoadsItsPackageUnderTheCardWithTheWaitUiAndCachesItWhenLost()
         {
             using (Run r = new Run())
             {
-                PackModel(r, "pkg/ui.bin", 610, 1, 0, "{`name`:`uib`,`prefabs`:[{`name`:`WaitUi`}]}", false, ("WaitUi", new Vector3(0, 0, 9), true));
-                PackModel(r, "down/lion.bin", 611, 1, 0, Lion, true, ("Lion", new Vector3(1, 2, 3), true), ("Cub", new Vector3(0, 0, 5), true));
-                Pack(r, "pkg/scene.bin", new BinNode("Cards", 612, 1, 0, null), "{`name`:`cardsb`,`scenes`:[{`name`:`Cards`,`objects`:[{`name`:`LionCard`,`components`:["
-                    + "{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`LionT`}},{`type`:`CybeVan.BinNew.StandHandle`,`fields`:{`requestId`:`611`}}]}]}]}");
-                r.File("pkg/configs.xml", Go(612, "<uiId>610</uiId>"));
-                r.Do(Start, "wait 0.2", Reply(1010014, 612, "`mainVersion`:`1`,`version`:`0`"), "wait 1");
+                PackModel(r, "down/lion.bin", 611, 1, 0, Lion, true, new List<ulong> { 620, 621 }, ("Lion", new Vector3(1, 2, 3), true), ("Cub", new Vector3(0, 0, 5), true));
+                string[] refs = { Reply(1010011, 620, "`path`:`" + Path.Combine(r.Data, "down/fur.bin") + "`"), Reply(1010011, 621, "`path`:`" + Path.Combine(r.Data, "down/paw.bin") + "`"), "wait 0.3" };
+                PackModel(r, "down/fur.bin", 620, 1, 0, "{`name`:`furb`,`prefabs`:[{`name`:`Fur`}]}", false, ("Fur", Vector3.zero, true));
+                PackModel(r, "down/paw.bin", 621, 1, 0, "{`name`:`pawb`,`prefabs`:[{`name`:`Paw`}]}", false, ("Paw", Vector3.zero, true));
+                Cards(r, 611);
                 string o = r.Do("found LionT", "wait 0.2", "dump");
                 Assert.Contains("{'what':1010010,'data':{'sessionId':'611'", o);
                 Assert.Contains("WaitUi [on] pos=(0.00, 0.00, 9.00)", o);
@@ -173,6 +204,9 @@ namespace Tests
                 string shown = o.Substring(o.LastIndexOf("dump>"));
                 Assert.Contains("  LionCard [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {ImageTargetBehaviour, StandHandle}\n    Lion [on] pos=(1.00, 2.00, 3.00)", shown.Replace("\r", ""));
                 Assert.Contains("WaitUi [off]", shown);
+                Assert.Contains("{'what':1010010,'data':{'sessionId':'620'", o);
+                Assert.Contains("{'what':1010010,'data':{'sessionId':'621'", o);
+                Assert.DoesNotContain("Exception", r.Do(refs));
 
                 o = r.Do("lost LionT", "wait 0.1", "dump");
                 string lost = o.Substring(o.LastIndexOf("dump>")).Replace("\r", "");
@@ -186,6 +220,14 @@ namespace Tests
                 Assert.Equal(1, Count(again, "Lion ["));
                 Assert.Contains("    Cub [on] pos=(0.00, 0.00, 5.00)", again);
                 Assert.Equal(1, Count(o, "host> currentActivity.unityMessageHandler {'what':1010010,'data':{'sessionId':'611'"));
+
+                r.Do("lost LionT");
+                r.Do(CardsStart);
+                o = r.Do("found LionT", "wait 0.2", "dump");
+                Assert.Contains("WaitUi [on] pos=(0.00, 0.00, 9.00)", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do(Reply(1010011, 611, "`path`:`" + Path.Combine(r.Data, "down/lion.bin") + "`"), "wait 0.3", "dump");
+                Assert.Contains("    Lion [on] pos=(1.00, 2.00, 3.00)", o.Substring(o.LastIndexOf("dump>")));
+                r.Do(refs);
             }
         }
     }

@@ -65,6 +65,28 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ADownloadedColouringPageStopsItsMusicAndDropsItsEffectWhenLost()
+        {
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`music`,`length`:9},{`type`:`Material`,`name`:`guide`}",
+                Target("Page", "TuSeDTHandler", "`mPlaneTest`:`Guide`,`backGroundAudio`:`music`,`TeXiao`:`Spark`")
+                + ",{`name`:`Guide`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guide`}}]},{`name`:`Spark`,`active`:false}",
+                "<target><targetName>Page</targetName><augmentationPath>page.bundle</augmentationPath><prefab>Model</prefab></target>"))
+            {
+                r.File("pkg/page.bundle", "{`name`:`page`,`assets`:[{`type`:`Material`,`name`:`skin`}],`prefabs`:[{`name`:`Model`,`components`:[{`type`:`Assets.scripts.TuSeSetting`,`fields`:{`mRenders`:[`Skin`]}}],"
+                    + "`children`:[{`name`:`Skin`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`skin`}}]}]}]}");
+                string o = r.Do("camera " + Png(r, 64, 48), "found Page", "wait 2", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Model(Clone) [on]", o);
+                Assert.Contains("Spark(Clone) [on]", o);
+                Assert.Contains("AudioSource(plays music)", o);
+                o = r.Do("lost Page", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.DoesNotContain("Spark(Clone)", o);
+                Assert.DoesNotContain("(plays music)", o);
+            }
+        }
+
         const string Panel = "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`Panel`,"
             + "`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.AudioSource`},{`type`:`Assets.ZalroVanLib.Controler.ChEnUi`,`fields`:{`chBtn`:`Ch`,`enBtn`:`En`,`chText`:`ChName`,`enText`:`EnName`,`pyText`:`Py`,`sound`:`Panel`}}],`children`:["
             + "{`name`:`Ch`,`position`:[100,100,0],`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`},{`type`:`UnityEngine.UI.Button`}]},"
@@ -76,9 +98,10 @@ namespace Tests
         public void ABilingualCardShowsItsModelsWithTheChineseEnglishPanel()
         {
             const string set = "{`name`:`set`,`assets`:[{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1},{`type`:`AnimationClip`,`name`:`Take 002`,`length`:1},{`type`:`AudioClip`,`name`:`talk`,`length`:3}],"
-                + "`prefabs`:[{`name`:`Set`,`components`:[{`type`:`Assets.ZalroVanLib.Controler.InputControl`},{`type`:`Assets.ZalroVanLib.Controler.ModelCollectionControl`,`fields`:{`mode`:`All`,`models`:[{`prefab`:`Lion`,`scale`:[1,1,1],`rotation`:[0,0,0,1],"
-                + "`animations`:[{`animName`:`Take 001`},{`animName`:`Take 002`,`animMusic`:{`musicClips`:[`talk`]}}]}]}}],"
-                + "`children`:[{`name`:`Lion`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`m_Animations`:[`Take 002`]}},{`type`:`UnityEngine.BoxCollider`}]}]}]}";
+                + "`prefabs`:[{`name`:`Set`,`components`:[{`type`:`Assets.ZalroVanLib.Controler.InputControl`},{`type`:`Assets.ZalroVanLib.Controler.ModelCollectionControl`,`fields`:{`models`:[{`prefab`:`Lion`,`scale`:[1,1,1],`rotation`:[0,0,0,1],"
+                + "`animations`:[{`animName`:`Take 001`},{`animName`:`Take 002`,`animMusic`:{`musicClips`:[`talk`]}}]},{`prefab`:`Cub`,`scale`:[1,1,1],`rotation`:[0,0,0,1]}]}}],"
+                + "`children`:[{`name`:`Lion`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`,`m_Animations`:[`Take 002`]}},{`type`:`UnityEngine.BoxCollider`}]},"
+                + "{`name`:`Cub`,`components`:[{`type`:`UnityEngine.Animation`}]}]}]}";
             using (Run r = Open("{`type`:`AudioClip`,`name`:`lionCh`,`length`:2},{`type`:`AudioClip`,`name`:`lionEn`,`length`:2}",
                 Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},{`type`:`Vuforia.ARTDLVZHandler`},"
                 + "{`type`:`Assets.ZalroVanLib.Controler.UiDataControl`,`fields`:{`chName`:`Shizi`,`cnPyName`:`shi zi`,`enName`:`Lion`,`chClip`:`lionCh`,`enClip`:`lionEn`}}]}",
@@ -106,6 +129,31 @@ namespace Tests
                 o = r.Do("lost Card", "wait 0.1", "dump");
                 Assert.Contains("'eventId':503,'imageTargetName':'Card'", o);
                 Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
+                for (int i = 0; i < 2; i++)
+                {
+                    o = r.Do("found Card", "wait 0.1", "dump");
+                    Assert.Contains("Lion [on]", o.Substring(o.LastIndexOf("dump>")));
+                    o = r.Do("lost Card", "wait 0.1", "dump");
+                    Assert.Contains("Lion [off]", o.Substring(o.LastIndexOf("dump>")));
+                }
+            }
+        }
+
+        [Fact]
+        public void ABilingualCardWithItsModelsInTheScenePlaysItsVoiceWhileAModelIsNotYetShown()
+        {
+            const string node = "{`prefab`:`{0}`,`scale`:[1,1,1],`rotation`:[0,0,0,1],`animations`:[{`animName`:`Take 001`}]}";
+            const string model = "{`name`:`{0}`,`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`clip`:`Take 001`}}]}";
+            using (Run r = Open("{`type`:`AudioClip`,`name`:`lionCh`,`length`:2},{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1}",
+                Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},"
+                + "{`type`:`Vuforia.ARTELVZHandler`,`fields`:{`models`:[" + node.Replace("{0}", "Lion") + "," + node.Replace("{0}", "Cub") + "]}},"
+                + "{`type`:`Assets.ZalroVanLib.Controler.UiDataControl`,`fields`:{`chName`:`Shizi`,`chClip`:`lionCh`}}],`children`:[" + model.Replace("{0}", "Lion") + "," + model.Replace("{0}", "Cub") + "]}"))
+            {
+                string o = r.Do("found Card", "wait 0.1", "tap 740 460", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Lion [on]", o);
+                Assert.Contains("Cub [off]", o);
+                Assert.Contains("AudioSource(plays lionCh)", o);
             }
         }
 
@@ -128,6 +176,8 @@ namespace Tests
                 o = r.Do("lost Duck", "wait 0.1", "dump");
                 Assert.Contains("host> currentActivity.unityMessageHandler {'what':1011,'data':''}", o);
                 Assert.Contains("Model [off]", o.Substring(o.LastIndexOf("dump>")));
+                o = r.Do("found Duck", "wait 0.1", "lost Duck", "wait 0.1", "found Duck", "wait 0.1", "dump");
+                Assert.Contains("Model [on]", o.Substring(o.LastIndexOf("dump>")));
             }
         }
 
