@@ -120,12 +120,15 @@ namespace Tests
         [Fact]
         public void AssetBundleModeLoadsTheCardsPrefabsFromTheBundleConfigsXmlNames()
         {
-            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab></target>",
-                files: f => f.File("pkg/cards/lion.bundle", "{`name`:`lion`,`assets`:[" + Clips + "],`prefabs`:[" + Scene("Day", Music("bgm"), Model("Cat")) + "]}")))
+            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab>"
+                + "<depends><depend>cards/leaves.ab<prefab>Leaf</prefab></depend></depends></target>",
+                files: f => f.File("pkg/cards/lion.bundle", "{`name`:`lion`,`assets`:[" + Clips + "],`prefabs`:[" + Scene("Day", Music("bgm"), Model("Cat")) + "]}")
+                    .File("pkg/cards/leaves.ab", "{`name`:`leaves`,`prefabs`:[{`name`:`Leaf`}]}")))
             {
                 string o = r.Do("found Lion", "wait 0.5", "dump");
                 Assert.Matches(@"\n    Day \[on\].*AudioSource\(plays bgm\)", o.Substring(o.LastIndexOf("dump>")));
                 Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+                Assert.DoesNotContain("Exception", o);
 
                 o = r.Do("lost Lion", "wait 0.1", "dump");
                 Assert.Equal("GameObjectPool", Find("Day").parent.name);

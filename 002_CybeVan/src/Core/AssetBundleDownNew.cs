@@ -257,7 +257,7 @@ namespace CybeVan.Core {
                 if (dependsNode != null) {
                     bundleNode.dependNode = new List<string>();
                     foreach (var item in dependsNode.Elements("depend")) {
-                        var key = (string)item;
+                        var key = string.Concat(item.Nodes().OfType<XText>().Select(o => o.Value));
                         // A depend key is both its cache key and its file path. Its entry is made
                         // once and shared by every target that lists it.
                         if (!Instance.caches.ContainsKey(key)) {
