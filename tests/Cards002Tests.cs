@@ -275,20 +275,25 @@ namespace Tests
             }
         }
 
+        /// <summary>The colouring page card `target` at `position` with its guide plane and scene, their names starting with `prefix`.</summary>
+        static string Page(string target, string prefix, string position)
+        {
+            return "{`name`:`" + prefix + "Guide`,`active`:false,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guideMat`}}]},"
+                + "{`name`:`" + target + "`,`position`:" + position + ",`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},"
+                + "{`type`:`CybeVan.Track.ARHandleTuSe`,`fields`:{`mPlaneTest`:`" + prefix + "Guide`}}],`children`:[" + Scene(prefix + "Paint", "",
+                "{`name`:`" + prefix + "Paper`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`paperMat`}},{`type`:`CybeVan.Track.TuRender`,`fields`:{`mRenders`:[`" + prefix + "Paper`]}},{`type`:`CybeVan.Model.ARModel`}]}") + "]}";
+        }
+
         [Fact]
         public void AColouringPageTakesTheCameraFrameOntoTheModelsMaterialsOnceInView()
         {
             const string assets = "{`type`:`Material`,`name`:`guideMat`},{`type`:`Material`,`name`:`paperMat`}";
-            string card = "{`name`:`Page`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Page`}},"
-                + "{`type`:`CybeVan.Track.ARHandleTuSe`,`fields`:{`mPlaneTest`:`Guide`}}],`children`:[" + Scene("Paint", "",
-                "{`name`:`Paper`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`paperMat`}},{`type`:`CybeVan.Track.TuRender`,`fields`:{`mRenders`:[`Paper`]}},{`type`:`CybeVan.Model.ARModel`}]}") + "]}";
-            const string guide = "{`name`:`Guide`,`active`:false,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guideMat`}}]}";
             using (Run r = Fresh())
             {
-                Texture2D frame = new Texture2D(64, 48);
                 r.File("frame.png", "").File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>");
-                File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), frame.EncodeToPNG());
-                r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + guide + "," + card).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
+                File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), new Texture2D(64, 48).EncodeToPNG());
+                File.WriteAllBytes(Path.Combine(r.Data, "tall.png"), new Texture2D(48, 128).EncodeToPNG());
+                r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + Page("Page", "", "[0,0,0]") + "," + Page("Far", "Far", "[0,0,30]")).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
                 r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "camera " + Path.Combine(r.Data, "frame.png"));
 
                 string o = r.Do("found Page", "wait 0.3", "dump");
@@ -300,6 +305,13 @@ namespace Tests
                 Assert.Contains("Guide [off]", Line(o, "Guide"));
                 Material m = Find("Paper").GetComponent<Renderer>().material;
                 Assert.Equal(48f / 64 / (1280f / 720), m.GetFloat("_xScale"), 3);
+
+                // A page far off the screen in depth is not captured.
+                o = r.Do("found Far", "wait 2", "dump");
+                Assert.Contains("FarPaint [off]", Line(o, "FarPaint"));
+                // A frame taller than the screen is scaled in y.
+                r.Do("lost Page", "camera " + Path.Combine(r.Data, "tall.png"), "found Page", "wait 1.5");
+                Assert.Equal((1280f / 720) / (128f / 48), m.GetFloat("_yScale"), 3);
             }
         }
 

@@ -194,11 +194,11 @@ namespace CybeVan.Track
 
 					Vector3 position = transform.position;
 					Vector3 scale = transform.localScale;
-					float width = scale.x / 2, height = scale.y / 2;
-					Vector2 pleft = new Vector2() { x = position.x - width, y = position.y + height },
-							pright = new Vector2() { x = position.x + width, y = position.y + height },
-							sup = new Vector2() { x = position.x - width, y = position.y - height },
-							sdw = new Vector2() { x = position.x + width, y = position.y - height };
+					float width = scale.x / 2, height = scale.z / 2;
+					Vector3 pleft = new Vector3() { x = position.x - width, y = position.y, z = position.z + height },
+							pright = new Vector3() { x = position.x + width, y = position.y, z = position.z + height },
+							sup = new Vector3() { x = position.x - width, y = position.y, z = position.z - height },
+							sdw = new Vector3() { x = position.x + width, y = position.y, z = position.z - height };
 
 					Vector2 uleft = Camera.main.WorldToScreenPoint(pleft),
 							uright = Camera.main.WorldToScreenPoint(pright),
@@ -317,7 +317,7 @@ namespace CybeVan.Track
 			if (imageRadio > screenRadio)
 			{
 				xScale = 1.0f;
-				yScale = screenRadio / screenRadio;
+				yScale = screenRadio / imageRadio;
 			}
 			else
 			{
