@@ -19,12 +19,12 @@ namespace Tests
             + "`children`:[{`name`:`Joy`,`components`:[{`type`:`EasyJoystick`}]},{`name`:`BtnA`,`components`:[{`type`:`EasyButton`}]},"
             + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]}]}";
 
-        /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control.</summary>
-        static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "")
+        /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control, more components after ARModel.</summary>
+        static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "", string more = "")
         {
             return "{`name`:`" + name + "`,`position`:" + position + ",`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:[`idle`,`jump`,`wave`]}},{`type`:`UnityEngine.BoxCollider`},"
                 + "{`type`:`CybeVan.Model.ARModel`,`fields`:{`animations`:{`collection`:["
-                + "{`clip`:`idle`,`isDefaultAnimation`:true,`loopMode`:`Loop`" + idle + "},{`clip`:`jump`,`isSwapAnimation`:true" + jump + "},{`clip`:`wave`,`isSwapAnimation`:true" + wave + "}]}" + fields + "}}]}";
+                + "{`clip`:`idle`,`isDefaultAnimation`:true,`loopMode`:`Loop`" + idle + "},{`clip`:`jump`,`isSwapAnimation`:true" + jump + "},{`clip`:`wave`,`isSwapAnimation`:true" + wave + "}]}" + fields + "}}" + more + "]}";
         }
         const string Swap = ",`isSupportClickSwapAnimation`:true";
 
@@ -261,17 +261,31 @@ namespace Tests
             }
         }
 
+        /// <summary>The tapped Cat plays wave, its audio and an effect, and sends Dog along Cat's path (its last leg of
+        /// the default time) and a clip to Rock, a model without an Animation.</summary>
         [Fact]
         public void ATapOnAModelRunsItsSiblingAndSelfActions()
         {
-            string idle = ",`clickSelfModel`:{`enable`:true,`playClip`:`wave`},`clickControlModel`:{`collection`:[{`enable`:true,`modelObject`:`Dog`,`changeAnimationClip`:`jump`,`moveToSelf`:true}]}";
-            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", idle: idle), Model("Dog", position: "[1,0,0]")))))
+            string idle = ",`clickSelfModel`:{`enable`:true,`playClip`:`wave`,`playAudioClip`:{`zhClips`:{`collection`:[`bgm`]}},`playEffect`:{`collection`:[{`effect`:`Spark`,`bindTransform`:`Cat`}]}},"
+                + "`clickControlModel`:{`collection`:[{`enable`:true,`modelObject`:`Dog`,`changeAnimationClip`:`jump`,`moveToSelf`:true},{`enable`:true,`modelObject`:`Rock`,`changeAnimationClip`:`jump`}]}";
+            const string path = ",{`type`:`CybeVan.Extension.MovePaths`,`fields`:{`path`:[{`position`:[0,0,0],`moveUseTime`:1},{`position`:[0,0,0.3]},{`position`:[0.3,0,0.4]}]}}";
+            const string rock = "{`name`:`Rock`,`components`:[{`type`:`CybeVan.Model.ARModel`,`fields`:{`animations`:{`collection`:[{`clip`:`jump`}]}}}]}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", idle: idle, more: path), Model("Dog", position: "[1,0,0]"), rock)), prefabs: "{`name`:`Spark`}"))
             {
                 string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "dump");
                 Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
+                Assert.Contains("AudioSource(plays bgm)", Line(o, "Cat"));
+                Assert.Contains("Spark(Clone) [on]", Line(o, "Spark(Clone)"));
                 Assert.Contains("Animation(plays jump)", Line(o, "Dog"));
-                r.Do("wait 4");
-                Assert.InRange(Find("Dog").position.x, 0, 0.05f);
+                Assert.DoesNotContain("Exception", o);
+                r.Do("wait 3.5");
+                Assert.InRange(Find("Dog").position.x, 0.05f, 0.25f);
+                r.Do("wait 1");
+                Assert.True(Vector3.Distance(new Vector3(0.3f, 0, 0.4f), Find("Dog").position) < 0.001f, Find("Dog").position.ToString());
+
+                // Lost and found again, the self action is over: its effect does not come back.
+                o = r.Do("lost Lion", "found Lion", "wait 0.3", "dump");
+                Assert.DoesNotContain("Spark(Clone)", o.Substring(o.LastIndexOf("dump>")));
             }
         }
 

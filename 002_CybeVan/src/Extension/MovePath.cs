@@ -160,10 +160,10 @@ namespace CybeVan.Extension
             Vector3 end = parent == null ? position : parent.worldToLocalMatrix.MultiplyPoint(position);
 
             if (isIngoreY) end.y = start.y;
-            // Duration at 0.3 units per second, capped at useTime: 1.5 units gives 5 s, which
-            // useTime 2 cuts to 2 s.
+            // Duration at 0.3 units per second, capped at useTime when that is above 0: 1.5 units
+            // gives 5 s, which useTime 2 cuts to 2 s.
             float useTimeVlue = Vector3.Distance(start, end) / 0.3f;
-            useTimeVlue = useTimeVlue > useTime ? useTime : useTimeVlue;
+            useTimeVlue = useTime > 0 && useTimeVlue > useTime ? useTime : useTimeVlue;
             CybeVanLogger.Log(useTimeVlue);
             float time = 0;
 
@@ -186,6 +186,7 @@ namespace CybeVan.Extension
                 // Waits one frame.
                 yield return 1;
             }
+            if (!isOverMove) target.transform.position = parent == null ? end : parent.localToWorldMatrix.MultiplyPoint(end);
 
             if(target.AnimCollection.MoveAnim != null)  target.StopAnim(target.AnimCollection.MoveAnim.AnimName);
         }

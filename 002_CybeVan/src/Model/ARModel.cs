@@ -414,7 +414,7 @@ namespace CybeVan.Model
             if (backEffects != null)
                 backEffects.WhileRun((o) => o.Quit());
 
-            animations?.WhileRun((o) => o.Quit());
+            animations?.WhileRun((o) => o.Stop());
 
             if (JoyMoveControl != null && JoyMoveControl.IsEnable)
                 JoyMoveControl.Quit();

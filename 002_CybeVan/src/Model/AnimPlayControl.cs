@@ -271,7 +271,7 @@ namespace CybeVan.Model
             // restarted or re-triggered.
             if (!isForce)
             {//非强制模式
-                if (animation.IsPlaying(AnimName))
+                if (animation != null && animation.IsPlaying(AnimName))
                     return;
             }
             // Before this clip starts, the control that played last is quit, unless it is the
@@ -529,6 +529,9 @@ namespace CybeVan.Model
             if (clickEnableVoice != null)
                 clickEnableVoice.Quit();
 
+            if (clickSelfModel != null)
+                clickSelfModel.Quit();
+
             if (enableControlModel != null)
                 enableControlModel.WhileRun(o => { if (o.IsEnable) o.Quit(); });
 
@@ -592,6 +595,9 @@ namespace CybeVan.Model
 
             if (clickEnableVoice != null)
                 clickEnableVoice.Quit();
+
+            if (clickSelfModel != null)
+                clickSelfModel.Quit();
 
             if (enableControlModel != null)
                 enableControlModel.WhileRun(o => { if (o.IsEnable) o.Quit(); });

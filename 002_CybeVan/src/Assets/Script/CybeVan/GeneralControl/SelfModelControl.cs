@@ -26,7 +26,7 @@ namespace Assets.Script.CybeVan.GeneralControl
 
         [SerializeField]
         [ObjectDefineDraw("播放音频")]
-        private MusicGeneralControl playAudioClip;
+        private ModelMusicGroundControl playAudioClip;
 
         [ObjectDefineDraw]
         [SerializeField]
