@@ -220,6 +220,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AVoiceMissWhoseFailSceneIsTheListeningSceneOpensThatSceneAgain()
+        {
+            const string voice = ",`playEnableVoice`:{`enable`:true,`keyword`:`cat`,`deplayPlayTime`:0,`failJumpScene`:`Day`}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", ",`startClip`:`jump`", jump: voice)))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "send ImportMessage recvMsg {\"type\":1034,\"data\":[\"bird\"]}", "wait 0.3", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1033"));
+            }
+        }
+
+        [Fact]
         public void TheJoystickMovesAndAnimatesTheModelAndItsButtonsScaleOrUnlock()
         {
             string joy = ",`JoyMoveControl`:{`enable`:true,`moveSpeed`:100,`triggerCollection`:{`collection`:["

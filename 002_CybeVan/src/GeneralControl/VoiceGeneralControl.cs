@@ -270,9 +270,9 @@ namespace CybeVan.GeneralControl
                 if (failJumpScene != null)
                 {
                     // The failure scene wins over the failure clip; the current scene is closed
-                    // after the swap is requested.
-                    failJumpScene.Handle.SwapScene(failJumpScene);
+                    // before the swap, so the failure scene may be the current one.
                     target.Scene.Close();
+                    failJumpScene.Handle.SwapScene(failJumpScene);
                 }
                 else if (failPlayClip != null)
                 {
