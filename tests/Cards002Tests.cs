@@ -32,7 +32,7 @@ namespace Tests
         {
             return "{`name`:`" + name + "`,`components`:[{`type`:`CybeVan.Scene.ARScene`,`fields`:{" + fields + "}}],`children`:[" + string.Join(",", children) + "]}";
         }
-        static string Music(string clip) { return "`globalMusicControl`:{`zhClips`:{`collection`:[`" + clip + "`]}}"; }
+        static string Music(string clip, string more = "") { return "`globalMusicControl`:{`zhClips`:{`collection`:[`" + clip + "`]}" + more + "}"; }
 
         static string Card(string target, string handleFields, params string[] scenes)
         {
@@ -80,13 +80,16 @@ namespace Tests
         {
             const string sparkle = "{`name`:`Sparkle`}";
             string owl = Model("Owl", ",`startClip`:`wave`,`backEffects`:{`collection`:[{`enable`:true,`effect`:`Sparkle`,`bindTransform`:`Owl`}]}");
-            using (Run r = Open(Card("Lion", "`mode`:`Sequence`", Scene("Day", Music("bgm"), Model("Cat")), Scene("Night", Music("night"), owl)), prefabs: sparkle))
+            string night = Music("night", ",`playDeplay`:0.2") + ",`globalEffectControl`:{`collection`:[{`enable`:true,`bindTransform`:`Owl`,`effectMusic`:{`zhClips`:{`collection`:[`bgm`]}}}]}";
+            using (Run r = Open(Card("Lion", "`mode`:`Sequence`", Scene("Day", Music("bgm"), Model("Cat")), Scene("Night", night, owl)), prefabs: sparkle))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
                 Assert.Contains("Night [on]", Line(o, "Night"));
                 Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
                 Assert.Contains("Animation(plays wave)", Line(o, "Owl"));
                 Assert.Contains("Sparkle(Clone) [on]", Line(o, "Sparkle(Clone)"));
+                Assert.Contains("AudioSource(plays bgm)", Line(o, "Night"));
+                Assert.DoesNotContain("Exception", o);
                 Assert.Contains("Day [off]", Line(o, "Day"));
 
                 o = r.Do("lost Lion", "wait 0.1", "dump");
@@ -99,6 +102,12 @@ namespace Tests
                 Assert.Contains("AudioSource(plays bgm)", Line(o, "Day"));
                 Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
                 Assert.Contains("Night [off]", Line(o, "Night"));
+
+                // Opened again, the scene's music waits for its delay once more.
+                o = r.Do("lost Lion", "found Lion", "dump");
+                Assert.DoesNotContain("(plays night)", Line(o, "Night"));
+                o = r.Do("wait 0.3", "dump");
+                Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
             }
         }
 

@@ -160,10 +160,8 @@ namespace CybeVan.GeneralControl
                 tmpGameObject.SetActive(true);
             }
             // 放置目标对象下面
-            if (bindTransform != null) 
+            if (bindTransform != null && tmpGameObject != null) 
             {
-                // This assumes an instance exists; with no effect prefab set, tmpGameObject is
-                // null here.
                 tmpGameObject.transform.SetParent(bindTransform.transform);
                 tmpGameObject.transform.localPosition = Vector3.zero;
                 if(isClearRotation) tmpGameObject.transform.localRotation = Quaternion.identity;

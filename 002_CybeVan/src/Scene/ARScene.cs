@@ -308,7 +308,9 @@ namespace CybeVan.Scene
             // Two separate sources let looping background music and one-shot effects play at once
             // without cutting each other off.
             backAudioSource = gameObject.AddComponent<AudioSource>();
+            backAudioSource.playOnAwake = false;
             effectAudioSource = gameObject.AddComponent<AudioSource>();
+            effectAudioSource.playOnAwake = false;
             effectAudioSource.loop = false;
 
             if (globalMusicControl != null) globalMusicControl.Init(this, null, null, null, backAudioSource, null, null);
