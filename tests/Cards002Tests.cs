@@ -267,13 +267,17 @@ namespace Tests
         public void AUiTriggerOpensItsPanelWithItsDataWhileItsClipPlays()
         {
             const string ui = "{`name`:`Ui`,`components`:[{`type`:`CybeVan.Ui.UiCollection`}],`children`:[{`name`:`Info`,`components`:[{`type`:`CybeVan.Ui.UiControl`,"
-                + "`fields`:{`revData`:{`collection`:[{`control`:`Title`,`type`:`Text`,`index`:0}]}}}],`children`:[{`name`:`Title`,`components`:[{`type`:`UnityEngine.UI.Text`}]}]}]}";
+                + "`fields`:{`revData`:{`collection`:[{`control`:`Title`,`type`:`Text`,`index`:0}]}}}],`children`:[{`name`:`Title`,`components`:[{`type`:`UnityEngine.UI.Text`}]}]},{`name`:`Help`,`components`:[{`type`:`CybeVan.Ui.UiControl`}]}]}";
             string wave = ",`playEnableUi`:{`enable`:true,`uiName`:`Info`,`uiDatas`:{`collection`:[{`value`:`Hello`}]}}";
-            using (Run r = Open(ui + "," + Card("Lion", "", Scene("Day", "", Model("Cat", Swap, wave: wave)))))
+            string jump = ",`playEnableUi`:{`enable`:true,`uiName`:`Help`,`isTrigerStack`:false}";
+            using (Run r = Open(ui + "," + Card("Lion", "", Scene("Day", "", Model("Cat", Swap, jump: jump, wave: wave)))))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
                 Assert.Contains("Info [off]", Line(o, "Info"));
-                o = r.Do("tap 640 360", "wait 0.6", "tap 640 360", "wait 0.1", "dump");
+                o = r.Do("tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Help [on]", Line(o, "Help"));
+                o = r.Do("wait 0.5", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Help [off]", Line(o, "Help"));
                 Assert.Contains("Info [on]", Line(o, "Info"));
                 Assert.Contains("Text(\"Hello\")", Line(o, "Title"));
                 // The next clip quits this one, and its panel closes.

@@ -95,12 +95,13 @@ namespace Assets.CybeVan.GeneralControl
         private IEnumerator playAnsyc()
         {
             // Zero or a negative delay opens the panel in the same frame. When isTrigerStack is
-            // false, nothing opens.
+            // false, the panel opens outside the stack.
             if (triggerDeplay > 0) yield return new WaitForSeconds(triggerDeplay);
             if (isTrigerStack)
             {
                 OpenUiInStack(uiName);
             }
+            else OpenUi(uiName);
 
         }
     }
