@@ -15,9 +15,9 @@ namespace Tests
             + "{`type`:`AnimationClip`,`name`:`wave`,`length`:0.5},{`type`:`AudioClip`,`name`:`bgm`,`length`:10},{`type`:`AudioClip`,`name`:`night`,`length`:10}";
         internal const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,10,0],`rotation`:[90,0,0],"
             + "`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
-        internal const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`]}}],"
+        internal const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`,`BtnC`]}}],"
             + "`children`:[{`name`:`Joy`,`components`:[{`type`:`EasyJoystick`}]},{`name`:`BtnA`,`components`:[{`type`:`EasyButton`}]},"
-            + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]}]}";
+            + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]},{`name`:`BtnC`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[960,160]}}]}]}";
 
         /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control, more components after ARModel.</summary>
         static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "", string more = "")
@@ -244,7 +244,7 @@ namespace Tests
         public void TheJoystickMovesAndAnimatesTheModelAndItsButtonsScaleOrUnlock()
         {
             string joy = ",`JoyMoveControl`:{`enable`:true,`moveSpeed`:100,`triggerCollection`:{`collection`:["
-                + "{`btnName`:`BtnA`,`isScaleMaxTarget`:true,`scaleNumber`:3},{`btnName`:`BtnB`,`isUnLock`:true}]}}";
+                + "{`btnName`:`BtnA`,`isScaleMaxTarget`:true,`scaleNumber`:3},{`btnName`:`BtnB`,`isUnLock`:true},{`btnName`:`BtnC`,`playAnim`:`wave`}]}}";
             using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", joy, jump: ",`isMoveAnimation`:true")))))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
@@ -255,6 +255,8 @@ namespace Tests
                 o = r.Do("drag 160 160 260 160", "dump");
                 Assert.Contains("Animation(plays jump)", Line(o, "Cat"));
                 Assert.True(Find("Cat").position.x > 0.3f);
+                o = r.Do("tap 960 160", "dump");
+                Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
 
                 o = r.Do("tap 1120 160", "dump");
                 Assert.Contains("scale=(1.10, 1.10, 1.10)", Line(o, "Cat"));

@@ -185,7 +185,7 @@ namespace Assets.CybeVan.GeneralControl
             {
                 for (int i = 0; i < triggerCollection.Count; i++)
                 {
-                    if (triggerCollection[i].CanAndPlay(target, state == null ? null : state.name, btnName))
+                    if (triggerCollection[i].CanAndPlay(target, target.AnimCollection.upPlayControl == null ? null : target.AnimCollection.upPlayControl.AnimName, btnName))
                         return;
                 }
             }
