@@ -371,5 +371,38 @@ namespace Tests
                 Assert.Contains("Alone [on]", Line(o, "Alone"));
             }
         }
+
+        /// <summary>A card script sets Cat's own int and string states and the global string, then clears that; the
+        /// nodes listen as the scene's wiring of their events would.</summary>
+        [Fact]
+        public void ACardScriptsStateCallsFireTheModelsStateNodes()
+        {
+            const string script = @"
+local taps = 0
+local function onClick(p)
+  local cat = gameObject:GetComponent('ScEngine'):GetObjectByName('cat'):GetComponent('ARModel')
+  taps = taps + 1
+  if taps == 1 then cat:SetState(2); cat:SetState('happy'); cat:SetGlobalState('day') else cat:ReSetGlobalStateString() end
+end
+function Start() local input = ARStandInput.Instance; input.OnClick = input.OnClick + onClick end";
+            string engine = "{`name`:`Script`,`components`:[{`type`:`Assets.script.ScEngine.ScEngine`,`fields`:{`useScEngineType`:`Ulua`,`scriptText`:"
+                + System.Text.Json.JsonSerializer.Serialize(script) + ",`args`:[{`Name`:`cat`,`Object`:`Cat`}]}}]}";
+            const string nodes = ",`objectEventIntNodes`:{`collection`:[{`needState`:2,`triggerEvent`:{}}]},`objectEventStringNodes`:{`collection`:[{`needState`:`happy`,`triggerEvent`:{}}]},"
+                + "`globalEventStringNodes`:{`collection`:[{`triggerEvent`:{}}]}";
+            using (Run r = Open(engine + "," + Card("Lion", "", Scene("Day", "", Model("Cat", nodes)))))
+            {
+                var fired = new System.Collections.Generic.List<string>();
+                CybeVan.Model.ARModel cat = Find("Cat").GetComponent<CybeVan.Model.ARModel>();
+                foreach (string f in new[] { "objectEventIntNodes", "objectEventStringNodes", "globalEventStringNodes" })
+                    foreach (object n in (System.Collections.IEnumerable)typeof(CybeVan.Core.ARMonoBehaviour).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cat))
+                        ((UnityEngine.Events.UnityEvent)n.GetType().GetProperty("TriggerEvent").GetValue(n)).AddListener(() => fired.Add(f));
+                r.Do("found Lion", "wait 0.3", "tap 100 600", "wait 0.1");
+                Assert.Equal(new[] { "objectEventIntNodes", "objectEventStringNodes" }, fired);
+                Assert.Equal("day", CybeVan.Core.ARMonoBehaviour.GlobalStrState);
+                r.Do("tap 100 600", "wait 0.1");
+                Assert.Equal("globalEventStringNodes", fired.Last());
+                Assert.Null(CybeVan.Core.ARMonoBehaviour.GlobalStrState);
+            }
+        }
     }
 }

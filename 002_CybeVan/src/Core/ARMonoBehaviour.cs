@@ -222,12 +222,10 @@ namespace CybeVan.Core
 
         public void SetState(int state)
         {
-            this.state = state;
             intValueChange(state);//将新的传入状态传入触发是否触发状态变化的方法
         }
         public void SetState(string state)
         {
-            stateString = state;
             strValueChange(state);//将新的传入状态传入触发是否触发状态变化的方法
         }
 
@@ -299,9 +297,6 @@ namespace CybeVan.Core
 
         private void globalStrValueChange(string value)
         {
-            // Null and empty values are ignored, so once a string is set, this path never puts the
-            // global string state back to null.
-            if (String.IsNullOrEmpty(value)) return;
             if (globalStrState == value) return;
             // handle value changed
             globalStrState = value;
@@ -321,7 +316,7 @@ namespace CybeVan.Core
             // 发出消息
             var type = GetType();
             CybeVanLogger.LogFormat($"");
-            GlobalSubject.Notify(type, this, NotifyFlagGlobalIntStateChange);
+            GlobalSubject.Notify(type, this, NotifyFlagIntStateChange);
         }
 
         private void strValueChange(string value)
@@ -332,7 +327,7 @@ namespace CybeVan.Core
             stateString = value;//将新的传入状态赋值给当前的脚本组件状态值
 
             // 发出消息
-            GlobalSubject.Notify(GetType(), this, NotifyFlagGlobalStringStateChange);
+            GlobalSubject.Notify(GetType(), this, NotifyFlagStringStateChange);
         }
 
 
@@ -375,7 +370,7 @@ namespace CybeVan.Core
                 {
                     foreach (var obj in objectEventIntNodes)
                     {
-                        if (obj.NeedState == globalState) obj.TriggerEvent?.Invoke();
+                        if (obj.NeedState == state) obj.TriggerEvent?.Invoke();
                     }
                 }
                 CybeVanLogger.LogFormat("call in Self {0} Int message invoke", gameObject.name);
@@ -386,7 +381,7 @@ namespace CybeVan.Core
                 {
                     foreach (var obj in objectEventStringNodes)
                     {
-                        if (obj.NeedState == globalStrState) obj.TriggerEvent?.Invoke();
+                        if (obj.NeedState == stateString) obj.TriggerEvent?.Invoke();
                     }
                 }
                 CybeVanLogger.LogFormat("call in Self {0} String message invoke", gameObject.name);
