@@ -15,16 +15,16 @@ namespace Tests
             + "{`type`:`AnimationClip`,`name`:`wave`,`length`:0.5},{`type`:`AudioClip`,`name`:`bgm`,`length`:10},{`type`:`AudioClip`,`name`:`night`,`length`:10}";
         internal const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,10,0],`rotation`:[90,0,0],"
             + "`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
-        internal const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`]}}],"
+        internal const string Touch = "{`name`:`Input`,`components`:[{`type`:`EasyTouch`},{`type`:`Assets.CybeVan.EasyTouchEventAdapter`,`fields`:{`joy`:`Joy`,`btns`:[`BtnA`,`BtnB`,`BtnC`]}}],"
             + "`children`:[{`name`:`Joy`,`components`:[{`type`:`EasyJoystick`}]},{`name`:`BtnA`,`components`:[{`type`:`EasyButton`}]},"
-            + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]}]}";
+            + "{`name`:`BtnB`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[1120,400]}}]},{`name`:`BtnC`,`components`:[{`type`:`EasyButton`,`fields`:{`Offset`:[960,160]}}]}]}";
 
-        /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control.</summary>
-        static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "")
+        /// <summary>A model with a collider and the clips idle (default, looping), jump and wave; clip fields go into the clip's control, more components after ARModel.</summary>
+        static string Model(string name, string fields = "", string position = "[0,0,0]", string idle = "", string jump = "", string wave = "", string more = "")
         {
             return "{`name`:`" + name + "`,`position`:" + position + ",`components`:[{`type`:`UnityEngine.Animation`,`fields`:{`m_Animations`:[`idle`,`jump`,`wave`]}},{`type`:`UnityEngine.BoxCollider`},"
                 + "{`type`:`CybeVan.Model.ARModel`,`fields`:{`animations`:{`collection`:["
-                + "{`clip`:`idle`,`isDefaultAnimation`:true,`loopMode`:`Loop`" + idle + "},{`clip`:`jump`,`isSwapAnimation`:true" + jump + "},{`clip`:`wave`,`isSwapAnimation`:true" + wave + "}]}" + fields + "}}]}";
+                + "{`clip`:`idle`,`isDefaultAnimation`:true,`loopMode`:`Loop`" + idle + "},{`clip`:`jump`,`isSwapAnimation`:true" + jump + "},{`clip`:`wave`,`isSwapAnimation`:true" + wave + "}]}" + fields + "}}" + more + "]}";
         }
         const string Swap = ",`isSupportClickSwapAnimation`:true";
 
@@ -32,7 +32,7 @@ namespace Tests
         {
             return "{`name`:`" + name + "`,`components`:[{`type`:`CybeVan.Scene.ARScene`,`fields`:{" + fields + "}}],`children`:[" + string.Join(",", children) + "]}";
         }
-        static string Music(string clip) { return "`globalMusicControl`:{`zhClips`:{`collection`:[`" + clip + "`]}}"; }
+        static string Music(string clip, string more = "") { return "`globalMusicControl`:{`zhClips`:{`collection`:[`" + clip + "`]}" + more + "}"; }
 
         static string Card(string target, string handleFields, params string[] scenes)
         {
@@ -80,13 +80,16 @@ namespace Tests
         {
             const string sparkle = "{`name`:`Sparkle`}";
             string owl = Model("Owl", ",`startClip`:`wave`,`backEffects`:{`collection`:[{`enable`:true,`effect`:`Sparkle`,`bindTransform`:`Owl`}]}");
-            using (Run r = Open(Card("Lion", "`mode`:`Sequence`", Scene("Day", Music("bgm"), Model("Cat")), Scene("Night", Music("night"), owl)), prefabs: sparkle))
+            string night = Music("night", ",`playDeplay`:0.2") + ",`globalEffectControl`:{`collection`:[{`enable`:true,`bindTransform`:`Owl`,`effectMusic`:{`zhClips`:{`collection`:[`bgm`]}}}]}";
+            using (Run r = Open(Card("Lion", "`mode`:`Sequence`", Scene("Day", Music("bgm"), Model("Cat")), Scene("Night", night, owl)), prefabs: sparkle))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
                 Assert.Contains("Night [on]", Line(o, "Night"));
                 Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
                 Assert.Contains("Animation(plays wave)", Line(o, "Owl"));
                 Assert.Contains("Sparkle(Clone) [on]", Line(o, "Sparkle(Clone)"));
+                Assert.Contains("AudioSource(plays bgm)", Line(o, "Night"));
+                Assert.DoesNotContain("Exception", o);
                 Assert.Contains("Day [off]", Line(o, "Day"));
 
                 o = r.Do("lost Lion", "wait 0.1", "dump");
@@ -99,6 +102,12 @@ namespace Tests
                 Assert.Contains("AudioSource(plays bgm)", Line(o, "Day"));
                 Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
                 Assert.Contains("Night [off]", Line(o, "Night"));
+
+                // Opened again, the scene's music waits for its delay once more.
+                o = r.Do("lost Lion", "found Lion", "dump");
+                Assert.DoesNotContain("(plays night)", Line(o, "Night"));
+                o = r.Do("wait 0.3", "dump");
+                Assert.Contains("AudioSource(plays night)", Line(o, "Night"));
             }
         }
 
@@ -120,12 +129,15 @@ namespace Tests
         [Fact]
         public void AssetBundleModeLoadsTheCardsPrefabsFromTheBundleConfigsXmlNames()
         {
-            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab></target>",
-                files: f => f.File("pkg/cards/lion.bundle", "{`name`:`lion`,`assets`:[" + Clips + "],`prefabs`:[" + Scene("Day", Music("bgm"), Model("Cat")) + "]}")))
+            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab>"
+                + "<depends><depend>cards/leaves.ab<prefab>Leaf</prefab></depend></depends></target>",
+                files: f => f.File("pkg/cards/lion.bundle", "{`name`:`lion`,`assets`:[" + Clips + "],`prefabs`:[" + Scene("Day", Music("bgm"), Model("Cat")) + "]}")
+                    .File("pkg/cards/leaves.ab", "{`name`:`leaves`,`prefabs`:[{`name`:`Leaf`}]}")))
             {
                 string o = r.Do("found Lion", "wait 0.5", "dump");
                 Assert.Matches(@"\n    Day \[on\].*AudioSource\(plays bgm\)", o.Substring(o.LastIndexOf("dump>")));
                 Assert.Contains("Animation(plays idle)", Line(o, "Cat"));
+                Assert.DoesNotContain("Exception", o);
 
                 o = r.Do("lost Lion", "wait 0.1", "dump");
                 Assert.Equal("GameObjectPool", Find("Day").parent.name);
@@ -217,10 +229,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AVoiceMissWhoseFailSceneIsTheListeningSceneOpensThatSceneAgain()
+        {
+            const string voice = ",`playEnableVoice`:{`enable`:true,`keyword`:`cat`,`deplayPlayTime`:0,`failJumpScene`:`Day`}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", ",`startClip`:`jump`", jump: voice)))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "send ImportMessage recvMsg {\"type\":1034,\"data\":[\"bird\"]}", "wait 0.3", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                Assert.Equal(2, Count(o, "host> currentActivity.unityMessageHandler {'what':1033"));
+            }
+        }
+
+        [Fact]
         public void TheJoystickMovesAndAnimatesTheModelAndItsButtonsScaleOrUnlock()
         {
             string joy = ",`JoyMoveControl`:{`enable`:true,`moveSpeed`:100,`triggerCollection`:{`collection`:["
-                + "{`btnName`:`BtnA`,`isScaleMaxTarget`:true,`scaleNumber`:3},{`btnName`:`BtnB`,`isUnLock`:true}]}}";
+                + "{`btnName`:`BtnA`,`isScaleMaxTarget`:true,`scaleNumber`:3},{`btnName`:`BtnB`,`isUnLock`:true},{`btnName`:`BtnC`,`playAnim`:`wave`}]}}";
             using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", joy, jump: ",`isMoveAnimation`:true")))))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
@@ -231,6 +255,8 @@ namespace Tests
                 o = r.Do("drag 160 160 260 160", "dump");
                 Assert.Contains("Animation(plays jump)", Line(o, "Cat"));
                 Assert.True(Find("Cat").position.x > 0.3f);
+                o = r.Do("tap 960 160", "dump");
+                Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
 
                 o = r.Do("tap 1120 160", "dump");
                 Assert.Contains("scale=(1.10, 1.10, 1.10)", Line(o, "Cat"));
@@ -243,13 +269,17 @@ namespace Tests
         public void AUiTriggerOpensItsPanelWithItsDataWhileItsClipPlays()
         {
             const string ui = "{`name`:`Ui`,`components`:[{`type`:`CybeVan.Ui.UiCollection`}],`children`:[{`name`:`Info`,`components`:[{`type`:`CybeVan.Ui.UiControl`,"
-                + "`fields`:{`revData`:{`collection`:[{`control`:`Title`,`type`:`Text`,`index`:0}]}}}],`children`:[{`name`:`Title`,`components`:[{`type`:`UnityEngine.UI.Text`}]}]}]}";
+                + "`fields`:{`revData`:{`collection`:[{`control`:`Title`,`type`:`Text`,`index`:0}]}}}],`children`:[{`name`:`Title`,`components`:[{`type`:`UnityEngine.UI.Text`}]}]},{`name`:`Help`,`components`:[{`type`:`CybeVan.Ui.UiControl`}]}]}";
             string wave = ",`playEnableUi`:{`enable`:true,`uiName`:`Info`,`uiDatas`:{`collection`:[{`value`:`Hello`}]}}";
-            using (Run r = Open(ui + "," + Card("Lion", "", Scene("Day", "", Model("Cat", Swap, wave: wave)))))
+            string jump = ",`playEnableUi`:{`enable`:true,`uiName`:`Help`,`isTrigerStack`:false}";
+            using (Run r = Open(ui + "," + Card("Lion", "", Scene("Day", "", Model("Cat", Swap, jump: jump, wave: wave)))))
             {
                 string o = r.Do("found Lion", "wait 0.3", "dump");
                 Assert.Contains("Info [off]", Line(o, "Info"));
-                o = r.Do("tap 640 360", "wait 0.6", "tap 640 360", "wait 0.1", "dump");
+                o = r.Do("tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Help [on]", Line(o, "Help"));
+                o = r.Do("wait 0.5", "tap 640 360", "wait 0.1", "dump");
+                Assert.Contains("Help [off]", Line(o, "Help"));
                 Assert.Contains("Info [on]", Line(o, "Info"));
                 Assert.Contains("Text(\"Hello\")", Line(o, "Title"));
                 // The next clip quits this one, and its panel closes.
@@ -258,35 +288,55 @@ namespace Tests
             }
         }
 
+        /// <summary>The tapped Cat plays wave, its audio and an effect, and sends Dog along Cat's path (its last leg of
+        /// the default time) and a clip to Rock, a model without an Animation.</summary>
         [Fact]
         public void ATapOnAModelRunsItsSiblingAndSelfActions()
         {
-            string idle = ",`clickSelfModel`:{`enable`:true,`playClip`:`wave`},`clickControlModel`:{`collection`:[{`enable`:true,`modelObject`:`Dog`,`changeAnimationClip`:`jump`,`moveToSelf`:true}]}";
-            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", idle: idle), Model("Dog", position: "[1,0,0]")))))
+            string idle = ",`clickSelfModel`:{`enable`:true,`playClip`:`wave`,`playAudioClip`:{`zhClips`:{`collection`:[`bgm`]}},`playEffect`:{`collection`:[{`effect`:`Spark`,`bindTransform`:`Cat`}]}},"
+                + "`clickControlModel`:{`collection`:[{`enable`:true,`modelObject`:`Dog`,`changeAnimationClip`:`jump`,`moveToSelf`:true},{`enable`:true,`modelObject`:`Rock`,`changeAnimationClip`:`jump`}]}";
+            const string path = ",{`type`:`CybeVan.Extension.MovePaths`,`fields`:{`path`:[{`position`:[0,0,0],`moveUseTime`:1},{`position`:[0,0,0.3]},{`position`:[0.3,0,0.4]}]}}";
+            const string rock = "{`name`:`Rock`,`components`:[{`type`:`CybeVan.Model.ARModel`,`fields`:{`animations`:{`collection`:[{`clip`:`jump`}]}}}]}";
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", idle: idle, more: path), Model("Dog", position: "[1,0,0]"), rock)), prefabs: "{`name`:`Spark`}"))
             {
                 string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "dump");
                 Assert.Contains("Animation(plays wave)", Line(o, "Cat"));
+                Assert.Contains("AudioSource(plays bgm)", Line(o, "Cat"));
+                Assert.Contains("Spark(Clone) [on]", Line(o, "Spark(Clone)"));
                 Assert.Contains("Animation(plays jump)", Line(o, "Dog"));
-                r.Do("wait 4");
-                Assert.InRange(Find("Dog").position.x, 0, 0.05f);
+                Assert.DoesNotContain("Exception", o);
+                r.Do("wait 3.5");
+                Assert.InRange(Find("Dog").position.x, 0.05f, 0.25f);
+                r.Do("wait 1");
+                Assert.True(Vector3.Distance(new Vector3(0.3f, 0, 0.4f), Find("Dog").position) < 0.001f, Find("Dog").position.ToString());
+
+                // Lost and found again, the self action is over: its effect does not come back.
+                o = r.Do("lost Lion", "found Lion", "wait 0.3", "dump");
+                Assert.DoesNotContain("Spark(Clone)", o.Substring(o.LastIndexOf("dump>")));
             }
+        }
+
+        /// <summary>The colouring page card `target` at `position` with its guide plane and scene, their names starting with `prefix`.</summary>
+        static string Page(string target, string prefix, string position)
+        {
+            return "{`name`:`" + prefix + "Guide`,`active`:false,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guideMat`}}]},"
+                + "{`name`:`" + target + "`,`position`:" + position + ",`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`" + target + "`}},"
+                + "{`type`:`CybeVan.Track.ARHandleTuSe`,`fields`:{`mPlaneTest`:`" + prefix + "Guide`}}],`children`:[" + Scene(prefix + "Paint", "",
+                "{`name`:`" + prefix + "Paper`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`paperMat`}},{`type`:`CybeVan.Track.TuRender`,`fields`:{`mRenders`:[`" + prefix + "Paper`]}},{`type`:`CybeVan.Model.ARModel`}]}") + "]}";
         }
 
         [Fact]
         public void AColouringPageTakesTheCameraFrameOntoTheModelsMaterialsOnceInView()
         {
             const string assets = "{`type`:`Material`,`name`:`guideMat`},{`type`:`Material`,`name`:`paperMat`}";
-            string card = "{`name`:`Page`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Page`}},"
-                + "{`type`:`CybeVan.Track.ARHandleTuSe`,`fields`:{`mPlaneTest`:`Guide`}}],`children`:[" + Scene("Paint", "",
-                "{`name`:`Paper`,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`paperMat`}},{`type`:`CybeVan.Track.TuRender`,`fields`:{`mRenders`:[`Paper`]}},{`type`:`CybeVan.Model.ARModel`}]}") + "]}";
-            const string guide = "{`name`:`Guide`,`active`:false,`components`:[{`type`:`UnityEngine.MeshRenderer`,`fields`:{`material`:`guideMat`}}]}";
             using (Run r = Fresh())
             {
                 Texture2D frame = new Texture2D(64, 48);
                 frame.SetPixels32(Enumerable.Repeat(new Color32(10, 20, 30, 255), 64 * 48).ToArray());
                 r.File("frame.png", "").File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>");
                 File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), frame.EncodeToPNG());
-                r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + guide + "," + card).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
+                File.WriteAllBytes(Path.Combine(r.Data, "tall.png"), new Texture2D(48, 128).EncodeToPNG());
+                r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + Page("Page", "", "[0,0,0]") + "," + Page("Far", "Far", "[0,0,30]")).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
                 r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "camera " + Path.Combine(r.Data, "frame.png"));
 
                 string o = r.Do("found Page", "wait 0.3", "dump");
@@ -299,6 +349,13 @@ namespace Tests
                 Assert.Contains("Guide [off]", Line(o, "Guide"));
                 Material m = Find("Paper").GetComponent<Renderer>().material;
                 Assert.Equal(48f / 64 / (1280f / 720), m.GetFloat("_xScale"), 3);
+
+                // A page far off the screen in depth is not captured.
+                o = r.Do("found Far", "wait 2", "dump");
+                Assert.Contains("FarPaint [off]", Line(o, "FarPaint"));
+                // A frame taller than the screen is scaled in y.
+                r.Do("lost Page", "camera " + Path.Combine(r.Data, "tall.png"), "found Page", "wait 1.5");
+                Assert.Equal((1280f / 720) / (128f / 48), m.GetFloat("_yScale"), 3);
             }
         }
 
@@ -333,6 +390,39 @@ namespace Tests
                 Assert.Contains("Alone [off]", Line(o, "Alone"));
                 o = r.Do("lost Tiger", "wait 0.3", "dump");
                 Assert.Contains("Alone [on]", Line(o, "Alone"));
+            }
+        }
+
+        /// <summary>A card script sets Cat's own int and string states and the global string, then clears that; the
+        /// nodes listen as the scene's wiring of their events would.</summary>
+        [Fact]
+        public void ACardScriptsStateCallsFireTheModelsStateNodes()
+        {
+            const string script = @"
+local taps = 0
+local function onClick(p)
+  local cat = gameObject:GetComponent('ScEngine'):GetObjectByName('cat'):GetComponent('ARModel')
+  taps = taps + 1
+  if taps == 1 then cat:SetState(2); cat:SetState('happy'); cat:SetGlobalState('day') else cat:ReSetGlobalStateString() end
+end
+function Start() local input = ARStandInput.Instance; input.OnClick = input.OnClick + onClick end";
+            string engine = "{`name`:`Script`,`components`:[{`type`:`Assets.script.ScEngine.ScEngine`,`fields`:{`useScEngineType`:`Ulua`,`scriptText`:"
+                + System.Text.Json.JsonSerializer.Serialize(script) + ",`args`:[{`Name`:`cat`,`Object`:`Cat`}]}}]}";
+            const string nodes = ",`objectEventIntNodes`:{`collection`:[{`needState`:2,`triggerEvent`:{}}]},`objectEventStringNodes`:{`collection`:[{`needState`:`happy`,`triggerEvent`:{}}]},"
+                + "`globalEventStringNodes`:{`collection`:[{`triggerEvent`:{}}]}";
+            using (Run r = Open(engine + "," + Card("Lion", "", Scene("Day", "", Model("Cat", nodes)))))
+            {
+                var fired = new System.Collections.Generic.List<string>();
+                CybeVan.Model.ARModel cat = Find("Cat").GetComponent<CybeVan.Model.ARModel>();
+                foreach (string f in new[] { "objectEventIntNodes", "objectEventStringNodes", "globalEventStringNodes" })
+                    foreach (object n in (System.Collections.IEnumerable)typeof(CybeVan.Core.ARMonoBehaviour).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cat))
+                        ((UnityEngine.Events.UnityEvent)n.GetType().GetProperty("TriggerEvent").GetValue(n)).AddListener(() => fired.Add(f));
+                r.Do("found Lion", "wait 0.3", "tap 100 600", "wait 0.1");
+                Assert.Equal(new[] { "objectEventIntNodes", "objectEventStringNodes" }, fired);
+                Assert.Equal("day", CybeVan.Core.ARMonoBehaviour.GlobalStrState);
+                r.Do("tap 100 600", "wait 0.1");
+                Assert.Equal("globalEventStringNodes", fired.Last());
+                Assert.Null(CybeVan.Core.ARMonoBehaviour.GlobalStrState);
             }
         }
     }
