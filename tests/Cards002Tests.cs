@@ -408,20 +408,20 @@ end
 function Start() local input = ARStandInput.Instance; input.OnClick = input.OnClick + onClick end";
             string engine = "{`name`:`Script`,`components`:[{`type`:`Assets.script.ScEngine.ScEngine`,`fields`:{`useScEngineType`:`Ulua`,`scriptText`:"
                 + System.Text.Json.JsonSerializer.Serialize(script) + ",`args`:[{`Name`:`cat`,`Object`:`Cat`}]}}]}";
-            const string nodes = ",`objectEventIntNodes`:{`collection`:[{`needState`:2,`triggerEvent`:{}}]},`objectEventStringNodes`:{`collection`:[{`needState`:`happy`,`triggerEvent`:{}}]},"
-                + "`globalEventStringNodes`:{`collection`:[{`triggerEvent`:{}}]}";
-            using (Run r = Open(engine + "," + Card("Lion", "", Scene("Day", "", Model("Cat", nodes)))))
+            // Each node's event is wired, as a scene wires it, to show its marker.
+            System.Func<string, string> show = m => "`triggerEvent`:{`m_PersistentCalls`:{`m_Calls`:[{`m_Target`:`" + m + "`,`m_MethodName`:`SetActive`,`m_Mode`:`Bool`,`m_Arguments`:{`m_BoolArgument`:true}}]}}";
+            string nodes = ",`objectEventIntNodes`:{`collection`:[{`needState`:2," + show("IntFired") + "}]},`objectEventStringNodes`:{`collection`:[{`needState`:`happy`," + show("StrFired") + "}]},"
+                + "`globalEventStringNodes`:{`collection`:[{" + show("GlobalFired") + "}]}";
+            const string markers = "{`name`:`IntFired`,`active`:false},{`name`:`StrFired`,`active`:false},{`name`:`GlobalFired`,`active`:false},";
+            using (Run r = Open(markers + engine + "," + Card("Lion", "", Scene("Day", "", Model("Cat", nodes)))))
             {
-                var fired = new System.Collections.Generic.List<string>();
-                CybeVan.Model.ARModel cat = Find("Cat").GetComponent<CybeVan.Model.ARModel>();
-                foreach (string f in new[] { "objectEventIntNodes", "objectEventStringNodes", "globalEventStringNodes" })
-                    foreach (object n in (System.Collections.IEnumerable)typeof(CybeVan.Core.ARMonoBehaviour).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cat))
-                        ((UnityEngine.Events.UnityEvent)n.GetType().GetProperty("TriggerEvent").GetValue(n)).AddListener(() => fired.Add(f));
-                r.Do("found Lion", "wait 0.3", "tap 100 600", "wait 0.1");
-                Assert.Equal(new[] { "objectEventIntNodes", "objectEventStringNodes" }, fired);
+                string o = r.Do("found Lion", "wait 0.3", "tap 100 600", "wait 0.1", "dump");
+                Assert.Contains("IntFired [on]", Line(o, "IntFired"));
+                Assert.Contains("StrFired [on]", Line(o, "StrFired"));
+                Assert.Contains("GlobalFired [off]", Line(o, "GlobalFired"));
                 Assert.Equal("day", CybeVan.Core.ARMonoBehaviour.GlobalStrState);
-                r.Do("tap 100 600", "wait 0.1");
-                Assert.Equal("globalEventStringNodes", fired.Last());
+                o = r.Do("tap 100 600", "wait 0.1", "dump");
+                Assert.Contains("GlobalFired [on]", Line(o, "GlobalFired"));
                 Assert.Null(CybeVan.Core.ARMonoBehaviour.GlobalStrState);
             }
         }
