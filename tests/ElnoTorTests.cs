@@ -94,6 +94,7 @@ namespace Tests
                 Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"101002\",\"pamram\":\"\"}", o);
                 Assert.Contains("LogoUi(Clone) [off]", o);
                 Assert.Contains("log> script main created", o);
+                Assert.Contains("log> script main application main", o);
                 Assert.Contains("main [on]", o);
                 Assert.Contains("Lion [on]", o);
                 Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);

@@ -88,7 +88,7 @@ namespace ElnoTor.LSharp
             {
                 set
                 {
-                    setApplication.Invoke(CLRSharp.ThreadContext.activeContext, inst, new object[] { applictaion });
+                    setApplication.Invoke(CLRSharp.ThreadContext.activeContext, inst, new object[] { value });
                 }
             }
             public ISArScriptController CreateController(string className)

@@ -124,7 +124,7 @@ namespace ElnoTor.LSharp
                     isInitSuccess = false;
                     return;
                 }
-                mainClass.Applictaion = FindObjectOfType<SyroRen>();
+                mainClass.Applictaion = GetComponentsInParent<SyroRen>(true)[0];
                 // FrameWork is published only after a usable main class exists, so a failed Init
                 // does not block a later attempt.
                 FrameWork = this;
@@ -143,7 +143,7 @@ namespace ElnoTor.LSharp
                 // Debug mode needs the full type name of a class compiled into this assembly. An
                 // unknown name makes CreateInstance return null, and the next line then throws.
                 this.mainClass = typeof(SArScalableFramework).Assembly.CreateInstance(mainClassName) as ISArScalableFramwork;
-                mainClass.Applictaion = FindObjectOfType<SyroRen>();
+                mainClass.Applictaion = GetComponentsInParent<SyroRen>(true)[0];
                 FrameWork = this;
             }
             isInitSuccess = true;
