@@ -90,7 +90,13 @@ namespace Tests
                 Assert.Contains("main [off]", o);
                 Assert.Contains("Msg [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"正在初始化\")}", o);
                 Assert.DoesNotContain("101002", o);
+                // The loading screen shows the app's background, then its bar fills from empty to the last step; CommonUI comes back after it.
+                Assert.Contains("Bg [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {Image(texture 64x32)}", o);
+                for (int i = 0; i < 40 && !o.Contains("正在进入"); i++) o = r.Do("wait 0.05", "dump");
+                Assert.Contains("{Text(\"正在进入\")}", o);
+                Assert.Contains("CommonUI [off]", o.Substring(o.LastIndexOf("dump>")));
                 o = r.Do("wait 4", "dump");
+                Assert.Contains("CommonUI [on]", o.Substring(o.LastIndexOf("dump>")));
                 Assert.Contains("host> currentActivity.unityMessageHandler {\"SessionId\":\"-1\",\"Type\":\"101002\",\"pamram\":\"\"}", o);
                 Assert.Contains("LogoUi(Clone) [off]", o);
                 Assert.Contains("log> script main created", o);

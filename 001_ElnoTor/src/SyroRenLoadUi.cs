@@ -28,7 +28,7 @@ public class SyroRenLoadUi : MonoBehaviour {
 
     private SyroRen app;
     public event Action OnLoadOver;
-    void Awkae() {
+    void Awake() {
         setProgress = 0f;
         progressBar.fillAmount = 0f;
     }

@@ -64,7 +64,8 @@ namespace ElnoTor.Resource
         }
         
         /// <summary>
-        /// Hands the bound asset to the component that uses it: an AudioSource gets the clip.
+        /// Hands the bound asset to the component that uses it: an AudioSource gets the clip, an
+        /// Image the texture as its sprite.
         /// </summary>
         public void BindResource<T>(T component)where T : Component
         {
@@ -72,6 +73,12 @@ namespace ElnoTor.Resource
             if (audio != null)
             {
                 audio.clip = bindResource as AudioClip;
+            }
+            UnityEngine.UI.Image image = component as UnityEngine.UI.Image;
+            Texture2D texture = bindResource as Texture2D;
+            if (image != null)
+            {
+                image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             }
         }
         public string NameSpace
