@@ -192,6 +192,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAppWithoutALoadingScreenStartsItsSensorAndControllersAndRaisesLoadOver()
+        {
+            Run r = ElnoTorTests.AppFolder();
+            string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, Script("Over", "load over"))
+                .Replace("\"uiManager\":\"loadui\",", "\"OnSyroRenLoadOver\":{\"handles\":[{\"action\":\"Over\"}]},"));
+            using (r)
+            {
+                string o = r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "lost Lion");
+                Assert.Contains("log> script action main load over", o);
+                Assert.Contains("log> script found lion01 Lion True", o);
+                Assert.Contains("log> script lost lion01 Lion", o);
+            }
+        }
+
+        [Fact]
         public void CoordinateControllersKeepTheTrackedPoseAndRaiseTheirEventsAndTheCamerasFollowTheTracking()
         {
             string children = Obj("Coords", "ElnoTor.Controller.ControllerUseState.SArCoordinatesController",

@@ -147,6 +147,11 @@ namespace ElnoTor
 
 		IEnumerator initSensor ()
 		{			
+			// Awake ran while the app root was inactive, and an app without a loading screen has not
+			// filled it in loadStartUi either.
+			if (Sensors == null) {
+				Sensors = sensor.GetComponent<ISArSensor> ();
+			}
 			if (Sensors == null) {
 				SArLog.LogError ("can't find Sensor....");
 				yield break;
