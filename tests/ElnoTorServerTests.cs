@@ -84,6 +84,8 @@ namespace Tests
         public void TheSavedActionTraceIsPostedAndDroppedWhenTheServerTakesIt()
         {
             string content = Folder();
+            // The server holds the app's config as it is, without <Resources>: the start goes on with it.
+            File.WriteAllText(Path.Combine(content, "demo", "config.xml"), ElnoTorTests.Config);
             using (var server = new ContentServer.Server(content))
             {
                 // One analytics worker per app process; each player run here is a new app.
@@ -96,6 +98,7 @@ namespace Tests
                         r.Do(ElnoTorTests.Start, "wait 5");
                         string saved = Path.Combine(r.Data, "app/analysis.txt");
                         Assert.True(WaitFor(() => !File.Exists(saved) || !File.ReadAllText(saved).Contains("Lion")));
+                        Assert.Contains("main [on]", r.Do("dump"));
                     }
                     return 0;
                 });

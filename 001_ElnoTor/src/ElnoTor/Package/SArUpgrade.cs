@@ -182,8 +182,7 @@ namespace ElnoTor.Package
             {
 
 
-                XElement ele1 = elem.Element("Resources");
-                var node1s = ele1.Elements("Resource");
+                var node1s = elem.Elements("Resources").Elements("Resource");
                 foreach (XElement node in node1s)
                 {
 
