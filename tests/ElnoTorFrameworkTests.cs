@@ -127,6 +127,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheEffectActionShowsTheEffectAtItsBindPathAfterTheDelayForItsLifeTime()
+        {
+            string children = ",{`name`:`Model`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`demo`,`uri`:`lion`,`type`:`Prefab`,`replaceNode`:`LionNode`},"
+                    + "{`nameSpace`:`demo`,`uri`:`fire`,`type`:`Effect`,`replaceNode`:`FireNode`,`isNoRestoreToNode`:true}]}}],`children`:[{`name`:`LionNode`},{`name`:`FireNode`},{`name`:`Mouth`,`position`:[0,1,0]}]}"
+                + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show", "Fire") + ",`hideEvent`:{}}]")
+                + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`")
+                + Obj("Fire", "ElnoTor.Action.General.SArActionEffect", "`delayed`:0.5,`liveTime`:1,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`fire`,`bindPath`:`Mouth`}");
+            Run r = ElnoTorTests.AppFolder(children);
+            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
+            ElnoTorTests.Pack(r, "app/caches/demo_fire", "{`name`:`fire`,`prefabs`:[{`name`:`Flames`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`fire`,`bindResource`:`Flames`,`type`:`Effect`}},{`type`:`UnityEngine.ParticleSystem`}]}]}");
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "wait 0.3");
+                Assert.DoesNotContain("Flames(Clone)", Last(r));
+                r.Do("wait 0.6");
+                Assert.Contains("      Mouth [on] pos=(0.00, 1.00, 0.00) scale=(1.00, 1.00, 1.00) {}\n        Flames(Clone) [on] pos=(0.00, 0.00, 0.00)", Last(r));
+                r.Do("wait 1.2");
+                Assert.DoesNotContain("Flames(Clone)", Last(r));
+            }
+        }
+
+        [Fact]
         public void TouchesOnTheModelPlayItsAnimationAndSoundSwipesTurnItAndPinchesScaleIt()
         {
             using (Run r = App())

@@ -2,6 +2,7 @@ using ElnoTor.Action;
 using ElnoTor.Event;
 using ElnoTor.Resource;
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using ElnoTor.Attribute;
@@ -12,7 +13,9 @@ namespace ElnoTor.Action.General
 {
     public class SArActionEffect : SArActionAbstract
     {
+        [SerializeField]
         float delayed;
+        [SerializeField]
         float liveTime;
         GameObject effect;
         GameObject pos;
@@ -23,19 +26,32 @@ namespace ElnoTor.Action.General
         //播放特效事件
         protected override void onInvoke(ISArEventArg arg, SArActionPamram[] pamrams)
         {
-            // A missing parameter is only logged; the resource is fetched and released at once
-            // with nothing done in between.
+            // A missing parameter is only logged; one effect plays at a time.
             if (pamram == null || pamram.Resouce == null)
             {
                 SArLog.Log("pamram error");
             }
-            else
+            else if (effectCoroutine == null)
             {
-                using (SArResourceHelper h = pamram.Resouce.GetByName(pamram.NameSpace,pamram.Uri))
-                {
-                    
-                }
+                effectCoroutine = SArTaskManager.Run(playEffect());
             }
+        }
+
+        IEnumerator playEffect()
+        {
+            using (SArResourceHelper h = pamram.Resouce.GetByName(pamram.NameSpace,pamram.Uri))
+            {
+                yield return h.Coroutine;
+                yield return new WaitForSeconds(delayed);
+                // A copy of the effect plays at the bind path, and is removed after its life time.
+                pos = pamram.BindPath;
+                effect = (GameObject)GameObject.Instantiate(h.Data.Resource, pos.transform.position, pos.transform.rotation);
+                effect.transform.SetParent(pos.transform);
+                effect.SetActive(true);
+            }
+            yield return new WaitForSeconds(liveTime);
+            Destroy(effect);
+            effectCoroutine = null;
         }
     }
 }
