@@ -58,7 +58,8 @@ namespace Tests
             + Obj("Empty", "ElnoTor.Controller.SArControllerTest", "")
             + Obj("Rotate", "ElnoTor.Action.General.SArActionRotation", "`rotationResource`:`Model`")
             + Obj("Pinch", "ElnoTor.Action.Genral.SArActionPinch", "`scaleMax`:3,`scaleMin`:0.5,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`}")
-            + Obj("Anim", "DraraRaDK.Action.General.privifen.SArActionAnimPlay", "`onAnimStart`:{},`onAnimOver`:{},`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`,`animClipName`:`roar`}")
+            + Obj("Anim", "DraraRaDK.Action.General.privifen.SArActionAnimPlay", "`onAnimStart`:" + Handles("AnimStart") + ",`onAnimOver`:" + Handles("AnimOver") + ",`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`,`animClipName`:`roar`}")
+            + Script("AnimStart", "start") + Script("AnimOver", "over")
             + Obj("Audio", "DraraRaDK.Action.General.privifen.SArActionAudioPlay", "`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`voice`}");
 
         static Run App(string children = null)
@@ -153,7 +154,9 @@ namespace Tests
         {
             using (Run r = App())
             {
-                r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                string o = r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                Assert.Contains("log> script action Anim start", o);
+                Assert.DoesNotContain("script action Anim over", o);
                 string d = Last(r);
                 Assert.Contains("Model [on] pos=(0.00, 0.00, 5.00) scale=(1.00, 1.00, 1.00) {SArResource, AudioSource(plays voice), SArComponentControllerInput}", d);
                 Assert.Contains("LionModel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {SArResourceBind, Animation(plays roar), BoxCollider}", d);
@@ -162,6 +165,7 @@ namespace Tests
                 Assert.InRange(model.localEulerAngles.y, 1f, 359f);
                 r.Do("pinch 640 360 400", "wait 0.3");
                 Assert.True(GameObject.Find("LionModel").transform.localScale.x > 1.2f);
+                Assert.Contains("log> script action Anim over", r.Do("wait 1"));
             }
         }
 

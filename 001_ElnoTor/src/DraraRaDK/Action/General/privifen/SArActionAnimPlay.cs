@@ -34,7 +34,7 @@ namespace DraraRaDK.Action.General.privifen
 
         protected override void onInvoke(ISArEventArg arg, SArActionPamram[] pamrams)
         {
-            // One playback at a time; invokes during the delay or load are ignored.
+            // One playback at a time; invokes during the load, the delay or the clip are ignored.
             if (animCoroutine == null)
             {
                 animCoroutine = SArTaskManager.Run(playAnim());
@@ -68,12 +68,12 @@ namespace DraraRaDK.Action.General.privifen
                     // This component is passed as the event argument, which is why it implements
                     // ISArEventArg.
                     onAnimStart.Invoke(this);
-                    // Over is raised only if the clip is already at or past its end right after
-                    // Play, it isn't raised later when the clip finishes.
-                    if (animstate.normalizedTime >= 1.0f)
+                    // Over is raised when the clip ends (or, held or looped, reaches its end).
+                    while (anim.IsPlaying(pamram.AnimClipName) && animstate.normalizedTime < 1.0f)
                     {
-                        onAnimOver.Invoke(this);
+                        yield return 1;
                     }
+                    onAnimOver.Invoke(this);
                 }
             }
             animCoroutine = null;
@@ -96,8 +96,7 @@ namespace DraraRaDK.Action.General.privifen
 
         public GameObject Sender
         {
-            get;
-            private set;
+            get { return gameObject; }
         }
     }
 }
