@@ -405,6 +405,25 @@ namespace Tests
                 Assert.Equal(0, count(o.Substring(o.IndexOf("lion gone")), "lion"));
             }
         }
+
+        [Fact]
+        public void TheGroupedCoordinateControllerGoesOnWhenACardWithoutANodeIsLost()
+        {
+            string children = Obj("Coords", "ElnoTor.Controller.ControllerUseState.SArCoordinatesComponentController",
+                    "`ResNode`:[{`Resource`:[{`id`:`lion01`,`res`:`ResL`},{`id`:`bear01`,`res`:`ResB`}]}],`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("EachLion") + ",`hideEvent`:{}}],"
+                    + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`bear01`],`Componentshowevent`:{}}]")
+                + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResB", "ElnoTor.Resource.SArResource", "") + Script("EachLion", "lion")
+                + Obj("After", "ElnoTor.Controller.SArControllerScript", "`controllerClassName`:`Tests.ElnoScript.Controller`");
+            using (Run r = TwoTargets(children, ""))
+            {
+                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "found Tiger");
+                int from = r.Output.Length;
+                string o = r.Do("lost Tiger", "wait 0.3").Substring(from);
+                // Both script controllers, the app's and the one after the grouped controller, hear the loss; the lion's per-frame event goes on.
+                Assert.Equal(2, o.Split("log> script lost tiger01 Tiger").Length - 1);
+                Assert.InRange(o.Split("script action Coords lion\n").Length - 1, 5, 12);
+            }
+        }
     }
 }
 

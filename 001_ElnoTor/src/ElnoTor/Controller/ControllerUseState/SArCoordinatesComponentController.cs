@@ -449,10 +449,10 @@ namespace ElnoTor.Controller.ControllerUseState
                                 IfBindEvent.Add(cache, ImageDis[cache].Caches.ShowEvent);
                             }
                         }
-                        else
+                        else if (idNode != null)
                         {
                             // Uses the hide event of the image that was just lost, keyed by its
-                            // Id, for every untracked member.
+                            // Id, for every untracked member; a lost image without a node has none.
                             if (IfBindLostEvent.ContainsKey(id))
                             {
                                 IfBindLostEvent[id] = idNode.Caches.HideEvent;
