@@ -342,17 +342,17 @@ namespace Tests
             }
         }
 
-        /// <summary>The app main with the children, more SyroRen fields, the tracking camera 2 high, and the targets Lion (lion01) and Tiger (tiger01).</summary>
-        static Run TwoTargets(string children, string syroRenFields)
+        /// <summary>The app main with the children, more SyroRen fields, the tracking camera 2 high, and the targets of the names (Lion: lion01).</summary>
+        static Run Targets(string children, string syroRenFields, params string[] names)
         {
             Run r = ElnoTorTests.AppFolder();
             string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
             ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, children)
                 .Replace("\"backGround\":\"bg\"", "\"backGround\":\"bg\"" + syroRenFields)
                 .Replace("{\"name\":\"Camera\",", "{\"name\":\"Camera\",\"position\":[0,2,0],")
-                .Replace("{\"id\":\"lion01\",\"imageName\":\"Lion\"}", "{\"id\":\"lion01\",\"imageName\":\"Lion\"},{\"id\":\"tiger01\",\"imageName\":\"Tiger\"}"));
+                .Replace("{\"id\":\"lion01\",\"imageName\":\"Lion\"}", string.Join(",", names.Select(n => "{\"id\":\"" + n.ToLower() + "01\",\"imageName\":\"" + n + "\"}"))));
             string xml = System.IO.Path.Combine(r.Root, "Cards.xml");
-            System.IO.File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/><ImageTarget name=\"Tiger\" size=\"1 1\"/></Tracking></QCARConfig>");
+            System.IO.File.WriteAllText(xml, "<QCARConfig><Tracking>" + string.Concat(names.Select(n => "<ImageTarget name=\"" + n + "\" size=\"1 1\"/>")) + "</Tracking></QCARConfig>");
             using (var f = System.IO.File.Create(System.IO.Path.Combine(r.Data, "app/caches/Cards.unitypackage"))) General.Sensor.VuforiaDatasetTool.ZipDataSet(f, xml);
             return r;
         }
@@ -362,7 +362,7 @@ namespace Tests
         {
             string children = Obj("SceneCam", "UnityEngine.Camera", "", ",{`type`:`ElnoTor.CameraComponent.SArCamera`,`fields`:{`useCamera`:`SceneCam`}}").Replace("{`name`:`SceneCam`,", "{`name`:`SceneCam`,`position`:[0,10,0],")
                 + Obj("Coordinate", "ElnoTor.Coordinate.SArCoordinateFarDisCenterTracks", "`useCamera`:`SceneCam`");
-            Run r = TwoTargets(children, ",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"");
+            Run r = Targets(children, ",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"", "Lion", "Tiger", "Bear", "Wolf");
             using (r)
             {
                 r.Do(ElnoTorTests.Start, "wait 5");
@@ -373,6 +373,11 @@ namespace Tests
                 // Two images: the frame lies between them, (1, 0, 4) seen from the scene camera.
                 r.Do("found Tiger", "wait 0.1");
                 Assert.Equal(new Vector3(5, 0, 20), GameObject.Find("Coordinate").transform.position);
+                // Four images at the corners of a square: the frame lies at its centre, between the farthest pair (1, 0, 6).
+                GameObject.Find("Bear").transform.position = new Vector3(3, 0, 8);
+                GameObject.Find("Wolf").transform.position = new Vector3(-1, 0, 8);
+                r.Do("found Bear", "found Wolf", "wait 0.1");
+                Assert.Equal(new Vector3(5, 0, 30), GameObject.Find("Coordinate").transform.position);
             }
         }
 
@@ -386,7 +391,7 @@ namespace Tests
                     + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`tiger01`],`Componentshowevent`:" + Handles("Both") + "}]")
                 + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResT", "ElnoTor.Resource.SArResource", "")
                 + Script("EachLion", "lion") + Script("LionGone", "lion gone") + Script("EachTiger", "tiger") + Script("OnceLion", "lion once") + Script("Both", "both");
-            using (Run r = TwoTargets(children, ""))
+            using (Run r = Targets(children, "", "Lion", "Tiger"))
             {
                 Func<string, string, int> count = (o, what) => o.Split("script action Coords " + what + "\n").Length - 1;
                 Func<string[], string> next = commands => { int from = r.Output.Length; return r.Do(commands).Substring(from); };
@@ -414,7 +419,7 @@ namespace Tests
                     + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`bear01`],`Componentshowevent`:{}}]")
                 + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResB", "ElnoTor.Resource.SArResource", "") + Script("EachLion", "lion")
                 + Obj("After", "ElnoTor.Controller.SArControllerScript", "`controllerClassName`:`Tests.ElnoScript.Controller`");
-            using (Run r = TwoTargets(children, ""))
+            using (Run r = Targets(children, "", "Lion", "Tiger"))
             {
                 r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "found Tiger");
                 int from = r.Output.Length;

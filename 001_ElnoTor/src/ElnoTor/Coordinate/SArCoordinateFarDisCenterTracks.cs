@@ -115,7 +115,6 @@ namespace ElnoTor.Coordinate
             int i = 0;
             Vector3 PosCounterVector = Vector3.zero;
             List<Vector3> ListImageTransforms = new List<Vector3>();
-            List<float> ListImageTransformsDis = new List<float>();
             if (graphicSensor != null)
             {
                 foreach (var tempTransform in graphicSensor.TrackImageObject)
@@ -134,30 +133,15 @@ namespace ElnoTor.Coordinate
                 }
                 else if (i >= 3)
                 {
+                    float MaxDis = -1;
                     for (int j = 0; j < i - 1; j++)
                     {
-                        ListImageTransformsDis.Add(Vector3.Distance(ListImageTransforms[j], ListImageTransforms[j + 1]));
-                    }
-                    ListImageTransformsDis.Add(Vector3.Distance(ListImageTransforms[i - 1], ListImageTransforms[0]));
-                    float MaxDis = ListImageTransformsDis[0];
-                    for (int j = 1; j < (i); j++)
-                    {
-                        if (MaxDis < ListImageTransformsDis[j])
+                        for (int k = j + 1; k < i; k++)
                         {
-                            MaxDis = ListImageTransformsDis[j];
-                        }
-                    }
-                    if (MaxDis == ListImageTransformsDis[i - 1])//如果最后一个点到第一个点 y这个距离最大
-                    {
-                        PosCounterVector = (ListImageTransforms[i - 1] + ListImageTransforms[0]) * 0.5f;
-                    }
-                    else
-                    {
-                        for (int j = 0; j < (i - 1); j++)
-                        {
-                            if (MaxDis == ListImageTransformsDis[j])
+                            if (MaxDis < Vector3.Distance(ListImageTransforms[j], ListImageTransforms[k]))
                             {
-                                PosCounterVector = (ListImageTransforms[j] + ListImageTransforms[j + 1]) * 0.5f;
+                                MaxDis = Vector3.Distance(ListImageTransforms[j], ListImageTransforms[k]);
+                                PosCounterVector = (ListImageTransforms[j] + ListImageTransforms[k]) * 0.5f;
                             }
                         }
                     }
