@@ -113,6 +113,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTestPanelShowsAndHidesTheModelAndTheCardShowsItAfterwards()
+        {
+            using (Run r = App(Children + Obj("Panel", "Assets.Script.ElnoTor.Controller.TestController", "`controllerSimpleWithState`:`Ctl`")))
+            {
+                // The panel's first button: the show events, the hide events 2 s later.
+                r.Do("tap 640 666", "wait 1");
+                Assert.Contains("      LionModel [on]", Last(r));
+                r.Do("wait 1.5");
+                Assert.Contains("    Model [off]", Last(r));
+                r.Do("found Lion", "wait 0.5");
+                Assert.Contains("      LionModel [on]", Last(r));
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+
+        [Fact]
         public void ComplexActionsSendToTheControllersAndTheStateControllerFiresTheMatchingState()
         {
             using (Run r = App())

@@ -9,6 +9,7 @@ using ElnoTor.Controller;
 using ElnoTor.Controller.ControllerUseState;
 using ElnoTor.Core;
 using ElnoTor.Sensor;
+using ElnoTor.Sensor.ImageSensor;
 using ElnoTor.SArInput;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,9 +19,9 @@ namespace Assets.Script.ElnoTor.Controller
     /// <summary>
     /// Test panel that fires the show and hide actions configured on a state controller and
     /// simulates taps on animated children, reaching the controller's non-public members through
-    /// reflection.
+    /// reflection. It is the image of the metadata it sends: found while it shows, lost while it hides.
     /// </summary>
-    public class TestController : MonoBehaviour
+    public class TestController : MonoBehaviour, ISArImageTrack
     {
         [SerializeField]
         private SArControllerSimpleWithState controllerSimpleWithState;
@@ -29,6 +30,8 @@ namespace Assets.Script.ElnoTor.Controller
         private SArControllerSimpleWithState.BindEventNode[] showHideNodes;
 
         private SArMetaInf sArMetaInf = new SArMetaInf();
+
+        private bool isFound;
 
         /// <summary>Invoke object method</summary>
         public static void RefCallFunction(object obj, string name, params object[] pam)
@@ -129,8 +132,17 @@ namespace Assets.Script.ElnoTor.Controller
             throw new Exception($"not find field {name} in {obj.GetType().FullName}");
         }
 
+        public SArMetaInf Meta { get { return sArMetaInf; } }
+
+        public Vector2 GetImageSize() { return Vector2.zero; }
+
+        public Transform Transform { get { return transform; } }
+
+        public bool IsFound { get { return isFound; } }
+
         private void Awake()
         {
+            sArMetaInf.Image = this;
             // Replaces the serialized showHideNodes with the controller's own private array, so
             // the panel always fires exactly what the controller is configured with.
             showHideNodes = RefFieldValue<SArControllerSimpleWithState.BindEventNode[]>(
@@ -235,6 +247,7 @@ namespace Assets.Script.ElnoTor.Controller
         {
             // A fresh argument is created and disposed for each invocation, so the show and hide
             // handlers never share one.
+            isFound = true;
             using (SArControllerPamramSensor control = SArControllerPamramSensor.Create(this.gameObject, sArMetaInf))
             {
                 if (minfo.ShowEvent != null)
@@ -245,6 +258,7 @@ namespace Assets.Script.ElnoTor.Controller
 
             yield return new WaitForSeconds(2f);
 
+            isFound = false;
             using (SArControllerPamramSensor control = SArControllerPamramSensor.Create(this.gameObject, sArMetaInf))
             {
                 if (minfo.HideEvent != null)
