@@ -206,6 +206,11 @@ namespace Tests
                 Assert.Contains("enName [on] pos=(1000.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"lion\")}", d);
                 Assert.Contains("chName [off]", d);
                 Assert.DoesNotContain("plays ch", d);
+                // The first tap on the world after the UI ones is heard.
+                var clicks = new System.Collections.Generic.List<Vector2>();
+                ElnoTor.SArInput.SArStandInput.Instance.OnClick += (o, at) => clicks.Add(at);
+                r.Do("tap 100 600");
+                Assert.Equal(new[] { new Vector2(100, 600) }, clicks);
             }
         }
 

@@ -67,10 +67,9 @@ namespace ElnoTor.SArInput {
                         EventSystem sys = EventSystem.current;
                         Touch t = Input.GetTouch(0);
                         // Only the first touch is checked; a touch over UI sets clickUi and skips
-                        // the rest of the frame, so the Ended reset below never runs for that
-                        // touch.
+                        // the rest of the frame, and clears it again when it ends there.
                         if (sys.IsPointerOverGameObject(t.fingerId)) {
-                            clickUi = true;
+                            clickUi = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
                             return;
                         }
                     }
