@@ -211,6 +211,9 @@ namespace Tests
                 ElnoTor.SArInput.SArStandInput.Instance.OnClick += (o, at) => clicks.Add(at);
                 r.Do("tap 100 600");
                 Assert.Equal(new[] { new Vector2(100, 600) }, clicks);
+                // The card found again: its English button shows the English text again.
+                r.Do("lost Lion", "found Lion", "wait 0.5", "tap 940 460", "wait 0.1");
+                Assert.Contains("enName [on]", Last(r));
             }
         }
 

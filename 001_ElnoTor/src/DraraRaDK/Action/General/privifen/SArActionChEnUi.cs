@@ -53,11 +53,13 @@ namespace DraraRaDK.Action.General.privifen
         }
         /// <summary>
         /// Listeners are cleared before being added so repeated shows don't stack handlers and play
-        /// a clip twice.
+        /// a clip twice; both texts start hidden, and so do their toggles.
         /// </summary>
         public void showUi()
         {
             Canvas canvas = GetComponent<Canvas>();
+            chEnable = false;
+            enEnable = false;
             enBtn.onClick.RemoveAllListeners();
             chBtn.onClick.RemoveAllListeners();
             enBtn.gameObject.SetActive(true);
