@@ -58,7 +58,8 @@ namespace Tests
             + Obj("Empty", "ElnoTor.Controller.SArControllerTest", "")
             + Obj("Rotate", "ElnoTor.Action.General.SArActionRotation", "`rotationResource`:`Model`")
             + Obj("Pinch", "ElnoTor.Action.Genral.SArActionPinch", "`scaleMax`:3,`scaleMin`:0.5,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`}")
-            + Obj("Anim", "DraraRaDK.Action.General.privifen.SArActionAnimPlay", "`onAnimStart`:{},`onAnimOver`:{},`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`,`animClipName`:`roar`}")
+            + Obj("Anim", "DraraRaDK.Action.General.privifen.SArActionAnimPlay", "`onAnimStart`:" + Handles("AnimStart") + ",`onAnimOver`:" + Handles("AnimOver") + ",`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`lion`,`animClipName`:`roar`}")
+            + Script("AnimStart", "start") + Script("AnimOver", "over")
             + Obj("Audio", "DraraRaDK.Action.General.privifen.SArActionAudioPlay", "`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`voice`}");
 
         static Run App(string children = null)
@@ -112,6 +113,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTestPanelShowsAndHidesTheModelAndTheCardShowsItAfterwards()
+        {
+            using (Run r = App(Children + Obj("Panel", "Assets.Script.ElnoTor.Controller.TestController", "`controllerSimpleWithState`:`Ctl`")))
+            {
+                // The panel's first button: the show events, the hide events 2 s later.
+                r.Do("tap 640 666", "wait 1");
+                Assert.Contains("      LionModel [on]", Last(r));
+                r.Do("wait 1.5");
+                Assert.Contains("    Model [off]", Last(r));
+                r.Do("found Lion", "wait 0.5");
+                Assert.Contains("      LionModel [on]", Last(r));
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+
+        [Fact]
         public void ComplexActionsSendToTheControllersAndTheStateControllerFiresTheMatchingState()
         {
             using (Run r = App())
@@ -127,11 +144,35 @@ namespace Tests
         }
 
         [Fact]
+        public void TheEffectActionShowsTheEffectAtItsBindPathAfterTheDelayForItsLifeTime()
+        {
+            string children = ",{`name`:`Model`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`demo`,`uri`:`lion`,`type`:`Prefab`,`replaceNode`:`LionNode`},"
+                    + "{`nameSpace`:`demo`,`uri`:`fire`,`type`:`Effect`,`replaceNode`:`FireNode`,`isNoRestoreToNode`:true}]}}],`children`:[{`name`:`LionNode`},{`name`:`FireNode`},{`name`:`Mouth`,`position`:[0,1,0]}]}"
+                + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show", "Fire") + ",`hideEvent`:{}}]")
+                + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`")
+                + Obj("Fire", "ElnoTor.Action.General.SArActionEffect", "`delayed`:0.5,`liveTime`:1,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`fire`,`bindPath`:`Mouth`}");
+            Run r = ElnoTorTests.AppFolder(children);
+            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
+            ElnoTorTests.Pack(r, "app/caches/demo_fire", "{`name`:`fire`,`prefabs`:[{`name`:`Flames`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`fire`,`bindResource`:`Flames`,`type`:`Effect`}},{`type`:`UnityEngine.ParticleSystem`}]}]}");
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "wait 0.3");
+                Assert.DoesNotContain("Flames(Clone)", Last(r));
+                r.Do("wait 0.6");
+                Assert.Contains("      Mouth [on] pos=(0.00, 1.00, 0.00) scale=(1.00, 1.00, 1.00) {}\n        Flames(Clone) [on] pos=(0.00, 0.00, 0.00)", Last(r));
+                r.Do("wait 1.2");
+                Assert.DoesNotContain("Flames(Clone)", Last(r));
+            }
+        }
+
+        [Fact]
         public void TouchesOnTheModelPlayItsAnimationAndSoundSwipesTurnItAndPinchesScaleIt()
         {
             using (Run r = App())
             {
-                r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                string o = r.Do("found Lion", "wait 1", "tap 640 360", "wait 0.2");
+                Assert.Contains("log> script action Anim start", o);
+                Assert.DoesNotContain("script action Anim over", o);
                 string d = Last(r);
                 Assert.Contains("Model [on] pos=(0.00, 0.00, 5.00) scale=(1.00, 1.00, 1.00) {SArResource, AudioSource(plays voice), SArComponentControllerInput}", d);
                 Assert.Contains("LionModel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {SArResourceBind, Animation(plays roar), BoxCollider}", d);
@@ -140,6 +181,7 @@ namespace Tests
                 Assert.InRange(model.localEulerAngles.y, 1f, 359f);
                 r.Do("pinch 640 360 400", "wait 0.3");
                 Assert.True(GameObject.Find("LionModel").transform.localScale.x > 1.2f);
+                Assert.Contains("log> script action Anim over", r.Do("wait 1"));
             }
         }
 
@@ -164,6 +206,14 @@ namespace Tests
                 Assert.Contains("enName [on] pos=(1000.00, 100.00, 0.00) scale=(1.00, 1.00, 1.00) {Text(\"lion\")}", d);
                 Assert.Contains("chName [off]", d);
                 Assert.DoesNotContain("plays ch", d);
+                // The first tap on the world after the UI ones is heard.
+                var clicks = new System.Collections.Generic.List<Vector2>();
+                ElnoTor.SArInput.SArStandInput.Instance.OnClick += (o, at) => clicks.Add(at);
+                r.Do("tap 100 600");
+                Assert.Equal(new[] { new Vector2(100, 600) }, clicks);
+                // The card found again: its English button shows the English text again.
+                r.Do("lost Lion", "found Lion", "wait 0.5", "tap 940 460", "wait 0.1");
+                Assert.Contains("enName [on]", Last(r));
             }
         }
 
@@ -189,6 +239,22 @@ namespace Tests
         static string Script(string name, string arg)
         {
             return Obj(name, "ElnoTor.Action.General.SArActionScript", "`actionName`:`" + name + "`,`className`:`Tests.ElnoScript.Action`,`args`:[{`type`:`String`,`vArg`:`" + arg + "`}]");
+        }
+
+        [Fact]
+        public void AnAppWithoutALoadingScreenStartsItsSensorAndControllersAndRaisesLoadOver()
+        {
+            Run r = ElnoTorTests.AppFolder();
+            string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, Script("Over", "load over"))
+                .Replace("\"uiManager\":\"loadui\",", "\"OnSyroRenLoadOver\":{\"handles\":[{\"action\":\"Over\"}]},"));
+            using (r)
+            {
+                string o = r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "lost Lion");
+                Assert.Contains("log> script action main load over", o);
+                Assert.Contains("log> script found lion01 Lion True", o);
+                Assert.Contains("log> script lost lion01 Lion", o);
+            }
         }
 
         [Fact]
@@ -300,17 +366,17 @@ namespace Tests
             }
         }
 
-        /// <summary>The app main with the children, more SyroRen fields, the tracking camera 2 high, and the targets Lion (lion01) and Tiger (tiger01).</summary>
-        static Run TwoTargets(string children, string syroRenFields)
+        /// <summary>The app main with the children, more SyroRen fields, the tracking camera 2 high, and the targets of the names (Lion: lion01).</summary>
+        static Run Targets(string children, string syroRenFields, params string[] names)
         {
             Run r = ElnoTorTests.AppFolder();
             string script = Convert.ToBase64String(System.IO.File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
             ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, children)
                 .Replace("\"backGround\":\"bg\"", "\"backGround\":\"bg\"" + syroRenFields)
                 .Replace("{\"name\":\"Camera\",", "{\"name\":\"Camera\",\"position\":[0,2,0],")
-                .Replace("{\"id\":\"lion01\",\"imageName\":\"Lion\"}", "{\"id\":\"lion01\",\"imageName\":\"Lion\"},{\"id\":\"tiger01\",\"imageName\":\"Tiger\"}"));
+                .Replace("{\"id\":\"lion01\",\"imageName\":\"Lion\"}", string.Join(",", names.Select(n => "{\"id\":\"" + n.ToLower() + "01\",\"imageName\":\"" + n + "\"}"))));
             string xml = System.IO.Path.Combine(r.Root, "Cards.xml");
-            System.IO.File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/><ImageTarget name=\"Tiger\" size=\"1 1\"/></Tracking></QCARConfig>");
+            System.IO.File.WriteAllText(xml, "<QCARConfig><Tracking>" + string.Concat(names.Select(n => "<ImageTarget name=\"" + n + "\" size=\"1 1\"/>")) + "</Tracking></QCARConfig>");
             using (var f = System.IO.File.Create(System.IO.Path.Combine(r.Data, "app/caches/Cards.unitypackage"))) General.Sensor.VuforiaDatasetTool.ZipDataSet(f, xml);
             return r;
         }
@@ -320,7 +386,7 @@ namespace Tests
         {
             string children = Obj("SceneCam", "UnityEngine.Camera", "", ",{`type`:`ElnoTor.CameraComponent.SArCamera`,`fields`:{`useCamera`:`SceneCam`}}").Replace("{`name`:`SceneCam`,", "{`name`:`SceneCam`,`position`:[0,10,0],")
                 + Obj("Coordinate", "ElnoTor.Coordinate.SArCoordinateFarDisCenterTracks", "`useCamera`:`SceneCam`");
-            Run r = TwoTargets(children, ",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"");
+            Run r = Targets(children, ",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\"", "Lion", "Tiger", "Bear", "Wolf");
             using (r)
             {
                 r.Do(ElnoTorTests.Start, "wait 5");
@@ -331,6 +397,11 @@ namespace Tests
                 // Two images: the frame lies between them, (1, 0, 4) seen from the scene camera.
                 r.Do("found Tiger", "wait 0.1");
                 Assert.Equal(new Vector3(5, 0, 20), GameObject.Find("Coordinate").transform.position);
+                // Four images at the corners of a square: the frame lies at its centre, between the farthest pair (1, 0, 6).
+                GameObject.Find("Bear").transform.position = new Vector3(3, 0, 8);
+                GameObject.Find("Wolf").transform.position = new Vector3(-1, 0, 8);
+                r.Do("found Bear", "found Wolf", "wait 0.1");
+                Assert.Equal(new Vector3(5, 0, 30), GameObject.Find("Coordinate").transform.position);
             }
         }
 
@@ -344,7 +415,7 @@ namespace Tests
                     + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`tiger01`],`Componentshowevent`:" + Handles("Both") + "}]")
                 + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResT", "ElnoTor.Resource.SArResource", "")
                 + Script("EachLion", "lion") + Script("LionGone", "lion gone") + Script("EachTiger", "tiger") + Script("OnceLion", "lion once") + Script("Both", "both");
-            using (Run r = TwoTargets(children, ""))
+            using (Run r = Targets(children, "", "Lion", "Tiger"))
             {
                 Func<string, string, int> count = (o, what) => o.Split("script action Coords " + what + "\n").Length - 1;
                 Func<string[], string> next = commands => { int from = r.Output.Length; return r.Do(commands).Substring(from); };
@@ -361,6 +432,25 @@ namespace Tests
                 o = next(new[] { "lost Lion", "wait 0.3" });
                 Assert.Equal(1, count(o, "lion gone"));
                 Assert.Equal(0, count(o.Substring(o.IndexOf("lion gone")), "lion"));
+            }
+        }
+
+        [Fact]
+        public void TheGroupedCoordinateControllerGoesOnWhenACardWithoutANodeIsLost()
+        {
+            string children = Obj("Coords", "ElnoTor.Controller.ControllerUseState.SArCoordinatesComponentController",
+                    "`ResNode`:[{`Resource`:[{`id`:`lion01`,`res`:`ResL`},{`id`:`bear01`,`res`:`ResB`}]}],`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("EachLion") + ",`hideEvent`:{}}],"
+                    + "`ComponentshowNodes`:[{`Ids`:[`lion01`,`bear01`],`Componentshowevent`:{}}]")
+                + Obj("ResL", "ElnoTor.Resource.SArResource", "") + Obj("ResB", "ElnoTor.Resource.SArResource", "") + Script("EachLion", "lion")
+                + Obj("After", "ElnoTor.Controller.SArControllerScript", "`controllerClassName`:`Tests.ElnoScript.Controller`");
+            using (Run r = Targets(children, "", "Lion", "Tiger"))
+            {
+                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "found Tiger");
+                int from = r.Output.Length;
+                string o = r.Do("lost Tiger", "wait 0.3").Substring(from);
+                // Both script controllers, the app's and the one after the grouped controller, hear the loss; the lion's per-frame event goes on.
+                Assert.Equal(2, o.Split("log> script lost tiger01 Tiger").Length - 1);
+                Assert.InRange(o.Split("script action Coords lion\n").Length - 1, 5, 12);
             }
         }
     }
