@@ -331,11 +331,9 @@ namespace Tests
             const string assets = "{`type`:`Material`,`name`:`guideMat`},{`type`:`Material`,`name`:`paperMat`}";
             using (Run r = Fresh())
             {
-                Texture2D frame = new Texture2D(64, 48);
-                frame.SetPixels32(Enumerable.Repeat(new Color32(10, 20, 30, 255), 64 * 48).ToArray());
                 r.File("frame.png", "").File("pkg/configs.xml", "<package><sceneName>Main</sceneName></package>");
-                File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), frame.EncodeToPNG());
-                File.WriteAllBytes(Path.Combine(r.Data, "tall.png"), new Texture2D(48, 128).EncodeToPNG());
+                File.WriteAllBytes(Path.Combine(r.Data, "frame.png"), CameraFrame.Png(64, 48, Enumerable.Repeat(new Color32(10, 20, 30, 255), 64 * 48).ToArray()));
+                File.WriteAllBytes(Path.Combine(r.Data, "tall.png"), CameraFrame.Png(48, 128));
                 r.File("pkg/Main", Bundle(Camera + "," + Touch + "," + Page("Page", "", "[0,0,0]") + "," + Page("Far", "Far", "[0,0,30]")).Replace("],`prefabs`", "," + assets + "],`prefabs`"));
                 r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "camera " + Path.Combine(r.Data, "frame.png"));
 

@@ -22,9 +22,8 @@ namespace Tests
 
         static string Png(Run r, int w, int h)
         {
-            Texture2D t = new Texture2D(w, h);
             string p = Path.Combine(r.Root, "frame.png");
-            File.WriteAllBytes(p, t.EncodeToPNG());
+            File.WriteAllBytes(p, CameraFrame.Png(w, h));
             return p;
         }
 

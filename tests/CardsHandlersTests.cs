@@ -111,12 +111,10 @@ namespace Tests
         {
             using (Run r = Open(UdtObject, Target("Template", "CybeVan.BinNew.DefaultHandle")))
             {
-                Texture2D t = new Texture2D(8, 8);
                 Color32[] px = new Color32[64];
                 for (int i = 0; i < 64; i++) px[i] = (i / 8 + i) % 2 == 0 ? new Color32(255, 255, 255, 255) : new Color32(0, 0, 0, 255);
-                t.SetPixels32(px);
                 string png = Path.Combine(r.Root, "frame.png");
-                File.WriteAllBytes(png, t.EncodeToPNG());
+                File.WriteAllBytes(png, CameraFrame.Png(8, 8, px));
                 r.Do("camera " + png, "wait 0.1", "send UDT BuildNewTarget", "wait 0.1");
                 Assert.Contains("UserDefinedTarget-1 [on]", Dump(r));
                 r.Do("found Template-0");

@@ -162,7 +162,7 @@ namespace Tests
             using (Run r = AppFolder())
             {
                 r.Do(Start, "wait 0.8");
-                var res = SArFramework.Instance.GetComponentInChildren<ElnoTor.Resource.SArResource>(true);
+                var res = SArFramework.Instance.gameObject.GetComponentsInChildren<ElnoTor.Resource.SArResource>(true)[0];
                 Assert.True(res.IsLoad("logo"));
                 res.Clean();
                 Assert.False(res.IsLoad("logo"));

@@ -45,10 +45,4 @@ namespace CLRSharp
     public class Delegate_BindTool<T1, T2> : Delegate_BindToolBase { public Delegate_BindTool() : base(typeof(void), typeof(T1), typeof(T2)) { } }
     public class Delegate_BindTool<T1, T2, T3> : Delegate_BindToolBase { public Delegate_BindTool() : base(typeof(void), typeof(T1), typeof(T2), typeof(T3)) { } }
     public class Delegate_BindTool<T1, T2, T3, T4> : Delegate_BindToolBase { public Delegate_BindTool() : base(typeof(void), typeof(T1), typeof(T2), typeof(T3), typeof(T4)) { } }
-
-    /// <summary>For delegates that return a value: the return type first, then the parameter types.</summary>
-    public class Delegate_BindTool_Ret<R> : Delegate_BindToolBase { public Delegate_BindTool_Ret() : base(typeof(R)) { } }
-    public class Delegate_BindTool_Ret<R, T1> : Delegate_BindToolBase { public Delegate_BindTool_Ret() : base(typeof(R), typeof(T1)) { } }
-    public class Delegate_BindTool_Ret<R, T1, T2> : Delegate_BindToolBase { public Delegate_BindTool_Ret() : base(typeof(R), typeof(T1), typeof(T2)) { } }
-    public class Delegate_BindTool_Ret<R, T1, T2, T3> : Delegate_BindToolBase { public Delegate_BindTool_Ret() : base(typeof(R), typeof(T1), typeof(T2), typeof(T3)) { } }
 }

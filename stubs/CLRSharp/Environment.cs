@@ -13,8 +13,6 @@ namespace CLRSharp
     public interface ICLRSharp_Logger
     {
         void Log(string str);
-        void Log_Warning(string str);
-        void Log_Error(string str);
     }
 
     /// <summary>Turns a script object into an object of the host type <see cref="Type"/>.</summary>

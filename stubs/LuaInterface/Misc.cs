@@ -59,8 +59,6 @@ namespace LuaInterface
     /// <summary>A byte buffer that ToLua moves to and from Lua as a string.</summary>
     public struct LuaByteBuffer
     {
-        public byte[] buffer;
-        public LuaByteBuffer(byte[] buffer) { this.buffer = buffer; }
     }
 
     public static class LuaMisc

@@ -70,8 +70,6 @@ namespace LuaInterface
 
         public static void PushObject(IntPtr L, object o) { Push(L, o); }
 
-        public static void PushValue<T>(IntPtr L, T v) where T : struct { Push(L, v); }
-
         internal static LuaException ArgError(IntPtr L, int i, string expected)
         {
             Lua l = Lua.FromIntPtr(L);

@@ -7,7 +7,6 @@ namespace UnityEngine
     public partial class AndroidJavaObject : IDisposable
     {
         internal string label;
-        public AndroidJavaObject(string className, params object[] args) { label = className; if (args.Length > 0) Host("new", args); }
         internal AndroidJavaObject() { }
         internal static string Text(object a) { return a == null ? "null" : a is AndroidJavaObject ? ((AndroidJavaObject)a).label : a is bool ? a.ToString().ToLowerInvariant() : a.ToString(); }
         internal void Host(string method, object[] args)
@@ -15,16 +14,8 @@ namespace UnityEngine
             Engine.Output.WriteLine("host> " + label + "." + method + (args.Length == 0 ? "" : " " + string.Join(" ", args.Select(Text))));
         }
         public void Call(string method, params object[] args) { Host(method, args); }
-        /// <summary>The native app answers asynchronously (by a send); a call with a result returns the type's empty value.</summary>
-        public T Call<T>(string method, params object[] args) { Host(method, args); return Empty<T>(label + "." + method); }
-        public void CallStatic(string method, params object[] args) { Host(method, args); }
         public T CallStatic<T>(string method, params object[] args) { Host(method, args); return Empty<T>(label + "." + method); }
-        public T Get<T>(string field) { return Empty<T>(label + "." + field); }
-        public void Set<T>(string field, T v) { Host("set " + field, new object[] { v }); }
         public T GetStatic<T>(string field) { return Empty<T>(field); }
-        public void SetStatic<T>(string field, T v) { Host("set " + field, new object[] { v }); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         static T Empty<T>(string label)
         {
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject { label = label };
@@ -37,11 +28,5 @@ namespace UnityEngine
     public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) { label = className; }
-    }
-
-    public partial class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
     }
 }

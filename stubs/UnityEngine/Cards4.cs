@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     /// <summary>A curve through its keys, straight between them, flat before the first and after the last.</summary>
@@ -17,12 +16,8 @@ namespace UnityEngine
     public partial class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
-        public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public int length { get { return keys.Length; } }
         public Keyframe this[int index] { get { return keys[index]; } }
-        /// <summary>What the curve does after its last key; Evaluate holds the last value whatever it says.</summary>
-        public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
         public float Evaluate(float time)
         {

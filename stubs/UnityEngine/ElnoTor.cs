@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public partial struct Matrix4x4
     {
-        public Matrix4x4 inverse { get { return Inverse(this); } }
 
         /// <summary>Gauss-Jordan inverse; a singular matrix gives the zero matrix, as Unity does.</summary>
         public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -43,7 +42,6 @@ namespace UnityEngine
 
     public partial struct Quaternion
     {
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
         public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
     }
 

@@ -300,9 +300,7 @@ namespace UnityEngine
 
         // ---- Invoke ----
         class InvokeEntry { public MonoBehaviour owner; public string method; public float at, repeat; }
-        internal static void AddInvoke(MonoBehaviour o, string m, float t, float repeat) { invokes.Add(new InvokeEntry { owner = o, method = m, at = Time.time + t, repeat = repeat }); }
         internal static void CancelInvoke(object o, string m) { invokes.RemoveAll(i => (ReferenceEquals(i.owner, o) || (o is GameObject && i.owner.go == o)) && (m == null || i.method == m)); }
-        internal static bool IsInvoking(MonoBehaviour o, string m) { return invokes.Any(i => i.owner == o && (m == null || i.method == m)); }
         static void RunInvokes()
         {
             foreach (InvokeEntry i in invokes.OrderBy(x => x.at).ToArray())
@@ -383,7 +381,6 @@ namespace UnityEngine
     public partial class YieldInstruction { }
     public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds, until = -1; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -391,17 +388,11 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
     }
-    public sealed partial class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return !p(); } } }
-    public sealed partial class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting { get { return p(); } } }
-    public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction { float until; public WaitForSecondsRealtime(float t) { until = Time.realtimeSinceStartup + t; } public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } } }
 
     public partial class AsyncOperation : YieldInstruction
     {
         internal Action work; internal bool started;
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Begin()
         {
@@ -416,18 +407,9 @@ namespace UnityEngine
     {
         static int frames;
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static float time { get; private set; }
-        public static float unscaledTime { get { return frames * Engine.FrameTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelStart; } }
         internal static float levelStart;
-        public static float realtimeSinceStartup { get { return frames * Engine.FrameTime; } }
-        public static float fixedTime { get { return time; } }
-        public static int frameCount { get { return frames; } }
-        public static int captureFramerate { get; set; }
         internal static void Advance() { frames++; time += deltaTime; }
         internal static void Reset() { frames = 0; time = 0; timeScale = 1; levelStart = 0; }
     }
@@ -436,31 +418,16 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(LogType type, string text)
         {
             Engine.Output.WriteLine("log> " + (type == LogType.Log ? "" : type + ": ") + text);
             Application.Logged(text, type);
         }
         public static void Log(object m) { Write(LogType.Log, m == null ? "Null" : m.ToString()); }
-        public static void Log(object m, Object context) { Log(m); }
         public static void LogFormat(string f, params object[] a) { Log(string.Format(f, a)); }
         public static void LogWarning(object m) { Write(LogType.Warning, m == null ? "Null" : m.ToString()); }
-        public static void LogWarning(object m, Object context) { LogWarning(m); }
-        public static void LogWarningFormat(string f, params object[] a) { LogWarning(string.Format(f, a)); }
         public static void LogError(object m) { Write(LogType.Error, m == null ? "Null" : m.ToString()); }
-        public static void LogError(object m, Object context) { LogError(m); }
-        public static void LogErrorFormat(string f, params object[] a) { LogError(string.Format(f, a)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
-        public static void LogException(Exception e, Object context) { LogException(e); }
-        public static void Assert(bool c) { if (!c) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool c, object m) { if (!c) Write(LogType.Assert, m == null ? "Assertion failed" : m.ToString()); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void Break() { }
     }
 }

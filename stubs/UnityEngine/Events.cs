@@ -9,8 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 a);
     public delegate void UnityAction<T0, T1>(T0 a, T1 b);
-    public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 a, T1 b, T2 c, T3 d);
 
     public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
     /// <summary>The one constant argument of a persistent call; its mode says which is used.</summary>
@@ -47,7 +45,6 @@ namespace UnityEngine.Events
     public abstract partial class UnityEventBase
     {
         [SerializeField] PersistentCallGroup m_PersistentCalls = new PersistentCallGroup();
-        public int GetPersistentEventCount() { return m_PersistentCalls.m_Calls.Count; }
         /// <summary>The scene's calls run before the listeners added at run time, as on the engine.</summary>
         protected void InvokePersistent(params object[] args) { foreach (PersistentCall c in m_PersistentCalls.m_Calls.ToArray()) c.Invoke(args); }
     }
@@ -56,7 +53,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction a) { calls.Add(a); }
-        public void RemoveListener(UnityAction a) { calls.Remove(a); }
         public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { InvokePersistent(); foreach (UnityAction a in calls.ToArray()) a(); }
     }
@@ -65,17 +61,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) { calls.Add(a); }
-        public void RemoveListener(UnityAction<T0> a) { calls.Remove(a); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 v) { InvokePersistent(v); foreach (UnityAction<T0> a in calls.ToArray()) a(v); }
-    }
-    [Serializable]
-    public abstract partial class UnityEvent<T0, T1> : UnityEventBase
-    {
-        readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> a) { calls.Add(a); }
-        public void RemoveListener(UnityAction<T0, T1> a) { calls.Remove(a); }
-        public void RemoveAllListeners() { calls.Clear(); }
-        public void Invoke(T0 v, T1 w) { InvokePersistent(v, w); foreach (UnityAction<T0, T1> a in calls.ToArray()) a(v, w); }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public sealed partial class AnimationEvent
     {
         public float time { get; set; }
-        public string functionName { get; set; }
     }
 
     public partial class AnimationClip

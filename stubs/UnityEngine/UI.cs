@@ -6,14 +6,10 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
     public sealed partial class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1;
         public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         internal override void OnAwake()
         {
@@ -21,10 +17,8 @@ namespace UnityEngine
             RectTransform rt = gameObject.GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
             if (renderMode == RenderMode.ScreenSpaceOverlay && isRootCanvas) { rt.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0); rt.sizeDelta = new Vector2(Screen.width, Screen.height); rt.localScale = Vector3.one; }
         }
-        public static void ForceUpdateCanvases() { }
     }
-    public sealed partial class CanvasGroup : Behaviour { public float alpha { get; set; } = 1; public bool interactable { get; set; } = true; public bool blocksRaycasts { get; set; } = true; public bool ignoreParentGroups { get; set; } }
-    public sealed partial class CanvasRenderer : Component { public void SetAlpha(float a) { } public float GetAlpha() { return 1; } public void SetColor(Color c) { } }
+    public sealed partial class CanvasGroup : Behaviour { public bool blocksRaycasts { get; set; } = true; }
 }
 
 namespace UnityEngine.UI
@@ -39,79 +33,34 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
-        public void SetAllDirty() { } public void SetVerticesDirty() { } public void SetMaterialDirty() { } public void SetNativeSize() { }
-        public void CrossFadeAlpha(float a, float d, bool ignoreTimeScale) { Color c = color; c.a = a; color = c; }
-        public void CrossFadeColor(Color c, float d, bool ignoreTimeScale, bool useAlpha) { color = c; }
     }
-    public abstract partial class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public abstract partial class MaskableGraphic : Graphic { }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum Type { Simple }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
         public float fillAmount { get; set; } = 1;
-        public bool fillClockwise { get; set; }
-        public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
     }
-    public partial class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture { get { return texture; } }
-    }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public partial class Font : Object { public static Font CreateDynamicFontFromOSFont(string n, int s) { return new Font { name = n }; } }
     public partial class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1;
-        public float preferredWidth { get { return text.Length * fontSize * 0.6f; } }
-        public float preferredHeight { get { return fontSize * 1.2f; } }
     }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public partial class Selectable : UIBehaviour, EventSystems.IPointerDownHandler, EventSystems.IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public bool IsInteractable() { return interactable && isActiveAndEnabled; }
         public virtual void OnPointerDown(EventSystems.PointerEventData e) { }
         public virtual void OnPointerUp(EventSystems.PointerEventData e) { }
-        public virtual void Select() { }
     }
     public partial class Button : Selectable, EventSystems.IPointerClickHandler
     {
         [Serializable] public partial class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public virtual void OnPointerClick(EventSystems.PointerEventData e) { if (IsInteractable()) onClick.Invoke(); }
-    }
-    public partial class Toggle : Selectable, EventSystems.IPointerClickHandler
-    {
-        [Serializable] public partial class ToggleEvent : UnityEvent<bool> { }
-        bool on;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public ToggleGroup group { get; set; }
-        public Graphic graphic { get; set; }
-        public bool isOn { get { return on; } set { if (on == value) return; on = value; if (on && group != null) group.Off(this); onValueChanged.Invoke(on); } }
-        public virtual void OnPointerClick(EventSystems.PointerEventData e) { if (IsInteractable()) isOn = !isOn; }
-    }
-    public partial class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff { get; set; }
-        internal void Off(Toggle keep) { foreach (Toggle t in Engine.FindObjects(typeof(Toggle)).Cast<Toggle>()) if (t != keep && t.group == this) t.isOn = false; }
     }
     /// <summary>A drag on the handle (or a press beside it, which jumps there) moves the value from left to right along the handle's parent rect; the handle follows the value.</summary>
     public partial class Slider : Selectable, EventSystems.IDragHandler
@@ -139,99 +88,43 @@ namespace UnityEngine.UI
             if (IsInteractable() && area != null && area.rect.width > 0) normalizedValue = Mathf.Clamp01((LocalX(area, e.position) - area.rect.xMin - offset) / area.rect.width);
         }
     }
-    public partial class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
-    public partial class InputField : Selectable
-    {
-        [Serializable] public partial class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public partial class OnChangeEvent : UnityEvent<string> { }
-        string t = "";
-        public string text { get { return t; } set { t = value ?? ""; onValueChanged.Invoke(t); } }
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public Text textComponent { get; set; }
-    }
-    public partial class ScrollRect : UIBehaviour
-    {
-        public RectTransform content { get; set; }
-        public Vector2 normalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-    }
-    public partial class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public partial class RectMask2D : UIBehaviour { }
-    public partial class LayoutGroup : UIBehaviour { }
-    public partial class HorizontalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public partial class VerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public partial class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } public Vector2 spacing { get; set; } }
-    public partial class ContentSizeFitter : UIBehaviour { }
-    public partial class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
-    public partial class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
-    public partial class GraphicRaycaster : UIBehaviour { }
-    public partial class Outline : UIBehaviour { public Color effectColor { get; set; } }
-    public partial class Shadow : UIBehaviour { public Color effectColor { get; set; } }
-    public static partial class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform r) { } public static void MarkLayoutForRebuild(RectTransform r) { } }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public partial class UIBehaviour : MonoBehaviour { public bool IsActive() { return isActiveAndEnabled; } }
+    public partial class UIBehaviour : MonoBehaviour { }
     public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
+    public interface IPointerEnterHandler : IEventSystemHandler { }
+    public interface IPointerExitHandler : IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData e); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData e); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData e); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData e); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData e); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData e); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData e); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData e); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData e); }
-
-    public enum MoveDirection { Left, Up, Right, Down, None }
-    public partial class AbstractEventData { public bool used { get; private set; } public void Use() { used = true; } public void Reset() { used = false; } }
+    public partial class AbstractEventData { }
     public partial class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem es) { }
-        public GameObject selectedObject { get; set; }
     }
-    public partial class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector { get; set; } public MoveDirection moveDir { get; set; } }
-    public partial struct RaycastResult { public GameObject gameObject; public float distance; public int depth; public Vector2 screenPosition; public bool isValid { get { return gameObject != null; } } }
+    public partial class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector { get; set; } }
+    public partial struct RaycastResult { public GameObject gameObject; public Vector2 screenPosition; }
     public partial class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
         public PointerEventData(EventSystem es) : base(es) { }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject lastPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
-        public Camera enterEventCamera { get { return null; } }
-        public Camera pressEventCamera { get { return null; } }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
     }
 
     public static partial class ExecuteEvents
@@ -240,12 +133,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
         public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
-        public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
         public static EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
         public static EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
-        public static EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
         public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
         {
             for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
@@ -268,33 +158,16 @@ namespace UnityEngine.EventSystems
         {
             GameObject h = GetEventHandler<T>(root); if (h != null) Execute(h, data, f); return h;
         }
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return go != null && go.GetComponents<T>().Length > 0; }
     }
-
-    public partial class BaseInputModule : UIBehaviour { }
-    public partial class StandaloneInputModule : BaseInputModule { }
-    public partial class TouchInputModule : BaseInputModule { }
-    public partial class BaseRaycaster : UIBehaviour { }
-    public partial class PhysicsRaycaster : BaseRaycaster { }
 
     /// <summary>Pointer events from the player's touches: the topmost raycast target under a touch gets down/up/click and drag events.</summary>
     public partial class EventSystem : UIBehaviour
     {
         static EventSystem currentSystem;
         public static EventSystem current { get { return currentSystem ?? (currentSystem = new EventSystem()); } set { currentSystem = value; } }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject { get; set; }
         public int pixelDragThreshold { get; set; } = 5;
-        public bool sendNavigationEvents { get; set; } = true;
-        public void SetSelectedGameObject(GameObject g) { currentSelectedGameObject = g; }
-        public void SetSelectedGameObject(GameObject g, BaseEventData d) { currentSelectedGameObject = g; }
         public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
         public bool IsPointerOverGameObject(int pointerId) { return Input.touchCount > 0 || Input.GetMouseButton(0) || Input.GetMouseButtonUp(0) ? Pick(Input.mousePosition) != null : false; }
-        public void RaycastAll(PointerEventData e, List<RaycastResult> results)
-        {
-            results.Clear(); GameObject g = Pick(e.position);
-            if (g != null) results.Add(new RaycastResult { gameObject = g, screenPosition = e.position });
-        }
 
         internal static GameObject Pick(Vector2 p)
         {
@@ -360,7 +233,6 @@ namespace UnityEngine.EventSystems
         [Serializable] public partial class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable] public partial class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
         public List<Entry> triggers { get; set; } = new List<Entry>();
-        [Obsolete] public List<Entry> delegates { get { return triggers; } set { triggers = value; } }
         void Run(EventTriggerType id, BaseEventData e) { foreach (Entry en in triggers.ToArray()) if (en.eventID == id) en.callback.Invoke(e); }
         public virtual void OnPointerEnter(PointerEventData e) { Run(EventTriggerType.PointerEnter, e); }
         public virtual void OnPointerExit(PointerEventData e) { Run(EventTriggerType.PointerExit, e); }
@@ -370,15 +242,7 @@ namespace UnityEngine.EventSystems
         public virtual void OnBeginDrag(PointerEventData e) { Run(EventTriggerType.BeginDrag, e); }
         public virtual void OnDrag(PointerEventData e) { Run(EventTriggerType.Drag, e); }
         public virtual void OnEndDrag(PointerEventData e) { Run(EventTriggerType.EndDrag, e); }
-        public virtual void OnDrop(PointerEventData e) { Run(EventTriggerType.Drop, e); }
-        public virtual void OnScroll(PointerEventData e) { Run(EventTriggerType.Scroll, e); }
-        public virtual void OnInitializePotentialDrag(PointerEventData e) { Run(EventTriggerType.InitializePotentialDrag, e); }
-        public virtual void OnUpdateSelected(BaseEventData e) { Run(EventTriggerType.UpdateSelected, e); }
-        public virtual void OnSelect(BaseEventData e) { Run(EventTriggerType.Select, e); }
-        public virtual void OnDeselect(BaseEventData e) { Run(EventTriggerType.Deselect, e); }
         public virtual void OnMove(AxisEventData e) { Run(EventTriggerType.Move, e); }
-        public virtual void OnSubmit(BaseEventData e) { Run(EventTriggerType.Submit, e); }
-        public virtual void OnCancel(BaseEventData e) { Run(EventTriggerType.Cancel, e); }
     }
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 }

@@ -10,8 +10,7 @@ namespace Vuforia
     public class CameraDevice
     {
         public enum CameraDirection { CAMERA_DEFAULT, CAMERA_BACK, CAMERA_FRONT }
-        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
-        public enum CameraDeviceMode { MODE_DEFAULT = -1, MODE_OPTIMIZE_SPEED = -2, MODE_OPTIMIZE_QUALITY = -3 }
+        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO }
 
         static readonly CameraDevice instance = new CameraDevice();
         public static CameraDevice Instance { get { return instance; } }
@@ -29,8 +28,6 @@ namespace Vuforia
             frameFile = string.IsNullOrEmpty(imageFile) ? null : imageFile;
             frame = frameFile == null ? null : Image.Frame.Read(File.ReadAllBytes(frameFile));
         }
-        /// <summary>The file of the current camera frame, or null.</summary>
-        public static string FrameFile { get { return frameFile; } }
         internal static Image.Frame CurrentFrame { get { return frame; } }
 
         /// <summary>The focus mode last set (what a tap-to-focus asked for).</summary>
@@ -46,13 +43,11 @@ namespace Vuforia
         public bool Start() { if (!inited || running) return false; running = true; return true; }
         public bool Stop() { if (!running) return false; running = false; return true; }
         public CameraDirection GetCameraDirection() { return direction; }
-        public bool SelectVideoMode(CameraDeviceMode mode) { return inited; }
         public bool SetFocusMode(FocusMode mode)
         {
             if (!inited) return false;
             CurrentFocusMode = mode; return true;
         }
-        public bool SetFlashTorchMode(bool on) { return inited && direction == CameraDirection.CAMERA_BACK; }
         public bool SetFrameFormat(Image.PIXEL_FORMAT format, bool enabled)
         {
             if (format == Image.PIXEL_FORMAT.UNKNOWN_FORMAT) return false;
@@ -70,17 +65,14 @@ namespace Vuforia
 
     public class Image
     {
-        public enum PIXEL_FORMAT { UNKNOWN_FORMAT = 0, RGB565 = 1, RGB888 = 2, GRAYSCALE = 4, YUV = 8, RGBA8888 = 16, NV21 = 32, NV12 = 64 }
+        public enum PIXEL_FORMAT { UNKNOWN_FORMAT = 0, RGB565 = 1, RGB888 = 2, RGBA8888 = 16 }
 
         public int Width { get; private set; }
         public int Height { get; private set; }
-        public int BufferWidth { get { return Width; } }
-        public int BufferHeight { get { return Height; } }
         public int Stride { get; private set; }
         public PIXEL_FORMAT PixelFormat { get; private set; }
         /// <summary>The pixels row after row from the top of the frame, in PixelFormat.</summary>
         public byte[] Pixels { get; private set; }
-        public bool IsValid() { return Pixels != null && Width > 0 && Height > 0; }
 
         internal Image(Frame f, PIXEL_FORMAT format)
         {

@@ -3,17 +3,15 @@ using UnityEngine;
 
 namespace Vuforia
 {
-    public enum ImageTargetType { PREDEFINED, USER_DEFINED, CLOUD_RECO }
+    public enum ImageTargetType { PREDEFINED, USER_DEFINED }
 
     public interface ObjectTarget : Trackable
     {
-        Vector3 GetSize();
         bool StartExtendedTracking();
         bool StopExtendedTracking();
     }
     public interface ImageTarget : ObjectTarget
     {
-        ImageTargetType ImageTargetType { get; }
     }
 
     /// <summary>One image target known to the tracker: a name, an ID, a size (width, height in scene units).</summary>
@@ -26,7 +24,6 @@ namespace Vuforia
         public Vector2 Size;
         public ImageTargetType ImageTargetType { get; private set; }
         public bool ExtendedTracking { get; private set; }
-        public Vector3 GetSize() { return new Vector3(Size.x, Size.y, 0); }
         public bool StartExtendedTracking() { ExtendedTracking = true; return true; }
         public bool StopExtendedTracking() { ExtendedTracking = false; return true; }
     }
@@ -45,7 +42,6 @@ namespace Vuforia
             get { if (target == null) target = new ImageTargetImpl(mTrackableName, GetSize(), mImageTargetType); return target; }
         }
         public override Trackable Trackable { get { return ImageTarget; } }
-        public ImageTargetType ImageTargetType { get { return mImageTargetType; } }
 
         /// <summary>The target's size in scene units: the dataset's size, else the scene's serialized width/height.</summary>
         public Vector2 GetSize()
@@ -54,9 +50,6 @@ namespace Vuforia
             float h = mHeight > 0 ? mHeight : mWidth * mAspectRatio;
             return new Vector2(mWidth, h);
         }
-        public bool SetHeight(float h) { return SetSize(new Vector2(h / (mAspectRatio > 0 ? mAspectRatio : 1), h)); }
-        public bool SetWidth(float w) { return SetSize(new Vector2(w, w * (mAspectRatio > 0 ? mAspectRatio : 1))); }
-        bool SetSize(Vector2 s) { mWidth = s.x; mHeight = s.y; if (target != null) target.Size = s; return true; }
 
         /// <summary>A dataset binds this behaviour to one of its targets.</summary>
         internal void Bind(ImageTargetImpl t, string dataSetPath)

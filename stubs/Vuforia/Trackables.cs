@@ -15,7 +15,7 @@ namespace Vuforia
 
     public abstract partial class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { UNKNOWN = -1, UNDEFINED = 0, NOT_FOUND = 1, DETECTED = 2, TRACKED = 3, EXTENDED_TRACKED = 4 }
+        public enum Status { UNDEFINED = 0, NOT_FOUND = 1, DETECTED = 2, TRACKED = 3, EXTENDED_TRACKED = 4 }
         [SerializeField] protected string mTrackableName = "";
         protected Status mStatus = Status.NOT_FOUND;
         readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
@@ -23,7 +23,6 @@ namespace Vuforia
         public Status CurrentStatus { get { return mStatus; } }
         public virtual Trackable Trackable { get { return null; } }
         public void RegisterTrackableEventHandler(ITrackableEventHandler h) { if (!handlers.Contains(h)) handlers.Add(h); }
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler h) { return handlers.Remove(h); }
         /// <summary>The tracker's update: a new status calls every registered handler with (previous, new).</summary>
         public void OnTrackerUpdate(Status newStatus)
         {
@@ -69,7 +68,6 @@ namespace Vuforia
     public abstract class DataSetTrackableBehaviour : TrackableBehaviour
     {
         [SerializeField] protected string mDataSetPath = "";
-        public string DataSetPath { get { return mDataSetPath; } }
         internal void SetDataSetPath(string p) { mDataSetPath = p; }
     }
 }

@@ -28,7 +28,6 @@ namespace Vuforia
             if (!trackers.TryGetValue(typeof(T), out t)) { t = (Tracker)Activator.CreateInstance(typeof(T), true); trackers[typeof(T)] = t; }
             return (T)t;
         }
-        public bool DeinitTracker<T>() where T : Tracker { return trackers.Remove(typeof(T)); }
         public StateManager GetStateManager() { return stateManager; }
     }
 
@@ -49,7 +48,6 @@ namespace Vuforia
         readonly List<DataSet> dataSets = new List<DataSet>();
         readonly List<DataSet> active = new List<DataSet>();
         readonly TargetFinder finder = new TargetFinder();
-        internal ObjectTracker() { }
 
         public TargetFinder TargetFinder { get { return finder; } }
         public DataSet CreateDataSet() { DataSet d = new DataSet(); dataSets.Add(d); return d; }
@@ -73,7 +71,6 @@ namespace Vuforia
         }
         public bool DeactivateDataSet(DataSet d) { return active.Remove(d); }
         public IEnumerable<DataSet> GetActiveDataSets() { return active.ToArray(); }
-        public IEnumerable<DataSet> GetDataSets() { return dataSets.ToArray(); }
         /// <summary>Extended tracking ends for every target: targets seen only by extended tracking count as lost.</summary>
         public bool ResetExtendedTracking()
         {
@@ -95,9 +92,6 @@ namespace Vuforia
         readonly Dictionary<ImageTargetImpl, ImageTargetAbstractBehaviour> behaviours = new Dictionary<ImageTargetImpl, ImageTargetAbstractBehaviour>();
         public string Path { get; private set; }
         internal DataSet() { }
-
-        public static bool Exists(string path) { return File.Exists(path); }
-        public static bool Exists(string path, VuforiaStorageType storage) { return File.Exists(Resolve(path, storage)); }
         static string Resolve(string path, VuforiaStorageType storage)
         {
             if (storage == VuforiaStorageType.STORAGE_APPRESOURCE && !System.IO.Path.IsPathRooted(path)) return System.IO.Path.Combine(Application.streamingAssetsPath ?? ".", path);
@@ -137,7 +131,6 @@ namespace Vuforia
         }
 
         public IEnumerable<Trackable> GetTrackables() { return targets.Cast<Trackable>().ToArray(); }
-        public bool Contains(Trackable t) { return targets.Contains(t as ImageTargetImpl); }
         public bool HasReachedTrackableLimit() { return targets.Count >= TrackableLimit; }
         /// <summary>Removes a target; with destroyGameObject its behaviour's scene object goes too.</summary>
         public bool Destroy(Trackable trackable, bool destroyGameObject)
@@ -159,10 +152,6 @@ namespace Vuforia
             b.Bind(t, Path); behaviours[t] = b;
             return b;
         }
-        public DataSetTrackableBehaviour CreateTrackable(TrackableSource source, string gameObjectName)
-        {
-            return CreateTrackable(source, new GameObject(gameObjectName));
-        }
     }
 
     public class StateManager
@@ -170,9 +159,5 @@ namespace Vuforia
         internal StateManager() { }
         /// <summary>Every image target behaviour in the scene, enabled or not.</summary>
         public IEnumerable<TrackableBehaviour> GetTrackableBehaviours() { return TrackableBehaviour.all.ToArray(); }
-        public IEnumerable<TrackableBehaviour> GetActiveTrackableBehaviours()
-        {
-            return TrackableBehaviour.all.Where(t => t.enabled && (t.CurrentStatus == TrackableBehaviour.Status.DETECTED || t.CurrentStatus == TrackableBehaviour.Status.TRACKED || t.CurrentStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)).ToArray();
-        }
     }
 }

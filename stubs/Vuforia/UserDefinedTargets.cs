@@ -52,7 +52,6 @@ namespace Vuforia
 
     public abstract class UserDefinedTargetAbstractBehaviour : MonoBehaviour
     {
-        public bool StopTrackerWhileScanning = false;
         public bool StartScanningAutomatically = true;
         public bool StopScanningWhenFinshedBuilding = false;
         readonly List<IUserDefinedTargetEventHandler> handlers = new List<IUserDefinedTargetEventHandler>();
@@ -66,7 +65,6 @@ namespace Vuforia
             handlers.Add(h);
             if (initialized) h.OnInitialized();
         }
-        public bool UnregisterEventHandler(IUserDefinedTargetEventHandler h) { return handlers.Remove(h); }
         public void StartScanning() { Builder.StartScan(); }
         public void StopScanning() { Builder.StopScan(); quality = ImageTargetBuilder.FrameQuality.FRAME_QUALITY_NONE; }
         public void BuildNewTarget(string targetName, float sceneSizeWidth)

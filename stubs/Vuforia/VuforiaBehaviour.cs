@@ -1,4 +1,4 @@
-// Stand-in for Vuforia's ARCamera behaviour (VuforiaAbstractBehaviour/VuforiaBehaviour): start-up, pause and tracker-update callbacks.
+// Stand-in for Vuforia's ARCamera behaviour (VuforiaAbstractBehaviour/VuforiaBehaviour): start-up and tracker-update callbacks.
 using System;
 using UnityEngine;
 
@@ -8,15 +8,13 @@ namespace Vuforia
     {
         public enum InitError
         {
-            INIT_EXTERNAL_DEVICE_NOT_DETECTED = -10, INIT_LICENSE_ERROR_PERMISSION_DENIED = -9, INIT_LICENSE_ERROR_CANCELED_KEY = -8,
-            INIT_LICENSE_ERROR_NO_NETWORK_TRANSIENT = -7, INIT_LICENSE_ERROR_NO_NETWORK_PERMANENT = -6, INIT_LICENSE_ERROR_INVALID_KEY = -5,
-            INIT_LICENSE_ERROR_MISSING_KEY = -4, INIT_NO_CAMERA_ACCESS = -3, INIT_DEVICE_NOT_SUPPORTED = -2, INIT_ERROR = -1, INIT_SUCCESS = 0
+            INIT_SUCCESS = 0
         }
     }
 
     public abstract class VuforiaAbstractBehaviour : MonoBehaviour
     {
-        public enum WorldCenterMode { SPECIFIC_TARGET, FIRST_TARGET, CAMERA, DEVICE_TRACKING }
+        public enum WorldCenterMode { SPECIFIC_TARGET, FIRST_TARGET }
 
         [SerializeField] protected WorldCenterMode mWorldCenterMode = WorldCenterMode.FIRST_TARGET;
         [SerializeField] protected string mAppLicenseKey = "";
@@ -26,7 +24,6 @@ namespace Vuforia
 
         public bool HasStarted { get; private set; }
         public bool IsInitialized { get; private set; }
-        public WorldCenterMode WorldCenterModeSetting { get { return mWorldCenterMode; } }
         public void SetWorldCenterMode(WorldCenterMode m) { mWorldCenterMode = m; }
         public void SetAppLicenseKey(string key) { mAppLicenseKey = key; }
 
@@ -40,7 +37,6 @@ namespace Vuforia
         public void RegisterOnPauseCallback(Action<bool> cb) { paused += cb; }
         public void UnregisterOnPauseCallback(Action<bool> cb) { paused -= cb; }
         public void RegisterTrackablesUpdatedCallback(Action cb) { trackablesUpdated += cb; }
-        public void UnregisterTrackablesUpdatedCallback(Action cb) { trackablesUpdated -= cb; }
 
         /// <summary>Initialises the SDK and starts the camera and the object tracker, then tells the callbacks.</summary>
         void Start()
@@ -55,15 +51,9 @@ namespace Vuforia
         }
         /// <summary>Each frame after the tracker's pass.</summary>
         void LateUpdate() { if (HasStarted && trackablesUpdated != null) trackablesUpdated(); }
-        void OnApplicationPause(bool pause)
-        {
-            if (pause) CameraDevice.Instance.Stop(); else CameraDevice.Instance.Start();
-            if (paused != null) paused(pause);
-        }
     }
 
     public class VuforiaBehaviour : VuforiaAbstractBehaviour
     {
-        public static VuforiaBehaviour Instance { get { return FindObjectOfType<VuforiaBehaviour>(); } }
     }
 }

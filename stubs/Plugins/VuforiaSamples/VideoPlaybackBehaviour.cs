@@ -21,6 +21,5 @@ public class VideoPlaybackBehaviour : MonoBehaviour
     {
         if (mVideoPlayer.Init(false) && !string.IsNullOrEmpty(m_path)) mVideoPlayer.Load(m_path, VideoPlayerHelper.MediaType.ON_TEXTURE_FULLSCREEN, false, 0);
     }
-    void OnApplicationPause(bool pause) { if (pause) mVideoPlayer.Pause(); }
     void OnDestroy() { mVideoPlayer.Deinit(); }
 }

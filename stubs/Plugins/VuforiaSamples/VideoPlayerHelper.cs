@@ -28,8 +28,6 @@ public class VideoPlayerHelper
     }
     public bool Deinit() { state = MediaState.NOT_READY; position = 0; return true; }
     public bool IsPlayableOnTexture() { return state != MediaState.NOT_READY && state != MediaState.ERROR; }
-    public bool IsPlayableFullscreen() { return IsPlayableOnTexture(); }
-    public float GetLength() { return length; }
 
     public MediaState GetStatus()
     {
@@ -56,7 +54,6 @@ public class VideoPlayerHelper
         if (!IsPlayableOnTexture()) return false;
         position = 0; state = MediaState.STOPPED; return true;
     }
-    public bool SeekTo(float pos) { if (state == MediaState.PLAYING) playStart = Time.time; position = pos; return true; }
 
     /// <summary>Duration in seconds from the MP4/MOV movie header (mvhd); 0 when the file is no such movie.</summary>
     static float Mp4Length(string file)
