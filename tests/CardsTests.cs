@@ -74,6 +74,15 @@ namespace Tests
                     r.Do("lost " + card);
                 }
             }
+            // Found in consecutive frames: the second asks for the bundle while the first still loads or holds it.
+            foreach (string second in new[] { cards[1], cards[2] })
+                using (Run r = Open(scene, targets, "lion", Bundle(Model("lion"))))
+                {
+                    r.Do("found " + cards[0], "found " + second, "wait 0.3");
+                    Assert.Matches(cards[0] + @" \[on\][^\n]*\n\s+lion\(Clone\) \[on\]", Dump(r));
+                    Assert.Matches(second + @" \[on\][^\n]*\n\s+lion\(Clone\) \[on\]", Dump(r));
+                    Assert.DoesNotContain("Exception", r.Output);
+                }
         }
 
         [Fact]

@@ -64,18 +64,23 @@ public static class AssetBundleManager
                     AssetBundleRef abRef = new AssetBundleRef(url);
                     abRef.assetBundle = www.assetBundle;
                     dictAssetBundleRefs.Add(keyName, abRef);
+                    // The download's mark goes; each caller that then gets the bundle holds it.
+                    bundleNames.Remove(keyName);
                     www.Dispose();
                 }
             }
             else
             {
                 // Polls every 0.1 s for up to about 30 s; on timeout it returns without error, and
-                // getAssetBundle may still return null.
+                // getAssetBundle may still return null. The waiter's mark keeps the bundle loaded
+                // until its getAssetBundle holds it.
+                bundleNames.Add(keyName);
                 while (!dictAssetBundleRefs.ContainsKey(keyName) && time < 30)
                 {
                     yield return new WaitForSeconds(0.1f);
                     time += 0.1f;//计数增加
                 }
+                bundleNames.Remove(keyName);
             }
         }
     }
@@ -94,6 +99,12 @@ public static class AssetBundleManager
         AssetBundleRef abRef;
         if (dictAssetBundleRefs.TryGetValue(keyName, out abRef))
         {
+            // Unload(false) frees only the caller's hold; the bundle stays while another caller holds or awaits it.
+            bundleNames.Remove(keyName);
+            if (!allObjects && bundleNames.Contains(keyName))
+            {
+                return;
+            }
             if (abRef != null && abRef.assetBundle != null)
             {
                 Debug.Log("unload assetBundle:" + keyName);
@@ -104,7 +115,7 @@ public static class AssetBundleManager
             }
             // Both records are removed, so a later download of this URL starts fresh.
             dictAssetBundleRefs.Remove(keyName);
-            bundleNames.Remove(keyName);
+            bundleNames.RemoveAll(n => n == keyName);
             Resources.UnloadUnusedAssets();
         }
     }
@@ -171,7 +182,9 @@ public static class AssetBundleManager
         AssetBundleRef abRef;
         if (dictAssetBundleRefs.TryGetValue(keyName, out abRef))
         {
-            // Returns null both for unknown URLs and for bundles still downloading.
+            // Returns null both for unknown URLs and for bundles still downloading. The caller
+            // holds the bundle until its Unload.
+            bundleNames.Add(keyName);
             return abRef.assetBundle;
         }
         else
