@@ -113,6 +113,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ACardThatShowsAResourceNodeAndLoadsTheSameResourceAtOnceGetsItTwice()
+        {
+            string children = ",{`name`:`Model`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`demo`,`uri`:`lion`,`type`:`Prefab`,`replaceNode`:`LionNode`}]}}],`children`:[{`name`:`LionNode`}]}"
+                + ",{`name`:`KoalaNode`,`components`:[{`type`:`ElnoTor.Resource.SArResource`,`fields`:{`resources`:[{`nameSpace`:`zoo`,`uri`:`koala`,`type`:`Prefab`,`replaceNode`:`KoalaPlace`}]}}],`children`:[{`name`:`KoalaPlace`}]}"
+                + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show") + ",`hideEvent`:{}},"
+                    + "{`id`:`koala01`,`showEvent`:" + Handles("KoalaShow", "Complex") + ",`hideEvent`:{}}]")
+                + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`") + Obj("KoalaShow", "ElnoTor.Action.SArLogicActionShow", "`res`:`KoalaNode`")
+                + Obj("Complex", "ElnoTor.Action.General.SArActionComplex", "`complexHandles`:[{`action`:`Load`,`pamrams`:[{`type`:`Resource`,`resourceArg`:{`resource`:`KoalaNode`,`nameSpace`:`zoo`,`uri`:`koala`}}]}]")
+                + Obj("Load", "ElnoTor.Action.General.SArActionScriptLoadOver", "`className`:`Tests.ElnoScript.Action`,`args`:[{`type`:`String`,`vArg`:`koala`}]");
+            Run r = ElnoTorTests.AppFolder(children);
+            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
+            ElnoTorTests.Pack(r, "app/caches/zoo_koala", "{`name`:`koala`,`prefabs`:[{`name`:`KoalaModel`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`zoo`,`uri`:`koala`,`bindResource`:`KoalaModel`,`type`:`Prefab`}}]}]}");
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "wait 0.5", "found Koala", "wait 1");
+                Assert.Contains("    KoalaNode [on]", Last(r));
+                Assert.Contains("      KoalaModel [on]", Last(r));
+                Assert.Contains("log> script action Ctl koala", r.Output);
+                Assert.DoesNotContain("Exception", r.Output);
+            }
+        }
+
+        [Fact]
         public void TheTestPanelShowsAndHidesTheModelAndTheCardShowsItAfterwards()
         {
             using (Run r = App(Children + Obj("Panel", "Assets.Script.ElnoTor.Controller.TestController", "`controllerSimpleWithState`:`Ctl`")))

@@ -41,7 +41,7 @@ namespace Tests
             + "{`name`:`BgBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`bg`,`bindResource`:`bg`,`type`:`Texture`}}]},"
             + "{`name`:`ScriptBind`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`script`,`bindResource`:`script`,`type`:`TextAsset`}}]}]},"
             + "{`name`:`Engine`,`components`:[{`type`:`ElnoTor.LSharp.SArScalableFramework`,`fields`:{`script`:{`nameSpace`:`demo`,`uri`:`script`},`mainClassName`:`Tests.ElnoScript.Main`}}]},"
-            + "{`name`:`Sensor`,`components`:[{`type`:`General.Sensor.VuforiaSensor`,`fields`:{`vuforiaPrefab`:`ARCamera`,`node`:[{`dataSetUri`:`Cards.unitypackage`,`images`:[{`id`:`lion01`,`imageName`:`Lion`}]}]}}]},"
+            + "{`name`:`Sensor`,`components`:[{`type`:`General.Sensor.VuforiaSensor`,`fields`:{`vuforiaPrefab`:`ARCamera`,`node`:[{`dataSetUri`:`Cards.unitypackage`,`images`:[{`id`:`lion01`,`imageName`:`Lion`},{`id`:`koala01`,`imageName`:`Koala`}]}]}}]},"
             + "{`name`:`Controller`,`components`:[{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`Tests.ElnoScript.Controller`}}]}" + children + "]},"
             + "{`name`:`LoadUi`,`components`:[{`type`:`SyroRenLoadUi`,`fields`:{`backgroundImage`:`Bg`,`backUiText`:`Msg`,`progressBar`:`Bar`}}],"
             + "`children`:[{`name`:`Bg`,`components`:[{`type`:`UnityEngine.UI.Image`}]},{`name`:`Msg`,`components`:[{`type`:`UnityEngine.UI.Text`}]},{`name`:`Bar`,`components`:[{`type`:`UnityEngine.UI.Image`}]}]},"
@@ -58,7 +58,7 @@ namespace Tests
                 ZipInterface.CompressStream(input, output);
         }
 
-        /// <summary>An app folder: config.xml, the logo, the apps main and second, the packed dataset Cards with the target Lion.</summary>
+        /// <summary>An app folder: config.xml, the logo, the apps main and second, the packed dataset Cards with the targets Lion and Koala.</summary>
         /// <summary>children and assets: more of the app main (see App).</summary>
         internal static Run AppFolder(string children = "", string assets = "")
         {
@@ -69,7 +69,7 @@ namespace Tests
             Pack(r, "app/caches/demo_main", App("main", script, children, assets));
             Pack(r, "app/caches/demo_second", App("second", script));
             string xml = Path.Combine(r.Root, "Cards.xml");
-            File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/></Tracking></QCARConfig>");
+            File.WriteAllText(xml, "<QCARConfig><Tracking><ImageTarget name=\"Lion\" size=\"1 1\"/><ImageTarget name=\"Koala\" size=\"1 1\"/></Tracking></QCARConfig>");
             File.WriteAllText(Path.ChangeExtension(xml, ".dat"), "dat");
             using (var s = File.Create(Path.Combine(r.Data, "app/caches/Cards.unitypackage"))) s.ZipDataSet(xml);
             return r;

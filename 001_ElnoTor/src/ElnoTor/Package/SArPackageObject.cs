@@ -128,6 +128,8 @@ namespace ElnoTor.Package
         {
             private string nameSpace;
             private string uri;
+            // Callers handed this helper that have not disposed it yet.
+            private int users;
 
 
             private PackageHelper()
@@ -147,6 +149,7 @@ namespace ElnoTor.Package
                 if (workCoroutine.TryGetValue(flag, out helper))
                 {
                     SArLog.LogFormat("flag is {0} nameSpace {1} uri {2} return same helper .....", new object[] { flag, nameSpace, uri });
+                    helper.users++;
                     return helper;
                 }
                 SArLog.LogFormat("flag is {0} nameSpace {1} uri {2} create New .....  ", new object[] { flag, nameSpace, uri });
@@ -157,6 +160,7 @@ namespace ElnoTor.Package
                 helper.Error = null;
                 helper.Progress = 0;
                 helper.Data = null;
+                helper.users = 1;
                 workCoroutine.Add(flag, helper);
                 helper.Coroutine = SArTaskManager.Run(helper.loadUri(nameSpace));
 
@@ -217,6 +221,11 @@ namespace ElnoTor.Package
 
             public void Dispose()
             {
+                // The shared helper is reset and cached only when its last caller disposes it.
+                if (--users > 0)
+                {
+                    return;
+                }
                 Dispose(true);
                 GC.SuppressFinalize(this);
             }
