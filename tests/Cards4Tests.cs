@@ -181,6 +181,22 @@ namespace Tests
         }
 
         [Fact]
+        public void PausingTheAppHidesATrackedVoiceCardAndReachesVuforiasPauseCallbacks()
+        {
+            using (Run r = Open("{`type`:`Material`,`name`:`skin`}", "{`name`:`Duck`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Duck`}},{`type`:`Vuforia.VoiceChangeTDHandler`}]}," + ColouringPage("Page", "2"),
+                "<target><targetName>Duck</targetName><augmentationPath>duck.bundle</augmentationPath></target>"))
+            {
+                r.File("pkg/duck.bundle", "{`name`:`duck`,`prefabs`:[{`name`:`Model`}]}");
+                r.Do("found Duck", "wait 0.2");
+                string o = r.Do("pause true", "dump");
+                Assert.Contains("host> currentActivity.unityMessageHandler {'what':1011,'data':''}", o);
+                Assert.Contains("log> ``````````AR paused.`````````", o);
+                Assert.Contains("Model [off]", o.Substring(o.LastIndexOf("dump>")));
+                Assert.Contains("log> ``````````AR restart``````````", r.Do("pause false"));
+            }
+        }
+
+        [Fact]
         public void VoiceCallShowsTheModelWhoseNameWasSpoken()
         {
             using (Run r = Open("", "{`name`:`Zoo`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Zoo`}},{`type`:`Vuforia.VoiceCallTEHandler`,`fields`:{`callNames`:[`cat`,`dog`]}}],"

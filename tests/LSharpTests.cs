@@ -20,18 +20,24 @@ using UnityEngine;
 using Vuforia;
 public class LSharpSengine : ILSharpScriptInterface
 {
-    string name; bool updated;
+    string name; bool updated, rendered;
     public static ILSharpScriptInterface Create() { return new LSharpSengine(); }
     void Log(string s) { Debug.Log(""script "" + name + "" "" + s); }
     public GameObject GameObject { set { name = value.name; Log(""GameObject""); } }
     public GameObject ScEngine { set { Log(""ScEngine "" + (value.GetComponent<Assets.script.ScEngine.ScEngine>() != null)); } }
     public void Awake() { Log(""Awake""); }
-    public void Start() { Log(""Start""); }
+    public void Start()
+    {
+        Log(""Start"");
+        var ui = Assets.script.ScEngine.UiEventTrigger.Bind(GameObject.Find(""Button""));
+        ui.OnEnterEvent += g => Log(""enter "" + g.name);
+        ui.OnExitEvent += g => Log(""exit "" + g.name);
+    }
     public void Update() { if (!updated) Log(""Update""); updated = true; }
     public void OnEnable() { Log(""OnEnable""); }
     public void OnDisable() { }
     public void OnDestroy() { }
-    public void OnRenderObject() { }
+    public void OnRenderObject() { if (!rendered) Log(""OnRenderObject""); rendered = true; }
     public void OnCollisionEnter(Collision c) { Log(""hit "" + c.gameObject.name); }
     public void OnCollisionExit(Collision c) { }
     public void OnCollisionStay(Collision c) { }
@@ -63,13 +69,15 @@ public class LSharpSengine : ILSharpScriptInterface
             {
                 string bundle = "{`name`:`main`,`assets`:[{`type`:`TextAsset`,`name`:`script`,`base64`:`" + Dll(Script) + "`}],`scenes`:[{`name`:`Main`,`objects`:["
                     + "{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Lion`}},{`type`:`CybeVan.BinNew.StandHandle`}," + Engine("`scriptAsset`:`script`,`isUseFrameCall`:true") + "]},"
-                    + "{`name`:`Quiet`,`components`:[" + Engine("`scriptAsset`:`script`") + "]}]}]}";
+                    + "{`name`:`Quiet`,`components`:[" + Engine("`scriptAsset`:`script`") + "]},"
+                    + "{`name`:`Canvas`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.Canvas`}],`children`:[{`name`:`Button`,`components`:[{`type`:`UnityEngine.RectTransform`},{`type`:`UnityEngine.UI.Image`}]}]}]}]}";
                 r.File("pkg/configs.xml", Config).File("pkg/Main", bundle);
-                string o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "lost Lion");
+                string o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "tap 640 360", "lost Lion");
                 string[] card = o.Split('\n').Where(l => l.StartsWith("log> script Card")).Select(l => l.Substring(17).Trim()).ToArray();
-                Assert.Equal(new[] { "GameObject", "ScEngine True", "Awake", "OnEnable", "Start", "Update", "found Lion", "lost Lion" }, card);
+                Assert.Equal(new[] { "GameObject", "ScEngine True", "Awake", "OnEnable", "Start", "Update", "OnRenderObject", "found Lion", "enter Button", "exit Button", "lost Lion" }, card);
                 Assert.Contains("log> script Quiet Start", o);
                 Assert.DoesNotContain("log> script Quiet Update", o);
+                Assert.DoesNotContain("log> script Quiet OnRenderObject", o);
             }
         }
 

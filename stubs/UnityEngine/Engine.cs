@@ -56,10 +56,17 @@ namespace UnityEngine
             ResumeRoutines(false);
             RunInvokes();
             foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "LateUpdate"); }
+            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "OnRenderObject"); }
             OnGUIPass();
             ResumeRoutines(true);
             foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); a(); }
             RunDestroys();
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false).</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (Behaviour b in ActiveBehaviours()) Call(b, "OnApplicationPause", paused);
         }
 
         public static void Quit()

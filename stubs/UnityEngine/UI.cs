@@ -94,8 +94,8 @@ namespace UnityEngine.EventSystems
 {
     public partial class UIBehaviour : MonoBehaviour { }
     public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { }
-    public interface IPointerExitHandler : IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
@@ -130,6 +130,8 @@ namespace UnityEngine.EventSystems
     public static partial class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
+        public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
         public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
         public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
@@ -160,7 +162,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>Pointer events from the player's touches: the topmost raycast target under a touch gets down/up/click and drag events.</summary>
+    /// <summary>Pointer events from the player's touches: the topmost raycast target under a touch gets down/up/click and drag events, and it and its parents enter/exit.</summary>
     public partial class EventSystem : UIBehaviour
     {
         static EventSystem currentSystem;
@@ -197,6 +199,7 @@ namespace UnityEngine.EventSystems
                     GameObject hit = Pick(t.position);
                     e.pointerCurrentRaycast = e.pointerPressRaycast = new RaycastResult { gameObject = hit, screenPosition = t.position };
                     e.pointerEnter = hit;
+                    for (Transform h = hit == null ? null : hit.transform; h != null; h = h.parent) ExecuteEvents.Execute(h.gameObject, e, ExecuteEvents.pointerEnterHandler);
                     e.pointerPress = ExecuteEvents.ExecuteHierarchy(hit, e, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit);
                     e.rawPointerPress = hit;
                     e.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
@@ -222,6 +225,7 @@ namespace UnityEngine.EventSystems
                     if (e.eligibleForClick && e.pointerPress != null && clickHandler == e.pointerPress) { e.clickCount = 1; ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerClickHandler); }
                     if (e.dragging && e.pointerDrag != null) ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.endDragHandler);
                     e.dragging = false;
+                    for (Transform h = e.pointerEnter == null ? null : e.pointerEnter.transform; h != null; h = h.parent) ExecuteEvents.Execute(h.gameObject, e, ExecuteEvents.pointerExitHandler);
                 }
             }
         }

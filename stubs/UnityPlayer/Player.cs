@@ -154,6 +154,10 @@ namespace UnityPlayer
                     case "dump":
                         Dump();
                         break;
+                    case "pause":
+                        Engine.Pause(bool.Parse(w[1]));
+                        Engine.Frame();
+                        break;
                     case "quit":
                         Engine.Quit();
                         break;

@@ -49,6 +49,8 @@ namespace Vuforia
             HasStarted = true;
             if (started != null) started();
         }
+        /// <summary>The app's pause and resume reach the pause callbacks.</summary>
+        void OnApplicationPause(bool pause) { if (paused != null) paused(pause); }
         /// <summary>Each frame after the tracker's pass.</summary>
         void LateUpdate() { if (HasStarted && trackablesUpdated != null) trackablesUpdated(); }
     }
