@@ -122,12 +122,10 @@ namespace Tests
                 + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`") + Obj("KoalaShow", "ElnoTor.Action.SArLogicActionShow", "`res`:`KoalaNode`")
                 + Obj("Complex", "ElnoTor.Action.General.SArActionComplex", "`complexHandles`:[{`action`:`Load`,`pamrams`:[{`type`:`Resource`,`resourceArg`:{`resource`:`KoalaNode`,`nameSpace`:`zoo`,`uri`:`koala`}}]}]")
                 + Obj("Load", "ElnoTor.Action.General.SArActionScriptLoadOver", "`className`:`Tests.ElnoScript.Action`,`args`:[{`type`:`String`,`vArg`:`koala`}]");
-            Run r = ElnoTorTests.AppFolder(children);
-            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
-            ElnoTorTests.Pack(r, "app/caches/zoo_koala", "{`name`:`koala`,`prefabs`:[{`name`:`KoalaModel`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`zoo`,`uri`:`koala`,`bindResource`:`KoalaModel`,`type`:`Prefab`}}]}]}");
-            using (r)
+            using (Run r = App(children))
             {
-                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "wait 0.5", "found Koala", "wait 1");
+                ElnoTorTests.Pack(r, "app/caches/zoo_koala", "{`name`:`koala`,`prefabs`:[{`name`:`KoalaModel`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`zoo`,`uri`:`koala`,`bindResource`:`KoalaModel`,`type`:`Prefab`}}]}]}");
+                r.Do("found Lion", "wait 0.5", "found Koala", "wait 1");
                 Assert.Contains("    KoalaNode [on]", Last(r));
                 Assert.Contains("      KoalaModel [on]", Last(r));
                 Assert.Contains("log> script action Ctl koala", r.Output);
@@ -174,12 +172,10 @@ namespace Tests
                 + Obj("Ctl", "ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState", "`showHideNodes`:[{`id`:`lion01`,`showEvent`:" + Handles("Show", "Fire") + ",`hideEvent`:{}}]")
                 + Obj("Show", "ElnoTor.Action.SArLogicActionShow", "`res`:`Model`")
                 + Obj("Fire", "ElnoTor.Action.General.SArActionEffect", "`delayed`:0.5,`liveTime`:1,`pamram`:{`resource`:`Model`,`nameSpace`:`demo`,`uri`:`fire`,`bindPath`:`Mouth`}");
-            Run r = ElnoTorTests.AppFolder(children);
-            ElnoTorTests.Pack(r, "app/caches/demo_lion", Lion);
-            ElnoTorTests.Pack(r, "app/caches/demo_fire", "{`name`:`fire`,`prefabs`:[{`name`:`Flames`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`fire`,`bindResource`:`Flames`,`type`:`Effect`}},{`type`:`UnityEngine.ParticleSystem`}]}]}");
-            using (r)
+            using (Run r = App(children))
             {
-                r.Do(ElnoTorTests.Start, "wait 5", "found Lion", "wait 0.3");
+                ElnoTorTests.Pack(r, "app/caches/demo_fire", "{`name`:`fire`,`prefabs`:[{`name`:`Flames`,`components`:[{`type`:`ElnoTor.Resource.SArResourceBind`,`fields`:{`nameSpace`:`demo`,`uri`:`fire`,`bindResource`:`Flames`,`type`:`Effect`}},{`type`:`UnityEngine.ParticleSystem`}]}]}");
+                r.Do("found Lion", "wait 0.3");
                 Assert.DoesNotContain("Flames(Clone)", Last(r));
                 r.Do("wait 0.6");
                 Assert.Contains("      Mouth [on] pos=(0.00, 1.00, 0.00) scale=(1.00, 1.00, 1.00) {}\n        Flames(Clone) [on] pos=(0.00, 0.00, 0.00)", Last(r));

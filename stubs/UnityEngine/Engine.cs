@@ -51,16 +51,22 @@ namespace UnityEngine
             }
             EventSystems.EventSystem.Process();
             Input.SendMouseEvents();
-            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "Update"); }
+            SendStarted("Update");
             Component.UpdateBuiltins();
             ResumeRoutines(false);
             RunInvokes();
-            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "LateUpdate"); }
-            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, "OnRenderObject"); }
+            SendStarted("LateUpdate");
+            SendStarted("OnRenderObject");
             OnGUIPass();
             ResumeRoutines(true);
             foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); a(); }
             RunDestroys();
+        }
+
+        /// <summary>A frame's message to every enabled behaviour of an active object that has started.</summary>
+        static void SendStarted(string message)
+        {
+            foreach (Behaviour b in ActiveBehaviours()) { if (b.isActiveAndEnabled && !pendingStart.Contains(b as MonoBehaviour)) Call(b, message); }
         }
 
         /// <summary>The app goes to the background (true) or comes back (false).</summary>

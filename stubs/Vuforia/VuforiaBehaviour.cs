@@ -1,4 +1,4 @@
-// Stand-in for Vuforia's ARCamera behaviour (VuforiaAbstractBehaviour/VuforiaBehaviour): start-up and tracker-update callbacks.
+// Stand-in for Vuforia's ARCamera behaviour (VuforiaAbstractBehaviour/VuforiaBehaviour): start-up, tracker-update and pause callbacks.
 using System;
 using UnityEngine;
 

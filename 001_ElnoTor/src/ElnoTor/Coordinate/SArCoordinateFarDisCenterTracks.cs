@@ -138,9 +138,10 @@ namespace ElnoTor.Coordinate
                     {
                         for (int k = j + 1; k < i; k++)
                         {
-                            if (MaxDis < Vector3.Distance(ListImageTransforms[j], ListImageTransforms[k]))
+                            float dis = Vector3.Distance(ListImageTransforms[j], ListImageTransforms[k]);
+                            if (MaxDis < dis)
                             {
-                                MaxDis = Vector3.Distance(ListImageTransforms[j], ListImageTransforms[k]);
+                                MaxDis = dis;
                                 PosCounterVector = (ListImageTransforms[j] + ListImageTransforms[k]) * 0.5f;
                             }
                         }
