@@ -15,9 +15,12 @@ namespace Tests
         public string Data { get { return Path.Combine(Root, "data"); } }
         public string Streaming { get { return Path.Combine(Root, "streaming"); } }
         readonly StringWriter output = new StringWriter();
+        /// <summary>What the player writes to: the code's worker threads log while the frames run, so writes and reads
+        /// of the output go one at a time, as with the player's Console.Out.</summary>
+        readonly TextWriter log;
         Player player;
 
-        public Run() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Streaming); FreshProcess(); }
+        public Run() { log = TextWriter.Synchronized(output); Directory.CreateDirectory(Data); Directory.CreateDirectory(Streaming); FreshProcess(); }
 
         /// <summary>A new app process starts with these statics empty; here one test process runs many players, and a
         /// player cut off mid-load would leave them held (the next package load then waits on them for ever).</summary>
@@ -39,16 +42,16 @@ namespace Tests
             return this;
         }
 
-        public Player Player { get { return player ?? (player = new Player(Data, Streaming, output)); } }
+        public Player Player { get { return player ?? (player = new Player(Data, Streaming, log)); } }
 
         /// <summary>Runs the command lines and returns all the output so far.</summary>
         public string Do(params string[] lines)
         {
             foreach (string l in lines) Player.Execute(l);
-            return output.ToString();
+            return Output;
         }
 
-        public string Output { get { return output.ToString(); } }
+        public string Output { get { lock (log) return output.ToString(); } }
 
         public void Dispose() { Player.Execute("quit"); }
     }
