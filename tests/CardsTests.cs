@@ -275,6 +275,10 @@ namespace Tests
                 r.Do("found Lion", "wait 0.3");
                 Assert.DoesNotContain("lion(Clone)", Dump(r));
                 Assert.Contains("WWW download:", r.Output);
+                r.Do("lost Lion");
+                r.File("pkg/lion", Bundle(Model("lion")));   // a failed download is tried again
+                r.Do("found Lion", "wait 0.3");
+                Assert.Contains("lion(Clone) [on]", Dump(r));
             }
         }
     

@@ -53,10 +53,11 @@ public static class AssetBundleManager
                 using (WWW www = new WWW(url))
                 {
                     yield return www;
-                    // On error the name stays in bundleNames, so later calls for this URL wait out
-                    // the full timeout instead of retrying.
+                    // On error the name is removed from bundleNames, so later calls for this URL
+                    // retry the download.
                     if (www.error != null)
                     {
+                        bundleNames.Remove(keyName);
                         throw new System.Exception("WWW download:" + www.error);
                     }
 
