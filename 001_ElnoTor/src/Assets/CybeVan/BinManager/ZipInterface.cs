@@ -142,8 +142,8 @@ namespace Assets.CybeVan.BinManager
                 using (MemoryStream outms = new MemoryStream())
                 {
                     CompressStream(inms, outms);
-                    // GetBuffer can return trailing unused bytes beyond the real output length.
-                    return outms.GetBuffer();
+                    // ToArray returns only the bytes up to the real output length.
+                    return outms.ToArray();
                 }
             }
         }
@@ -154,7 +154,7 @@ namespace Assets.CybeVan.BinManager
                 using (MemoryStream outms = new MemoryStream())
                 {
                     DecompressStream(inms, outms);
-                    return outms.GetBuffer();
+                    return outms.ToArray();
                 }
             }
         }
