@@ -63,7 +63,7 @@ namespace Assets.PriveDorLib.Tool
 			if (data.TryGetValue (typeof(T), out observers)==false) {
 				return;
 			}
-			foreach (var item in observers) {
+			foreach (var item in new List<IObserverBase>(observers)) {
 				// Every observer stored under T was added as IObserver<T>, so this cast does not
 				// yield null.
 				var os=item as IObserver<T>;
