@@ -31,6 +31,10 @@ namespace Assets.Test
                 // Runs on the persistent Task object, so the load survives this caller being
                 // destroyed.
                 loadUiCoroutine = SingletionUnity3d<Task>.Instance.StartCoroutine(loadLoadUi());
+                if (waitUi != null)
+                {
+                    loadUiCoroutine = null;
+                }
             }
         }
         static IEnumerator loadLoadUi()
@@ -62,6 +66,10 @@ namespace Assets.Test
                 if(loadUiCoroutine == null)
                 {
                     loadUiCoroutine = SingletionUnity3d<Task>.Instance.StartCoroutine(loadLoadUi());
+                    if (waitUi != null)
+                    {
+                        loadUiCoroutine = null;
+                    }
                 }
             }
         }
