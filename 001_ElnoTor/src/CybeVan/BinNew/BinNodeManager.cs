@@ -202,6 +202,7 @@ namespace CybeVan.BinNew
                 {
                     result.Prefabs = _prefabs;
                     result.Node = node;
+                    node.RefId++;
                 }
                 else
                 {
@@ -224,6 +225,7 @@ namespace CybeVan.BinNew
                         if (node.Bundle == null)
                         {
                             node.RunResult = BinNode.Result.Fail;
+                            caches.Remove(id);
                             if (state != null)
                             {
                                 state.IsSuccess = false;
