@@ -53,9 +53,9 @@ namespace CybeVan.BinNew
                     using (MemoryStream outms = new MemoryStream())
                     {
                         Assets.CybeVan.BinManager.ZipInterface.DecompressStream(ms, node.length, outms);
-                        // GetBuffer returns the whole backing array, so each written file can be
-                        // longer than its data.
-                        node.data = outms.GetBuffer();
+                        // ToArray copies only the written bytes, so each written file matches
+                        // its data.
+                        node.data = outms.ToArray();
                     }
                 }
 
