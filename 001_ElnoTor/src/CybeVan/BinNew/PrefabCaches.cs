@@ -56,9 +56,21 @@ namespace CybeVan.BinNew
                 }
                 while (Instance.ids.Count > 0)
                 {
-                    // Evicted lists are only dropped from the dictionary; their GameObjects are
-                    // not destroyed here.
-                    Instance.caches.Remove(Instance.ids.Dequeue());
+                    // Evicted lists are dropped from the dictionary and their GameObjects are
+                    // destroyed here, except the waiting screen, which WaitUi keeps showing.
+                    var evictId = Instance.ids.Dequeue();
+                    List<GameObject> evicted = null;
+                    if (Instance.caches.TryGetValue(evictId, out evicted) && evicted != null)
+                    {
+                        foreach (var e in evicted)
+                        {
+                            if (e != null && evictId != Assets.Test.WaitUi.UiId)
+                            {
+                                Object.Destroy(e);
+                            }
+                        }
+                    }
+                    Instance.caches.Remove(evictId);
                 }
                 System.GC.Collect();
             }
