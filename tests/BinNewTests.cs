@@ -140,6 +140,15 @@ namespace Tests
                 Assert.Equal(fresh, File.ReadAllBytes(Path.Combine(r.Data, "pkg/lion.bin")));
                 Assert.False(File.Exists(Path.Combine(r.Data, "down/new.bin")));
             }
+            using (Run r = new Run())
+            {
+                PackModel(r, "pkg/lion.bin", 505, 1, 2, Lion, false, LionPoses);
+                r.File("pkg/configs.xml", Go(505));
+                // A failed update keeps the local file.
+                string o = r.Do(Start, "wait 0.2", Reply(1010014, 505, "`mainVersion`:`1`,`version`:`3`"), "wait 0.2", Reply(1010012, 505, "`state`:-1"), "wait 0.3", "dump");
+                Assert.Contains("Lion [on] pos=(1.00, 2.00, 3.00)", o);
+                Assert.DoesNotContain("'what':-1", o);
+            }
         }
 
         [Fact]

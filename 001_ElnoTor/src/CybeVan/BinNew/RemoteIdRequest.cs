@@ -68,9 +68,8 @@ namespace CybeVan.BinNew
 
             if (caches.TryGetValue(id, out rq))
             {
-                // A joining caller waits only while the entry is DownIng. If the entry is still
-                // WaitDowning, the loop exits at once and the caller takes the failure branch.
-                while (rq.state == DownState.DownIng)
+                // A joining caller waits while the entry is WaitDowning or DownIng.
+                while (rq.state == DownState.DownIng || rq.state == DownState.WaitDowning)
                 {
                     yield return 1;
                 }
@@ -211,7 +210,11 @@ namespace CybeVan.BinNew
             {
                 state = DownState.VersionGet,
             };
-            // Add throws if a download for the same id is still cached.
+            // Waits until a download for the same id is no longer cached.
+            while (caches.ContainsKey(id))
+            {
+                yield return 1;
+            }
             caches.Add(id, rs);
             SystemMessageHandle.SendMessage("{\'what\':1010013,\'data\':{\'sessionId\':\'" + id.ToString() + "\',\'Id\':\'" + id.ToString() + "\'}}");
 
@@ -252,7 +255,7 @@ namespace CybeVan.BinNew
                     currectDown--;
                     if (rs.state == DownState.DownFail)
                     {
-                        node.Path = null;
+                        CybeVanLogger.Log("Update download fail, keep old file");
                         yield break;
                     }
                     else if (rs.state == DownState.DownSuccess)
@@ -277,6 +280,7 @@ namespace CybeVan.BinNew
                 }
 
             }
+            caches.Remove(id);
             yield break;
         }
     }
