@@ -130,6 +130,9 @@ namespace Tests
                 Assert.Contains("      KoalaModel [on]", Last(r));
                 Assert.Contains("log> script action Ctl koala", r.Output);
                 Assert.DoesNotContain("Exception", r.Output);
+                // The load-over action runs on each later show too, its resource already loaded.
+                r.Do("lost Koala", "wait 0.2", "found Koala", "wait 0.5", "lost Koala", "wait 0.2", "found Koala", "wait 0.5");
+                Assert.Equal(3, r.Output.Split("script action Ctl koala").Length - 1);
             }
         }
 
@@ -314,6 +317,7 @@ namespace Tests
                 Assert.Contains("log> script action Coords hide", o);
                 Assert.False(coords.TrackImageDIS.ContainsKey("lion01"));
             }
+        }
         }
 
         [Fact]

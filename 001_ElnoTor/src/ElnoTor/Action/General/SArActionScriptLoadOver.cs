@@ -28,6 +28,7 @@ namespace ElnoTor.Action.General
         bool usLocal = false;
 
         Coroutine loadCoroutine;
+        bool loading = false;
         protected override void Awake()
         {
             base.Awake();
@@ -95,8 +96,9 @@ namespace ElnoTor.Action.General
             {
                 // Only one load runs at a time; invokes arriving while resources are still loading
                 // are dropped, not queued.
-                if (loadCoroutine == null)
+                if (!loading)
                 {
+                    loading = true;
                     loadCoroutine = SArTaskManager.Run(loadResource(arg, pamrams));
                 }
             }
@@ -136,6 +138,7 @@ namespace ElnoTor.Action.General
             SArLog.LogFormat("*******************  call time is {0},actionName is {1} regeng script is {2} end", Time.time, this.ActionName, className);
             // Cleared only after the script runs, which lets the next invoke start a new load.
             loadCoroutine = null;
+            loading = false;
         }
     }
 }
