@@ -89,9 +89,14 @@ public class SArAnalysis
     {
         getParam();
         // Writes the queue synchronously, for example before exit.
-        FileStream fs = new FileStream(filePath, FileMode.Append);
-        StreamWriter sw = new StreamWriter(fs);
-        SavaAnalysisMsg(sw);
+        lock (mLock)
+        {
+            using (FileStream fs = new FileStream(filePath, FileMode.Append))
+            using (StreamWriter sw = new StreamWriter(fs))
+            {
+                SavaAnalysisMsg(sw);
+            }
+        }
     }
 
     private static void saveAndSendMsg(object o)
@@ -139,16 +144,20 @@ public class SArAnalysis
 				System.Threading.Thread.Sleep(10 * 1000);
 			}
 
-			FileStream fs = new FileStream(filePath, FileMode.Append);
-			StreamWriter sw = new StreamWriter(fs);
-
 			// Loops for the life of the process, flushing queued traces every 10 seconds; any
 			// exception ends the worker for good.
 			while (true)
 			{
 				System.Threading.Thread.Sleep(10 * 1000);
 
-				SavaAnalysisMsg(sw);
+				lock (mLock)
+				{
+					using (FileStream fs = new FileStream(filePath, FileMode.Append))
+					using (StreamWriter sw = new StreamWriter(fs))
+					{
+						SavaAnalysisMsg(sw);
+					}
+				}
             }
 		}
 		catch (Exception ex)
@@ -250,11 +259,19 @@ public class SArAnalysis
 		
 		string userLanguage = Application.systemLanguage.ToString();//设备系统语言
 
-		string hostName = Dns.GetHostName();//本机名
-		IPHostEntry localhost = Dns.GetHostEntry(hostName);
-		IPAddress[] addr = localhost.AddressList;
-		// Takes the last address the host resolves to; getIP is not used here.
-		string deviceIP = addr[addr.Length - 1].ToString();//设备本机IP地址
+		// Takes the last address the host resolves to, falling back to getIP when none resolves.
+		string deviceIP;//设备本机IP地址
+		try
+		{
+			string hostName = Dns.GetHostName();//本机名
+			IPHostEntry localhost = Dns.GetHostEntry(hostName);
+			IPAddress[] addr = localhost.AddressList;
+			deviceIP = addr.Length > 0 ? addr[addr.Length - 1].ToString() : getIP();
+		}
+		catch
+		{
+			deviceIP = getIP();
+		}
 
 		deviceInfo = deviceModelID + columnSeparator
 			+ deviceModel + columnSeparator
