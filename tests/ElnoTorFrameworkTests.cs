@@ -317,7 +317,20 @@ namespace Tests
                 Assert.Contains("log> script action Coords hide", o);
                 Assert.False(coords.TrackImageDIS.ContainsKey("lion01"));
             }
-        }
+            // A tracking camera that starts at height 0 keeps the scale at 1.
+            r = ElnoTorTests.AppFolder();
+            ElnoTorTests.Pack(r, "app/caches/demo_main", ElnoTorTests.App("main", script, children)
+                .Replace("\"backGround\":\"bg\"", "\"backGround\":\"bg\",\"useCamera\":\"SceneCam\",\"coordintate\":\"Coordinate\""));
+            using (r)
+            {
+                r.Do(ElnoTorTests.Start, "wait 5");
+                GameObject.Find("Lion").transform.position = new Vector3(0, 0, 4);
+                r.Do("found Lion", "wait 0.1");
+                GameObject.Find("ARCamera(Clone)").transform.Find("Camera").position = new Vector3(1, 2, 3);
+                r.Do("wait 0.1");
+                Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("SceneCam").transform.position);
+                Assert.Equal(new Vector3(0, 0, 4), GameObject.Find("Coordinate").transform.position);
+            }
         }
 
         [Fact]

@@ -50,9 +50,10 @@ namespace ElnoTor.CameraComponent
                     SArCameraExtendFunction.SetLayers(bindCamera, new int[]{31});
                     SArCameraExtendFunction.ChangeLayer(bindCamera.transform, 31);
                     // Scale between scene and tracking heights; a scene camera at y 10 over a
-                    // tracking camera at y 2 gives 5. A tracking camera at y 0 makes this
-                    // infinite.
-                    scaleRatio = useCamera.transform.position.y / bindCamera.transform.position.y;
+                    // tracking camera at y 2 gives 5. A tracking camera at y 0 keeps the
+                    // scale at 1.
+                    float bindHeight = bindCamera.transform.position.y;
+                    scaleRatio = Mathf.Approximately(bindHeight, 0f) ? 1f : useCamera.transform.position.y / bindHeight;
                     SArCameraExtendFunction.CullLayer(useCamera, new int[] { 31 });
                     useCamera.clearFlags = CameraClearFlags.Depth;
                     // One depth above the tracking camera with a depth-only clear, so the scene
