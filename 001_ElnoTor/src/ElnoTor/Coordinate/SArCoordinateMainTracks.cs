@@ -98,7 +98,7 @@ namespace ElnoTor.Coordinate
         public override Vector3 ScreenToCoordintate(Vector2 position)
         {
             Camera camera = SArCameraExtendFunction.GetMainCamera() ?? Camera.main;
-            Vector3 tempUnity = camera.ScreenToWorldPoint(position);
+            Vector3 tempUnity = camera.ScreenToWorldPoint(new Vector3(position.x, position.y, camera.WorldToScreenPoint(transform.position).z));
             return GetUserCoordinatePosition(tempUnity);
         }
 
