@@ -322,13 +322,13 @@ namespace ElnoTor.Core
 
                 request.Timeout = timeout;
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 //响应结果转换为UTF-8编码
-                StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
-
-                //输出请求结果
-                return reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8))
+                {
+                    //输出请求结果
+                    return reader.ReadToEnd();
+                }
 
             }
             catch (Exception e)
@@ -348,6 +348,11 @@ namespace ElnoTor.Core
             Vector3 vecMin = Vector3.zero, vecMax = Vector3.zero;
 
             var renderers = obj.GetComponentsInChildren<Renderer>(true);
+            if (renderers.Length > 0)
+            {
+                vecMin = renderers[0].bounds.min;
+                vecMax = renderers[0].bounds.max;
+            }
             foreach (var r in renderers)
             {
                 vecMin.x = vecMin.x > r.bounds.min.x ? r.bounds.min.x : vecMin.x;
