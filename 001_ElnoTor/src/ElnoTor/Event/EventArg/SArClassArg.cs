@@ -11,7 +11,7 @@ namespace ElnoTor.Event.EventArg
     /// Pooled argument: after Dispose the same instance may be handed out again, so do not keep a
     /// reference to it.
     /// </summary>
-    public class SArClassArg<T> : System.IDisposable , IDisposableEx , ISArEventArg where T: SArClassArg<T>
+    public class SArClassArg<T> : System.IDisposable , IDisposableEx , ISArEventArg where T: class
     {
         private bool disposed;//檢查是否已經釋放
 
