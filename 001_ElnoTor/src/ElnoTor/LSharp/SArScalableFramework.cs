@@ -321,15 +321,18 @@ namespace ElnoTor.LSharp
 
         /// <summary>
         /// Clears the static reference so a later scene can initialise its own engine. The shared
-        /// context is disposed here even if this instance was not the one that created it.
+        /// context is disposed only by the instance currently published as FrameWork.
         /// </summary>
         protected override void OnDestroy()
         {
-            FrameWork = null;
             mainClass = null;
-            if (ThreadContext.activeContext != null)
+            if (FrameWork == this)
             {
-                ThreadContext.activeContext.Dispose();
+                FrameWork = null;
+                if (ThreadContext.activeContext != null)
+                {
+                    ThreadContext.activeContext.Dispose();
+                }
             }
             base.OnDestroy();
         }
