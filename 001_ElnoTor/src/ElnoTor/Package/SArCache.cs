@@ -102,7 +102,10 @@ namespace ElnoTor.Package
 
             if (!needReplace)
             {
-                replaceFileStr(getStr, cachePath);
+                if (!string.IsNullOrEmpty(getStr))
+                {
+                    replaceFileStr(getStr, cachePath);
+                }
                 SArLog.Log("SArCache-FromToRemoteServer  Do Not Need Replace");
                 return true;
             }
@@ -117,7 +120,10 @@ namespace ElnoTor.Package
             if (complete)
             {
                 SArLog.Log("SArCache-FromToRemoteServer  replace success");
-                replaceFileStr(getStr, cachePath);
+                if (!string.IsNullOrEmpty(getStr))
+                {
+                    replaceFileStr(getStr, cachePath);
+                }
             }
 
             return complete;
