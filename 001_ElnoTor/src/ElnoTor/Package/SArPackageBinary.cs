@@ -44,6 +44,7 @@ namespace ElnoTor.Package
                 }
 
                 helper = SArCache<PackageHelper>.Get() ?? new PackageHelper();
+                helper.disposed = false;
                 helper.nameSpace = nameSpace;
                 helper.uri = uri;
                 helper.IsComplete = false;
@@ -69,6 +70,7 @@ namespace ElnoTor.Package
 
                 helper = SArCache<PackageHelper>.Get() ?? new PackageHelper();
 
+                helper.disposed = false;
                 helper.IsComplete = false;
                 helper.Error = null;
                 helper.Progress = 0;
@@ -96,6 +98,8 @@ namespace ElnoTor.Package
                 {
                     Error = "can't find asset bundle is " + path;
                     SArLog.LogError(Error);
+                    IsComplete = true;
+                    workCoroutine.Remove(path.GetHashCode());
                     yield break;
                 }
 
