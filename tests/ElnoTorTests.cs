@@ -106,6 +106,13 @@ namespace Tests
                 Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
                 Assert.DoesNotContain("Exception", o);
             }
+            using (Run r = AppFolder())
+            {
+                Pack(r, "app/caches/SyroRen_logo", "{`name`:`logo`,`prefabs`:[]}");   // a logo package with no assets
+                string o = r.Do(Start, "wait 5", "dump");
+                Assert.Contains("\"Type\":\"101002\"", o);
+                Assert.Contains("  main [on]", o.Substring(o.LastIndexOf("dump>")));
+            }
         }
 
         [Fact]

@@ -88,6 +88,8 @@ namespace ElnoTor.Package
                     // 加载资源
                     AssetBundle Bundle = AssetBundle.CreateFromFile(path);
                     loadBundles.Add(Bundle);
+                    try
+                    {
                     AssetBundleRequest abRequest = Bundle.LoadAllAssetsAsync();
                     yield return abRequest;
 
@@ -99,15 +101,20 @@ namespace ElnoTor.Package
                     if (pgo != null)
                         pgo.SetActive(false);
 
-                    UnityEngine.Object go = UnityEngine.Object.Instantiate(ab);
-                    go.name = ab.name;
+                    UnityEngine.Object go = ab != null ? UnityEngine.Object.Instantiate(ab) : null;
+                    if (go != null)
+                        go.name = ab.name;
 
                     if (callBack != null)
                     {
                         callBack(go);
                     }
 
-                    loadBundles.Remove(Bundle);
+                    }
+                    finally
+                    {
+                        loadBundles.Remove(Bundle);
+                    }
 
 
                     if (Bundle != null)
