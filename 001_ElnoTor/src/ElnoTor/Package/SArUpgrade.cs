@@ -72,12 +72,15 @@ namespace ElnoTor.Package
             SArLog.Log("SArUpgrade-isNeedUpgrade");
 
             StringBuilder md5stb = new StringBuilder();
-            byte[] bytes = File.ReadAllBytes(fileLocate);
-            MD5 md = MD5.Create();
-            byte[] md5 = md.ComputeHash(bytes);
-            for (int i = 0; i < md5.Length; i++)
+            if (File.Exists(fileLocate))
             {
-                md5stb.Append(md5[i].ToString("X2"));
+                byte[] bytes = File.ReadAllBytes(fileLocate);
+                MD5 md = MD5.Create();
+                byte[] md5 = md.ComputeHash(bytes);
+                for (int i = 0; i < md5.Length; i++)
+                {
+                    md5stb.Append(md5[i].ToString("X2"));
+                }
             }
             string biz = "\"spaceName\":\"" + nameSpace + "\", \"developer\":\"" + username + "\"";
             string urlStr = SArGeneralTool.webServerAddr + "resourceUnity_findConfigInfo.do";
