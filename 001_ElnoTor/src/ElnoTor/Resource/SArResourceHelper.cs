@@ -74,7 +74,7 @@ namespace ElnoTor.Resource
 			{
 				UnityEngine.Object.Destroy(obj);
 				Error = "not set resource bind node ,this  is error ? " + nameSpace + ":" + uri;
-				Coroutine = SArTaskManager.Run(loadUri(nameSpace, uri));
+				IsComplete = true;
 				Data = null;
                 Coroutine = null;
 			}
