@@ -275,13 +275,13 @@ namespace ElnoTor
                 using (var task = res.GetByName(CompanyNameSpace, logoUi))
                 {
                     yield return task.Coroutine;
-                    // After an error, Data is still read, so a failed load can throw on the next
-                    // line.
+                    // After an error, Data is not read, so a failed load only logs and startup
+                    // goes on without a logo.
                     if (task.Error != null)
                     {
                         SArLog.LogError(task.Error);
                     }
-                    if (task.Data.Type == SArResourceBind.ResourceType.Prefab)
+                    else if (task.Data.Type == SArResourceBind.ResourceType.Prefab)
                     {
                         ui = GameObject.Instantiate(task.Data.Resource) as GameObject;
                     }
