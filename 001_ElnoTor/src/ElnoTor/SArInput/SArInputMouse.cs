@@ -142,6 +142,7 @@ namespace ElnoTor.SArInput {
                         // Cleared on each release so a press that started over UI blocks only its
                         // own click.
                         isDownUi=false;
+                        pressTime = 0f;
 
 
                 } else if(Input.GetMouseButton(lookMouseIndex)) {
