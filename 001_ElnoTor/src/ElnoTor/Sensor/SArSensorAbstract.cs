@@ -75,7 +75,7 @@ namespace ElnoTor.Sensor
 		protected virtual void pOnProgress (float progress, string message)
 		{
 			if (OnLoadProgressChange != null) {
-				pOnProgress (progress, message);
+				OnLoadProgressChange (this, progress, message);
 			}
 		}
 
