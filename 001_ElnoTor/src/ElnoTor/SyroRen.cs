@@ -222,9 +222,13 @@ namespace ElnoTor
 						if (uiGet.Data.Type == SArResourceBind.ResourceType.Prefab) {
 							GameObject go = (GameObject)GameObject.Instantiate (uiGet.Data.Resource);
 							appLoadUi = go.GetComponent<SyroRenLoadUi> ();
-							appLoadUi.name = uiGet.Data.Resource.name;
+							if (appLoadUi != null) {
+								appLoadUi.name = uiGet.Data.Resource.name;
+							}
 						}
-						appLoadUi.gameObject.SetActive (false);
+						if (appLoadUi != null) {
+							appLoadUi.gameObject.SetActive (false);
+						}
 					}
 				}
 				if (appLoadUi != null) {						
@@ -241,7 +245,9 @@ namespace ElnoTor
 					Sensors = sensor.GetComponent<ISArSensor> ();
 				}
 				yield return 1;
-				appLoadUi.BindSyroRen (this);
+				if (appLoadUi != null) {
+					appLoadUi.BindSyroRen (this);
+				}
 				yield return 1;
 			}
 			// Falls back to the first CommonUI under the framework and hides it; OnLoadOver shows
