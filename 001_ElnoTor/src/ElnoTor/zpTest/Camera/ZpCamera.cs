@@ -79,9 +79,10 @@ namespace ElnoTor.zpTest.Camera
 
                     userCamera.transform.ChangeLayer(31);
 
-                    // Ratio of the two camera heights, e.g. 3 / 1.5 gives 2; a zero height on
-                    // selfCamera makes this infinite.
-                    scaleratio =userCamera.transform.position.y / selfCamera.transform.position.y;
+                    // Ratio of the two camera heights, e.g. 1.5 / 3 gives 0.5; a userCamera at
+                    // height 0 keeps the scale at 1.
+                    float userHeight = userCamera.transform.position.y;
+                    scaleratio = Mathf.Approximately(userHeight, 0f) ? 1f : selfCamera.transform.position.y / userHeight;
 
 
                     selfCamera.CullLayer(31);
@@ -94,9 +95,9 @@ namespace ElnoTor.zpTest.Camera
                 }
                 
             }
-            // Set even when no graphic extension supplied a camera, in which case Update
+            // Set only once a graphic extension supplied a camera, so Update never
             // dereferences a null userCamera.
-            startFollow = true;
+            startFollow = userCamera != null;
         }
 
         void Update()
