@@ -111,15 +111,15 @@ namespace ElnoTor.zpTest
                     }
                     else
                     {
-                        s = o.ParameterType.FullName + " " + o.Name;
+                        s = typeName(o.ParameterType) + " " + o.Name;
                     }
 
                     // By-ref types end in "&", which is not valid in source; the modifier is added
                     // below instead.
                     s = s.Replace("&", string.Empty);
-                    // A by-ref parameter flagged both In and Out is written as ref; only Out gives
-                    // out; plain by-ref ones get no modifier.
-                    if (o.IsOut && o.IsIn)
+                    // A by-ref parameter is written as ref unless it is flagged Out only, which
+                    // gives out.
+                    if (o.ParameterType.IsByRef && (!o.IsOut || o.IsIn))
                     {
                         s = "ref " + s;
                     }
@@ -135,7 +135,7 @@ namespace ElnoTor.zpTest
                     string s = o.Name;
 
 
-                    if (o.IsOut && o.IsIn)
+                    if (o.ParameterType.IsByRef && (!o.IsOut || o.IsIn))
                     {
                         s = "ref " + s;
                     }
@@ -153,7 +153,7 @@ namespace ElnoTor.zpTest
 
 
                 //组合方法定义  
-                string function = $"{(t == typeof(void) ? "void" : t.Name)} {funcName}({parameter})";
+                string function = $"{(t == typeof(void) ? "void" : typeName(t))} {funcName}({parameter})";
                 //组合方法实现  
 
 
@@ -175,9 +175,10 @@ namespace ElnoTor.zpTest
                 if (mi.GetCustomAttributes(typeof(ObsoleteAttribute), false).Any()) continue; //后续代码不执行  
 
                 string name = mi.Name;
-                // Indexer properties are emitted like plain properties, without their index
-                // parameters.
-                name = "public " + mi.PropertyType.FullName + " " + name + "{";
+                // Indexer properties are skipped, since they cannot be forwarded as plain
+                // properties.
+                if (mi.GetIndexParameters().Length > 0) continue;
+                name = "public " + typeName(mi.PropertyType) + " " + name + "{";
                 if (mi.CanRead)
                 {
                     name = name + "get {return _this." + mi.Name + ";}";
@@ -192,6 +193,14 @@ namespace ElnoTor.zpTest
             stb.AppendLine("}");
         }
         
+
+        private static string typeName(Type t)
+        {
+            if (t.IsGenericParameter || !t.IsGenericType) return t.FullName ?? t.Name;
+            string n = t.GetGenericTypeDefinition().FullName;
+            n = n.Substring(0, n.IndexOf("`"));
+            return n + "<" + string.Join(",", t.GetGenericArguments().Select(a => typeName(a)).ToArray()) + ">";
+        }
 
         public void OnDrawGizmos()
         {
