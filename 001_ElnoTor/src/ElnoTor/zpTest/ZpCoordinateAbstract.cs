@@ -25,14 +25,12 @@ namespace ElnoTor.zpTest
             return transform.localToWorldMatrix.MultiplyPoint(position);
         }
         /// <summary>
-        /// Both points are converted to local space, yet RotateAround takes them as a world point
-        /// and an axis.
+        /// Both points stay in world space, as RotateAround takes them: a world point and an
+        /// axis.
         /// </summary>
         public virtual void RotationUnityWorldPosition(Vector3 position, int angle, Vector3 center)
         {
-            Vector3 mm = transform.worldToLocalMatrix.MultiplyPoint(position);
-            var nn = transform.worldToLocalMatrix.MultiplyPoint(center);
-            transform.RotateAround(mm, nn,angle);
+            transform.RotateAround(position, center, angle);
         }
     }
 }
