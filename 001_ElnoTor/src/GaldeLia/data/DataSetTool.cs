@@ -1,6 +1,7 @@
 namespace GaldeLia.data
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using UnityEngine;
 
@@ -45,9 +46,9 @@ namespace GaldeLia.data
         /// </summary>
         public float GetDataToFloat(string name)
         {
-            // float.Parse uses the current culture and throws on a null, empty or non-numeric
-            // Value; a "1,5" versus "1.5" mismatch depends on device locale.
-            return float.Parse(findNode(name).Value);
+            // float.Parse uses the invariant culture and throws on a null, empty or non-numeric
+            // Value; stored values use a dot as decimal separator.
+            return float.Parse(findNode(name).Value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -55,7 +56,7 @@ namespace GaldeLia.data
         /// </summary>
         public double GetDataToDouble(string name)
         {
-            return double.Parse(findNode(name).Value);
+            return double.Parse(findNode(name).Value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
