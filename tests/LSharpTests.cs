@@ -184,6 +184,15 @@ public class LSharpSengine : ILSharpScriptInterface
                 File.WriteAllBytes(Path.Combine(videos, "intro.mp4"), Movie(2));
                 r.Do(open, "wait 0.5");
                 Assert.Equal(Movie(2), File.ReadAllBytes(local));
+
+                // A reply that is no JSON, with no local video, shows its error and the retry button.
+                File.WriteAllText(Path.Combine(videos, "page.html"), "<html>login</html>");
+                File.Delete(local);
+                Environment.SetEnvironmentVariable("VIDEO_SERVER", server.Address + "/files/page.html?");
+                o = r.Do(open, "wait 0.5", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Text(\"无法解析服务器数据，请稍后重试\")", o);
+                Assert.Contains("ok [on]", o);
             }
         }
     }

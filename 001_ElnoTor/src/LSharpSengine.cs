@@ -135,9 +135,9 @@ public class LSharpSengine : ILSharpScriptInterface
 					Text txt = errorMsg.transform.Find("Text").GetComponent<Text>();
 					txt.text = errorMessage;
 					errorMsg.gameObject.SetActive(true);
-					// No retry button here, so with no server data and no local video the message
-					// stays up with no way to retry.
-					errorBtn.gameObject.SetActive(false);
+					// The retry button is shown when the request failed or timed out, so with no
+					// local video the user can still try again; a server with no data shows none.
+					errorBtn.gameObject.SetActive(state == DownState.ParseFail);
 					Debug.Log("down fail... state the video is not exist" + state.ToString());
 				}
 			}
@@ -375,12 +375,22 @@ public class LSharpSengine : ILSharpScriptInterface
 			Debug.Log("down message success " + state.ToString());
 			string str = Encoding.UTF8.GetString(www.bytes);
 			Debug.Log(str);
-			JsonData map = JsonMapper.ToObject(str);
-
-			Debug.Log(map.ToJson());
+			JsonData map = null;
 			int result = 0;
-			//判断服务器数据是否有效
-			if (!int.TryParse(map["sts"].ToString(), out result))
+			bool parsed = false;
+			try
+			{
+				map = JsonMapper.ToObject(str);
+
+				Debug.Log(map.ToJson());
+				//判断服务器数据是否有效
+				parsed = int.TryParse(map["sts"].ToString(), out result);
+			}
+			catch (Exception)
+			{
+				parsed = false;
+			}
+			if (!parsed)
 			{
 				  errorMessage = "无法解析服务器数据，请稍后重试";
 				state = DownState.ParseFail;
