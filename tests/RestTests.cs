@@ -93,7 +93,7 @@ namespace Tests
                     {
                         Sprite sp = GameObject.Find(kv.Key).GetComponent<UnityEngine.UI.Image>().sprite;
                         if (kv.Value.Count == 0 || !kv.Value.Last().Equals(sp.rect)) kv.Value.Add(sp.rect);
-                        Assert.Equal(kv.Key == "Anim" ? "sheet" : "sheetSprite", sp.texture.name);
+                        Assert.Equal("sheet", sp.texture.name);
                     }
                     r.Do("wait 0.03");
                 }

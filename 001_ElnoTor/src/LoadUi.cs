@@ -40,9 +40,8 @@ public class LoadUi : MonoBehaviour
 			for (int j = 0; j < Cloum; j++)
 			{
 				Rect temp = new Rect(width * j, height * i, width, height);
-				// Frames are cut from the Image's current texture. Only the frame size comes from
-				// the serialized texture, so the two must match.
-				Sprite s = Sprite.Create(image.sprite.texture, temp, Vector2.zero);
+				// Frames and their size both come from the serialized texture.
+				Sprite s = Sprite.Create(sprite, temp, Vector2.zero);
 				sprites.Add(s);
 			}
 		}
