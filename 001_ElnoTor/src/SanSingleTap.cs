@@ -52,8 +52,12 @@ public class SanSingleTap : MonoBehaviour
                     animation.CrossFade(animationName);
                     if (movePlane != null)
                     {
-                        // Each tap adds another TextureOffset; StopAugmentation removes only one.
-                        TextureOffset texture = movePlane.AddComponent<TextureOffset>();
+                        // Reuses the existing TextureOffset so StopAugmentation can remove it.
+                        TextureOffset texture = movePlane.GetComponent<TextureOffset>();
+                        if (texture == null)
+                        {
+                            texture = movePlane.AddComponent<TextureOffset>();
+                        }
                         texture.scrollSpeedX = scrollSpeedX;
                         texture.scrollSpeedY = scrollSpeedY;
                     }
