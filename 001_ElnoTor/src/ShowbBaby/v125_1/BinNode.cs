@@ -216,6 +216,7 @@ namespace ShowbBaby.v125_1
                     bw.Write(dataSetNames.Count);
                     for (int num = 0; num < dataSetNames.Count; num++)
                     {
+                        bw.Write(dataSetNames[num]);
                         string xmlFilePath = dataSetPath + "/" + dataSetNames[num] + ".xml";
                         string dataFilePath = dataSetPath + "/" + dataSetNames[num] + ".dat";
                         //xml 长度信息
@@ -283,10 +284,22 @@ namespace ShowbBaby.v125_1
         public IEnumerator Read(Stream stream)
         {
             RunState = NodeState.CompressIng;
-            ThreadPool.QueueUserWorkItem(readFileToThread, stream);
+            ThreadPool.QueueUserWorkItem(readFileGuarded, stream);
             while (RunState == NodeState.CompressIng)
             {
                 yield return 1;
+            }
+        }
+        private void readFileGuarded(object state)
+        {
+            try
+            {
+                readFileToThread(state);
+            }
+            catch (Exception e)
+            {
+                ErrorMessage = e.Message;
+                RunState = NodeState.CompressFail;
             }
         }
         private byte[] asssetBundleData;
