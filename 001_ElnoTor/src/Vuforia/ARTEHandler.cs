@@ -183,7 +183,7 @@ namespace Vuforia
             if (effect)
             {
                 effect.emit = true;
-                StartCoroutine(showPrefab(prefabShowTime));
+                StartCoroutine("showPrefab", prefabShowTime);
                 StartCoroutine(closeEffect(effectDismissTime));
             }
             else
@@ -236,6 +236,7 @@ namespace Vuforia
         /// </summary>
         private void StopAugmentation()
         {
+            StopCoroutine("showPrefab");
             if (prefab != null)
             {
                 if (animation != null)
