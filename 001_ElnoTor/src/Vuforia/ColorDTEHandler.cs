@@ -558,7 +558,7 @@ namespace Vuforia
             if (KinectBitmapRatio > heightRatio)
             {
                 renderWidth = 1.0f;
-                renderHeight = heightRatio / heightRatio;
+                renderHeight = heightRatio / KinectBitmapRatio;
             }
             else
             {
