@@ -399,23 +399,20 @@ namespace Vuforia
 			
 			Vector3 pos = transform.position;
 			Vector3 scale = transform.localScale;
-			Vector2 p1, p2, p3, p4;
+			Vector3 p1, p2, p3, p4;
 
-			// Corners come from the target's world position and half its local scale in x and y.
-			// Example: position (0,0) and scale 2 give corners at plus or minus 1.
+			// Corners come from the target's world position and half its local scale, in the
+			// target's own x-z plane. Example: position (0,0,0) and scale 2 give corners at plus or
+			// minus 1.
 			float x = scale.x / 2;
 			float y = scale.y / 2;
-			p1.x = pos.x - x;
-			p1.y = pos.y + y;
+			p1 = pos + transform.rotation * new Vector3(-x, 0, y);
 			
-			p2.x = pos.x + x;
-			p2.y = pos.y + y;
+			p2 = pos + transform.rotation * new Vector3(x, 0, y);
 			
-			p3.x = pos.x - x;
-			p3.y = pos.y - y;
+			p3 = pos + transform.rotation * new Vector3(-x, 0, -y);
 			
-			p4.x = pos.x + x;
-			p4.y = pos.y - y;
+			p4 = pos + transform.rotation * new Vector3(x, 0, -y);
 			
 			Vector2 point1 = (Vector2)Camera.main.WorldToScreenPoint(p1);
 			Vector2 point2 = (Vector2)Camera.main.WorldToScreenPoint(p2);
@@ -541,7 +538,7 @@ namespace Vuforia
 			{
 				//摄像头的窗口范围高偏大,横向延伸
 				xScale = 1;//截图在x轴方向映射比例，我们只需要拿到摄像机x轴方向上1的区域即可 
-				yScale = screenWindowHeight / screenWindowHeight ;
+				yScale = screenWindowHeight / cameraWindowHeight ;
 			}
 			else
 			{
