@@ -81,7 +81,7 @@ namespace Vuforia.GeneralTool {
 			Quaternion current = transform.localRotation;
 			float now = 0;
 			while (now < 1) {
-				transform.rotation = Quaternion.Lerp (transform.localRotation, localRotation, now);
+				transform.localRotation = Quaternion.Lerp (transform.localRotation, localRotation, now);
 				now += Time.deltaTime;
 				yield return 1;
 			}
