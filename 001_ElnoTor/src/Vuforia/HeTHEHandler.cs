@@ -79,6 +79,7 @@ namespace Vuforia
             animation = he.GetComponent<Animation>();
 
             mTrackableBehaviour = GetComponent<TrackableBehaviour>();
+            mImageTargetBehaviour = GetComponent<ImageTargetBehaviour>();
             if (mTrackableBehaviour)
             {
                 mTrackableBehaviour.RegisterTrackableEventHandler(this);
