@@ -27,6 +27,7 @@ namespace Vuforia
         private GameObject movePlane;
         private GameObject prefab;
         private GameObject two;
+        private bool isLoading = false;
         private AudioSource[] musics = null;
         private UnityEngine.Animation animation = null;
         private Vector3 initPosition;//prefab初始位置
@@ -127,7 +128,8 @@ namespace Vuforia
         IEnumerator showPrefab(float waitTime)
         {
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (prefab != null)
+                StartAugmentation();
         }
 
         IEnumerator closeEffect(float waitTime)
@@ -172,6 +174,9 @@ namespace Vuforia
             //在AB包的加载增强
             if (prefab == null)
             {
+                if (isLoading)
+                    yield break;
+                isLoading = true;
                 AssetBundle bundle = AssetBundleManager.getAssetBundle(url);
                 if (bundle == null)
                 {
@@ -235,6 +240,7 @@ namespace Vuforia
                         }
                     }
                 }
+                isLoading = false;
             }
             // The download above yields across frames. The target may have been lost meanwhile, so
             // content is shown only if tracking is still active.
@@ -263,6 +269,8 @@ namespace Vuforia
             // under this target.
             if (TeXiao)
             {
+                if (two)
+                    Destroy(two);
                 two = (GameObject)Instantiate(TeXiao, this.transform.position, this.transform.rotation);
                 two.transform.parent = this.transform;
                 two.transform.localScale = new Vector3(1, 1, 1);
