@@ -37,6 +37,7 @@ namespace Vuforia
 		private GameObject movePlane;
 		
 		private GameObject prefab;
+		private bool isLoading;
 		private GameObject two;
 		
 		private AudioSource[] musics;
@@ -131,7 +132,9 @@ namespace Vuforia
 		/// </summary>
 		private IEnumerator showPrefab(float waitTime) {
 			yield return new WaitForSeconds(waitTime);
-			StartAugmentation();
+			if (isTracking) {
+				StartAugmentation();
+			}
 		}
 		
 		/// <summary>
@@ -176,7 +179,8 @@ namespace Vuforia
 		private IEnumerator loadAugmentation(string url) {
 			
 			// The model is loaded once. Later detections reuse it and only replay it.
-			if (prefab == null) {
+			if (prefab == null && !isLoading) {
+				isLoading = true;
 				// Uses a cached bundle if there is one, otherwise downloads it and asks again.
 				AssetBundle bundle = AssetBundleManager.getAssetBundle(url);
 				if(bundle == null){
@@ -242,6 +246,7 @@ namespace Vuforia
 						}
 					}
 				}
+				isLoading = false;
 			}
 			
 			// The download can finish after the card is lost. The model then stays hidden until
