@@ -208,6 +208,10 @@ namespace Vuforia
 		{
 			// While locked, the model, effect copy and sound keep running after the card is lost.
 			if (!StaticValue.isLock) {
+				StopAllCoroutines();
+				if (effect) {
+					effect.emit = false;
+				}
 				StopAugmentation();
 				
 				HideObject();
@@ -231,6 +235,9 @@ namespace Vuforia
 				
 				// A new effect copy is made at the card each time. OnTrackingLost destroys the
 				// copy held in two.
+				if (two) {
+					Destroy(two);
+				}
 				two = (GameObject)Instantiate(TeXiao, transform.position, transform.rotation);
 				
 				two.transform.parent = transform;
