@@ -154,6 +154,11 @@ namespace Vuforia
         {
             if (!StaticValue.isLock)
             {
+                StopAllCoroutines();
+                if (effect)
+                {
+                    effect.emit = false;
+                }
                 StopAugmentation();
                 HideObject();
             }
