@@ -355,6 +355,7 @@ namespace Vuforia
                 Destroy(prefab.GetComponent<FingerEvent>());
                 // Cleared last, after any promotion into a team slot has already read it.
                 manage.SameTeamAnimial = null;
+                prefab = null;
             }
         }
 
