@@ -154,6 +154,16 @@ namespace Tests
                 Assert.Contains("Cub [off]", o);
                 Assert.Contains("AudioSource(plays lionCh)", o);
             }
+            // In Sequence mode each show takes the next model.
+            using (Run r = Open("{`type`:`AnimationClip`,`name`:`Take 001`,`length`:1}",
+                Panel + ",{`name`:`Card`,`components`:[{`type`:`Vuforia.ImageTargetBehaviour`,`fields`:{`mTrackableName`:`Card`}},"
+                + "{`type`:`Vuforia.ARTELVZHandler`,`fields`:{`mode`:`Sequence`,`models`:[" + node.Replace("{0}", "Lion") + "," + node.Replace("{0}", "Cub") + "]}}],`children`:[" + model.Replace("{0}", "Lion") + "," + model.Replace("{0}", "Cub") + "]}"))
+            {
+                string o = r.Do("found Card", "wait 0.1", "lost Card", "wait 0.1", "found Card", "wait 0.1", "dump");
+                o = o.Substring(o.LastIndexOf("dump>"));
+                Assert.Contains("Cub [on]", o);
+                Assert.Contains("Lion [off]", o);
+            }
         }
 
         [Fact]

@@ -498,6 +498,7 @@ namespace Vuforia
         {
             // GetNodes refills cacheNodes, which the loop below plays.
             GetNodes();
+            showCount++;
             foreach (var item in cacheNodes)
             {
                 item.Init();
