@@ -388,18 +388,15 @@ namespace Vuforia
                 Vector3 planePos = transform.position;
                 Vector3 parentscal = transform.localScale;
                 // Corners are taken from the target's world position plus or minus half its local
-                // scale on x and y only, then projected to screen space.
+                // scale along the target's own x and z axes, then projected to screen space.
                 float widscale = parentscal.x / 2;
-                float heightscale = parentscal.y / 2;
-                Vector2 toplef, topright, bottomleft, bottomright;
-                toplef.x = planePos.x - widscale;
-                toplef.y = planePos.y + heightscale;
-                topright.x = planePos.x + widscale;
-                topright.y = planePos.y + heightscale;
-                bottomleft.x = planePos.x - widscale;
-                bottomleft.y = planePos.y - heightscale;
-                bottomright.x = planePos.x + widscale;
-                bottomright.y = planePos.y - heightscale;
+                float heightscale = parentscal.z / 2;
+                Vector3 rightOffset = transform.right * widscale;
+                Vector3 upOffset = transform.forward * heightscale;
+                Vector3 toplef = planePos - rightOffset + upOffset;
+                Vector3 topright = planePos + rightOffset + upOffset;
+                Vector3 bottomleft = planePos - rightOffset - upOffset;
+                Vector3 bottomright = planePos + rightOffset - upOffset;
                 Vector2 toplefTrans = Camera.main.WorldToScreenPoint(toplef);
                 Vector2 toprightTrans = Camera.main.WorldToScreenPoint(topright);
                 Vector2 bottomleftTrans = Camera.main.WorldToScreenPoint(bottomleft);
@@ -698,7 +695,7 @@ namespace Vuforia
             {
                 ///< cameraImage更宽，需设置scale.x 压窄显示区域
                 _xScale = 1.0f;
-                _yScale = cameraScreenRatio / cameraScreenRatio;
+                _yScale = cameraScreenRatio / cameraImageRatio;
             }
             else
             {
