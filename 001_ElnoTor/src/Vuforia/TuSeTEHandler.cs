@@ -431,26 +431,30 @@ namespace Vuforia {
                 Debug.Log("--------- setFrame Format: "+success);
             }
 
-            // Corners are the target position plus or minus half its local scale, in x and y only.
-            // Converting each Vector2 to a Vector3 for WorldToScreenPoint sets z to 0.
+            // Corners are the target position plus or minus half its local scale, in x and z,
+            // at the target's own height, since the target lies flat in its x-z plane.
             Vector3 vWorldPos = this.transform.position;
             Vector3 scale = transform.localScale;
             //计算截图四个顶点的屏幕坐标
-            Vector2 TopLeft, TopRight, DownLeft, DownRight;
+            Vector3 TopLeft, TopRight, DownLeft, DownRight;
 
             float scaleX = scale.x / 2;
-            float scaleY = scale.y / 2;
+            float scaleZ = scale.z / 2;
             TopLeft.x = vWorldPos.x - scaleX;
-            TopLeft.y = vWorldPos.y + scaleY;
+            TopLeft.y = vWorldPos.y;
+            TopLeft.z = vWorldPos.z + scaleZ;
 
             TopRight.x = vWorldPos.x +scaleX;
-            TopRight.y = vWorldPos.y + scaleY;
+            TopRight.y = vWorldPos.y;
+            TopRight.z = vWorldPos.z + scaleZ;
 
             DownLeft.x = vWorldPos.x -scaleX;
-            DownLeft.y = vWorldPos.y - scaleY;
+            DownLeft.y = vWorldPos.y;
+            DownLeft.z = vWorldPos.z - scaleZ;
 
             DownRight.x = vWorldPos.x + scaleX;
-            DownRight.y = vWorldPos.y -scaleY;
+            DownRight.y = vWorldPos.y;
+            DownRight.z = vWorldPos.z - scaleZ;
 
             Vector2 screenPos1 = (Vector2)Camera.main.WorldToScreenPoint(TopLeft);
             Vector2 screenPos2 = (Vector2)Camera.main.WorldToScreenPoint(TopRight);
