@@ -188,6 +188,7 @@ namespace Vuforia
                 {
                     this.StopCoroutine(this.renderCoroutine);
                     this.renderCoroutine = null;
+                    CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
                 }
                 mPlaneTest.gameObject.SetActive(false);
                 isTracking = false;
@@ -489,7 +490,7 @@ namespace Vuforia
             if (widthRatio > heightRatio)
             {
                 widthScale = 1.0f;
-                heightScale = heightRatio / heightRatio;
+                heightScale = heightRatio / widthRatio;
             }
             else
             {
