@@ -260,14 +260,15 @@ namespace Vuforia.Ui
         }
 
         /// <summary>
-        /// Subscribed only while enabled; it assumes Open has already set currectDriectionGraphic,
-        /// otherwise the deactivate call throws.
+        /// Subscribed only while enabled; the previous graphic is hidden only when one has been
+        /// set.
         /// </summary>
         private void onDirectionChange(DirectionManager.DirectionType obj)
         {
             Graphic graphic = getCurrectDirectGraphic();
 
-            currectDriectionGraphic.gameObject.SetActive(false);
+            if (currectDriectionGraphic != null)
+                currectDriectionGraphic.gameObject.SetActive(false);
 
             // The new direction's graphic is refilled from the remembered trigger before being
             // shown.
