@@ -358,7 +358,7 @@ namespace Vuforia
                             }
                             CybeVanLogger.LogFormat("load bundle is {0} 66", prefab);
                             GameObjectCachePool.Set(mTrackableBehaviour.TrackableName, go);
-                            Resources.UnloadAsset(prefab);
+                            Resources.UnloadUnusedAssets();
                         }
                     }));
                 }
