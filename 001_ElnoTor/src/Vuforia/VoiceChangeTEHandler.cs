@@ -33,6 +33,7 @@ namespace Vuforia {
         Vector3 initScale;
 
         private AudioClip originalClip;
+        private int showToken;
 
         void Start ()
         {
@@ -134,8 +135,12 @@ namespace Vuforia {
         /// </summary>
         IEnumerator showPrefab(float waitTime)
         {
+            int token = showToken;
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (token == showToken)
+            {
+                StartAugmentation();
+            }
         }
         IEnumerator closeEffect(float waitTime)
         {
@@ -228,6 +233,7 @@ namespace Vuforia {
         }
         void StopAugmentation()
         {
+            showToken++;
             if (prefab != null)
             {
                 if (animation != null)
