@@ -36,6 +36,7 @@ namespace Vuforia
         private Vector3 initPosition;
         private Quaternion initRotation;
         private Vector3 initScale;
+        private int mShowToken = 0;
 
         void Start()
         {
@@ -111,8 +112,10 @@ namespace Vuforia
 
         IEnumerator showPrefab(float waitTime)
         {
+            int token = mShowToken;
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (token == mShowToken)
+                StartAugmentation();
         }
 
         IEnumerator closeEffect(float waitTime)
@@ -202,6 +205,7 @@ namespace Vuforia
         /// </summary>
         private void StopAugmentation()
         {
+            mShowToken++;
             if (prefab != null)
             {
                 // Stop animation & sound
