@@ -38,6 +38,12 @@ namespace Assets.Script.CybeVan.GeneralControl
         [Collection("碰撞时特效", typeof(EffectGeneralControl), true, true, true, true)]
         private EffectCollectoin colliderTriggerEffect;
 
+        [NonSerialized]
+        private bool colliderHandlerAdded;
+
+        [NonSerialized]
+        private bool colliderHandlerActive;
+
         public override void Init(MonoBehaviour mono, ARModel target, Animation animation, AnimationState state,
             AudioSource backAudioSource, AudioSource modelAudioSource, AudioSource effectAudioSource)
         {
@@ -77,18 +83,23 @@ namespace Assets.Script.CybeVan.GeneralControl
                 if (playEffect != null)
                     playEffect.WhileRun(o => o.Play(true));
 
-                // Each Play adds another collision handler, and Quit does not remove it. The
-                // collision effects run only when the message comes from this target with the
-                // collider flag.
+                // The collision handler is added once and stays inactive after Quit until the next
+                // Play. The collision effects run only when the message comes from this target with
+                // the collider flag.
                 if (colliderTriggerEffect != null)
+                    colliderHandlerActive = true;
+                if (colliderTriggerEffect != null && !colliderHandlerAdded)
+                {
+                    colliderHandlerAdded = true;
                     GlobalSubject.AddRev<ARModel>(target, (sender, flag, args) =>
                     {
-                        if (sender == target && flag == ARModel.NotifyModelCollider)
+                        if (colliderHandlerActive && sender == target && flag == ARModel.NotifyModelCollider)
                         {
                             colliderTriggerEffect.WhileRun(o => o.Play(true));
                             
                         }
                     });
+                }
 
                 #endregion
             }
@@ -105,6 +116,7 @@ namespace Assets.Script.CybeVan.GeneralControl
                 playAudioClip.Quit();
             if (playEffect != null)
                 playEffect.WhileRun(o => o.Quit());
+            colliderHandlerActive = false;
             if (colliderTriggerEffect != null)
                 colliderTriggerEffect.WhileRun(o => o.Quit());
         }
