@@ -154,7 +154,7 @@ namespace CybeVan.Control
                 copyGameObject.transform.parent = bindGameObject.transform;
                 copyGameObject.transform.localPosition = Vector3.zero;
                 if (isEffectBindClearPosition)
-                    copyGameObject.transform.localScale = Vector3.zero;
+                    copyGameObject.transform.localPosition = Vector3.zero;
             }
             // A trigger position overrides the bound placement, in world space.
             if (isTriggerPosition)
@@ -176,6 +176,7 @@ namespace CybeVan.Control
         private IEnumerator<object> nextTrigger(float time)
         {
             yield return new WaitForSeconds(time);
+            if (copyGameObject != null) GameObject.Destroy(copyGameObject);
             playCoroutine = mono.StartCoroutine(playAnsyc());
         }
 
