@@ -31,6 +31,7 @@ namespace CybeVan.Control
 
         public void Play(MonoBehaviour mono, Animation anim, AnimationState state, AudioSource effectAudioSource, Vector3 position, bool isForce = true)
         {
+            selectEffect();
             foreach (var play in playEffects)
             {
                 play.Play(mono, anim, state, effectAudioSource, position, isForce);
