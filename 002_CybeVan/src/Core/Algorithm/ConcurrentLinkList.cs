@@ -17,14 +17,21 @@ namespace CybeVan.Core.Algorithm
         /// </summary>
         private static Node<T> get(T value)
         {
-            Node<T> node = caches.Count == 0 ? new Node<T>() : caches.Dequeue();
+            Node<T> node;
+            lock (caches)
+            {
+                node = caches.Count == 0 ? new Node<T>() : caches.Dequeue();
+            }
             node.value = value;
             return node;
         }
 
         private static void set(Node<T> node)
         {
-            caches.Enqueue(node);
+            lock (caches)
+            {
+                caches.Enqueue(node);
+            }
         }
 
         /// <summary>
@@ -39,8 +46,9 @@ namespace CybeVan.Core.Algorithm
 
         public ConcurrentLinkList()
         {
+            head = new Node<T>();
             head.next = nullNode;
-            nullNode.next = end;
+            end = nullNode;
         }
 
         /// <summary>
@@ -63,18 +71,18 @@ namespace CybeVan.Core.Algorithm
         /// </summary>
         public bool TryDequeue(out T value)
         {
-            Node<T> first = head.next;
-            if (first.next == null)
-            {
-                value = default(T);
-                return false;
-            }
-            // The dequeued node goes back into the shared pool after its value is read.
             lock (dLock)
             {
+                Node<T> first = head.next;
+                if (first.next == null)
+                {
+                    value = default(T);
+                    return false;
+                }
+                // The dequeued node goes back into the shared pool after its value is read.
                 Node<T> node = head.next;
                 head.next = head.next.next;
-                value = node.value;
+                value = head.next.value;
                 set(node);
                 return true;
             }
