@@ -148,6 +148,12 @@ namespace Tests
                 Assert.Contains("Day [on]", Line(o, "Day"));
                 Assert.Equal(1, Count(o, "load bundle is Lion"));
             }
+            // A missing bundle file shows nothing, and the card is found again without an exception.
+            using (Run r = Open(Card("Lion", "`isAssetBundleMode`:true"), "<target><targetName>Lion</targetName><augmentationPath>cards/Lion.Bundle</augmentationPath><prefab>Day</prefab></target>"))
+            {
+                string o = r.Do("found Lion", "wait 0.5", "lost Lion", "wait 0.1", "found Lion", "wait 0.5");
+                Assert.DoesNotContain("Exception", o);
+            }
         }
 
         [Fact]

@@ -75,6 +75,7 @@ namespace CybeVan.Core {
             BundleNode bundleNode;
             // Entries exist only after the config has been read (InitComponent then loadXml). An
             // unknown name ends here and the callback is never called.
+            lock (Instance.caches)
             Instance.caches.TryGetValue(name, out bundleNode); //读取此次识别图的ab包路径名 
 
             if (bundleNode == null) {
@@ -140,14 +141,15 @@ namespace CybeVan.Core {
                     };
 
                     //开启下载的主资源的协程
-                    bundleNode.loadCoroutine = Instance.StartCoroutine(Instance.downAssetBundle(url + bundleNode.path, saveBundle));
+                    if (bundleNode.loadCoroutine == null && bundleNode.bundle == null)
+                        bundleNode.loadCoroutine = Instance.StartCoroutine(Instance.downAssetBundle(url + bundleNode.path, saveBundle));
                     yield return bundleNode.loadCoroutine; //等待ab包读取结束
                 }
             }
 
             CybeVanLogger.LogFormat("-------------------------------------------------\nload assetBundle success,start call back overCallBackAction function \n-------------------------------------------------\n");
             //做出回调
-            overCallBackAction?.Invoke(bundleNode);
+            if (bundleNode.bundle != null) overCallBackAction?.Invoke(bundleNode);
             if (bundleNode.dependNode != null) {
                 foreach (var dependName in bundleNode.dependNode) {
                     Instance.caches[dependName].dependRefNumber--;
@@ -156,7 +158,7 @@ namespace CybeVan.Core {
             bundleNode.refNumber--;
             // With no users and no dependents, the bundle is unloaded at once. Unload(false) keeps
             // objects already taken from it.
-            if (bundleNode != null && bundleNode.refNumber == 0 && bundleNode.dependRefNumber == 0) {
+            if (bundleNode != null && bundleNode.bundle != null && bundleNode.refNumber == 0 && bundleNode.dependRefNumber == 0) {
                 bundleNode.bundle.Unload(false);
                 bundleNode.bundle = null;
 
@@ -213,7 +215,7 @@ namespace CybeVan.Core {
             else {
                 CybeVanLogger.Log("-------------------------------------------------\npackagePath load Over,Start Thread read configs.xml\n-------------------------------------------------\n");
                 // The XML is parsed on a thread-pool thread and fills caches from there; Down
-                // calls made before it finishes find no entry.
+                // calls made before it starts find no entry, calls made while it runs wait for it.
                 ThreadPool.QueueUserWorkItem(loadXml, xmlPath);
             }
         }
@@ -227,6 +229,7 @@ namespace CybeVan.Core {
             if (targets == null)
                 return;
 
+            lock (Instance.caches)
             foreach (var target in targets.Elements("target")) {
                 var bundleNode = new BundleNode();
                 //记录资源的名称-->对应具体的配置信息
@@ -271,6 +274,7 @@ namespace CybeVan.Core {
                 }
             }
 
+            lock (Instance.caches)
             foreach (var item in Instance.caches) {
                 CybeVanLogger.LogFormat("___________________________________________________________");
 
@@ -300,7 +304,9 @@ namespace CybeVan.Core {
             using (WWW www = new WWW(url)) {
                 yield return www;
                 if (www.error != null) {
-                    throw new Exception("WWW download:" + www.error);
+                    CybeVanLogger.Log("WWW download:" + www.error);
+                    callFunc(null, 0);
+                    yield break;
                 }
                 //save bundle data
                 bundle = www.assetBundle;
@@ -353,12 +359,14 @@ namespace CybeVan.Core {
         private void clearCaches() {
             // All entries are dropped, config data too, so the XML has to be read again before
             // Down can find anything.
-            foreach (var item in caches.Values) {
-                if (item.bundle != null) {
-                    item.bundle.Unload(false);
+            lock (caches) {
+                foreach (var item in caches.Values) {
+                    if (item.bundle != null) {
+                        item.bundle.Unload(false);
+                    }
                 }
+                caches.Clear();
             }
-            caches.Clear();
             Resources.UnloadUnusedAssets();
             GC.Collect();
         }
