@@ -137,18 +137,21 @@ namespace CybeVan.Core.Tool
                     // that same object.
                     if (node.Value.Target == null || (node.Value.Target != null && node.Value.Target == (object)sender))
                     {
+                        // Next is taken before the handler runs, because the node may be removed
+                        // and returned to the cache, and its links are no longer valid afterwards.
+                        LinkedListNode<TargetNode> next = node.Next;
                         node.Value.Action(sender, flag, args);
+                        // The handler may have unsubscribed this node, the next one, or both.
+                        if (next != null && next.List != outList)
+                            next = node.List == outList ? node.Next : null;
 
-                        if (node.Value.IsRunOnce)
+                        if (node.List == outList && node.Value.IsRunOnce)
                         {
-                            // Next is taken before the node is removed and returned to the cache,
-                            // because its links are no longer valid afterwards.
-                            LinkedListNode<TargetNode> next = node.Next;
                             outList.Remove(node);
                             LinkListNodeCacheWithTCache<TargetNode>.Set(node);
-                            node = next;
-                            continue;
                         }
+                        node = next;
+                        continue;
                     }
                     node = node.Next;
                 }
@@ -168,16 +171,18 @@ namespace CybeVan.Core.Tool
                 {
                     if (node.Value.Target == null || (node.Value.Target != null && node.Value.Target == sender))
                     {
+                        LinkedListNode<TargetNode> next = node.Next;
                         node.Value.Action(sender, flag, args);
+                        if (next != null && next.List != outList)
+                            next = node.List == outList ? node.Next : null;
 
-                        if (node.Value.IsRunOnce)
+                        if (node.List == outList && node.Value.IsRunOnce)
                         {
-                            LinkedListNode<TargetNode> next = node.Next;
                             outList.Remove(node);
                             LinkListNodeCacheWithTCache<TargetNode>.Set(node);
-                            node = next;
-                            continue;
                         }
+                        node = next;
+                        continue;
                     }
                     node = node.Next;
                 }
