@@ -49,7 +49,7 @@ namespace CybeVan.Core.Tool {
         }
 
         protected virtual void OnDestroy() {
-            if (instance != null) {
+            if (instance != null && instance == this) {
                 instance.Quit();
                 instance = null;
             }
