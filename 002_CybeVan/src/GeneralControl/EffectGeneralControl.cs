@@ -58,6 +58,8 @@ namespace CybeVan.GeneralControl
 
         private Coroutine nextCoroutine = null;
 
+        private int playSerial = 0;
+
         public EffectGeneralControl(float time) 
         {
             this.deplayTime = time;
@@ -125,14 +127,15 @@ namespace CybeVan.GeneralControl
         private IEnumerator nextTrigger(float time) 
         {
             yield return new WaitForSeconds(time);
-            cu = mono.StartCoroutine(playAnsyc(false,Vector3.zero));
             nextCoroutine = null;
+            cu = mono.StartCoroutine(playAnsyc(false,Vector3.zero));
         }
 
         protected IEnumerator playAnsyc(bool usePosition,Vector3 position) 
         {
             // Sound and the old instance are cleared before anything new is scheduled, so each
             // cycle starts from an empty state.
+            int serial = ++playSerial;
             if(effectMusic != null) effectMusic.Quit();
             if (tmpGameObject != null) 
             {
@@ -184,6 +187,7 @@ namespace CybeVan.GeneralControl
             if(playTime > 0) 
             {
                 yield return new WaitForSeconds(playTime);
+                if (serial != playSerial) yield break;
                 // tmpGameObject is not cleared after this destroy, so the non-forced check in Play
                 // still sees it as set until it is replaced.
                 GameObject.Destroy(tmpGameObject);
