@@ -226,12 +226,17 @@ namespace CybeVan.GeneralControl
         }
         /// <summary>
         /// Removes the stop-request handler and stops the source if it is playing. A coroutine that
-        /// is still waiting is not stopped here.
+        /// is still waiting is stopped as well.
         /// </summary>
         public override void Quit()
         {
             base.Quit();
             GlobalSubject.Remove<MusicGeneralControl>(onGetStopMusic);
+            if (playCoroutine != null)
+            {
+                mono.StopCoroutine(playCoroutine);
+                playCoroutine = null;
+            }
             var audio = getDefautAudio();
 
             if (audio != null && audio.isPlaying)
