@@ -67,12 +67,12 @@ namespace CybeVan.Model
         
         /// <summary>
         /// Opening a model that is already running does not start a second intro, because
-        /// PlayCoroutine is still set.
+        /// PlayCoroutine is still set or the intro has already finished.
         /// </summary>
         public virtual void Open()
         {
             gameObject.SetActive(true);
-            if (PlayCoroutine == null)
+            if (PlayCoroutine == null && !isIntroFinished)
                 PlayCoroutine = StartCoroutine(playAnsyc());
         }
 
@@ -160,6 +160,10 @@ namespace CybeVan.Model
         public void MoveToTarget(ARModel target, bool isingoreY)
         {
             MovePaths paths = target.GetComponent<MovePaths>();
+            if (moveCoroutine != null)
+            {
+                StopCoroutine(moveCoroutine);
+            }
             if (paths != null)
             {
                 moveCoroutine = paths.Move(this, this);
@@ -294,6 +298,7 @@ namespace CybeVan.Model
 
         bool isPlayOnce = true;
         protected Coroutine PlayCoroutine = null;
+        private bool isIntroFinished = false;
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -362,6 +367,7 @@ namespace CybeVan.Model
             Singletion<ARStandInput>.Instance.OnClick += onClickSpace;
             Singletion<ARStandInput>.Instance.OnClickObject += onClickSelf;
             Singletion<ARStandInput>.Instance.OnDragObject += onDragGameObject;
+            isIntroFinished = true;
         }
 
         protected virtual void onClickSelf(GameObject gameObject, Vector2 position)
@@ -389,6 +395,7 @@ namespace CybeVan.Model
             Singletion<ARStandInput>.Instance.OnClick -= onClickSpace;
             base.OnDisable();
             clickCount = 0;
+            isIntroFinished = false;
             if (PlayCoroutine != null)
             {
                 // Only the handle is cleared here; Unity stops this object's coroutines when it is
