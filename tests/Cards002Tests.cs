@@ -178,6 +178,12 @@ namespace Tests
                 o = r.Do("pinch 640 360 -190", "pinch 640 360 -190", "pinch 640 360 -190", "pinch 640 360 -190", "wait 1", "dump");
                 Assert.Contains("scale=(0.30, 0.30, 0.30)", Line(o, "Day"));
             }
+            // A clip that jumps to another after a delay does not jump once the next clip plays.
+            using (Run r = Open(Card("Lion", "", Scene("Day", "", Model("Cat", Swap, jump: ",`loopMode`:`Loop`", wave: ",`deplayJumAnimation`:`wave`,`deplayJumpTime`:1")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "tap 640 360", "wait 0.1", "tap 640 360", "wait 0.3", "tap 640 360", "wait 1.3", "dump");
+                Assert.Contains("Animation(plays jump)", Line(o, "Cat"));
+            }
         }
 
         [Fact]

@@ -543,8 +543,13 @@ namespace CybeVan.Model
             if (animation != null)
                 animation.Stop(clip);
 
-            // The play coroutine reference is kept here, unlike in Quit.
+            // The play coroutine is stopped here, as in Quit.
             IsDeplayJump = false;
+            if (playCo != null)
+            {
+                mono.StopCoroutine(playCo);
+                playCo = null;
+            }
         }
         /// <summary>
         /// 取消自己播放的动画
@@ -611,7 +616,9 @@ namespace CybeVan.Model
                 animation.Stop(clip);
 
             IsDeplayJump = false;
-            // The coroutine handle is dropped here without calling StopCoroutine.
+            // The play coroutine is stopped before its handle is dropped.
+            if (playCo != null)
+                mono.StopCoroutine(playCo);
             playCo = null;
         }
 
