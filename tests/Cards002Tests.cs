@@ -401,6 +401,13 @@ namespace Tests
                 o = r.Do("lost Tiger", "wait 0.3", "dump");
                 Assert.Contains("Alone [on]", Line(o, "Alone"));
             }
+            // A scene that needs the global state "night" is not chosen while no state is set.
+            using (Run r = Open(Card("Lion", "", Scene("Night", "`isNeedState`:true,`needGlobalStateString`:`night`", Model("Owl")), Scene("Day", "", Model("Cat")))))
+            {
+                string o = r.Do("found Lion", "wait 0.3", "dump");
+                Assert.Contains("Day [on]", Line(o, "Day"));
+                Assert.Contains("Night [off]", Line(o, "Night"));
+            }
         }
 
         /// <summary>A card script sets Cat's own int and string states and the global string, then clears that; the

@@ -408,19 +408,19 @@ namespace CybeVan.Scene
             bool isRight = true;
             if (isNeedState)
             {
-                // Each state check is skipped when the current value is negative or empty, so an
-                // unset state never blocks activation; the needed values only matter once the
-                // state is set.
-                isRight = GlobalState >= 0 ? GlobalState == needGlobalStateNumber : true;
+                // Each state check is skipped when the needed value is negative or empty, so an
+                // unset requirement never blocks activation; the current state only matters once
+                // a needed value is set.
+                isRight = needGlobalStateNumber >= 0 ? GlobalState == needGlobalStateNumber : true;
                 if (!isRight) return false;
 
-                isRight = !string.IsNullOrEmpty(GlobalStrState) ? GlobalStrState == needGlobalStateString : true;
+                isRight = !string.IsNullOrEmpty(needGlobalStateString) ? GlobalStrState == needGlobalStateString : true;
                 if (!isRight) return false;
 
-                isRight = StateValue >= 0 ? needStateNumber == StateValue : true;
+                isRight = needStateNumber >= 0 ? needStateNumber == StateValue : true;
                 if (!isRight) return false;
 
-                isRight = !string.IsNullOrEmpty(StateStrValue) ? needStateString == StateStrValue : true;
+                isRight = !string.IsNullOrEmpty(needStateString) ? needStateString == StateStrValue : true;
                 if (!isRight) return false;
             }
 
