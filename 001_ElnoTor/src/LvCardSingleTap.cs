@@ -61,7 +61,10 @@ public class LvCardSingleTap : MonoBehaviour  {
 						animation.CrossFade(aniName);
 						//平面运动
 						if(movePlane!=null){
-							TextureOffset tof = movePlane.AddComponent<TextureOffset>();
+							TextureOffset tof = movePlane.GetComponent<TextureOffset>();
+							if (tof == null) {
+								tof = movePlane.AddComponent<TextureOffset>();
+							}
 							tof.scrollSpeedX = scrollSpeedX;
 							tof.scrollSpeedY = scrollSpeedY;
 						}
