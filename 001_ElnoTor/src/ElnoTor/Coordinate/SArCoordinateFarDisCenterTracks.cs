@@ -28,7 +28,8 @@ namespace ElnoTor.Coordinate
                 if(graphicSensor != null)
                 {
                     SensorCamera = graphicSensor.UseCamera;
-                    scaleRatio = useCamera.transform.position.y / SensorCamera.transform.position.y;
+                    float sensorHeight = SensorCamera.transform.position.y;
+                    scaleRatio = Mathf.Approximately(sensorHeight, 0f) ? 1f : useCamera.transform.position.y / sensorHeight;
                 }
             }
         }
