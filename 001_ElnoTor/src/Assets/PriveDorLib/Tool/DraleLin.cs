@@ -163,7 +163,8 @@ namespace Assets.PriveDorLib.Tool
 			// pivot; the position is restored at the end.
 			obj.transform.position = Vector3.zero;
 			Renderer renderer = obj.GetComponent<Renderer> ();
-			// Min and max start at zero, so the merged box always includes the origin.
+			// Min and max start at the first renderer's box, so the merged box holds only the
+			// renderers.
 			Vector3 min = Vector3.zero;
 			Vector3 max = Vector3.zero;
 			if (renderer != null) {
@@ -172,6 +173,10 @@ namespace Assets.PriveDorLib.Tool
 			}else
 			{
 				Renderer[] renders=obj.GetComponentsInChildren<Renderer>();
+				if (renders.Length > 0) {
+					min = renders[0].bounds.min;
+					max = renders[0].bounds.max;
+				}
 				foreach (var item in renders) {
 					min.x=min.x>item.bounds.min.x?item.bounds.min.x:min.x;
 					min.y=min.y>item.bounds.min.y?item.bounds.min.y:min.y;
