@@ -49,8 +49,9 @@ namespace ElnoTor.Package
                 if (pgo != null)
                     pgo.SetActive(false);
 
-                UnityEngine.Object go = UnityEngine.Object.Instantiate(ab);
-                go.name = ab.name;
+                UnityEngine.Object go = ab != null ? UnityEngine.Object.Instantiate(ab) : null;
+                if (go != null)
+                    go.name = ab.name;
 
                 if (callBack != null)
                 {
