@@ -226,9 +226,9 @@ namespace Vuforia
                                 Debug.LogFormat("load bundle is {0} 44", preGo);
                                 go = GameObject.Instantiate(preGo) as GameObject;
                                 GameObjectCachePool.Set(mImageTargetBehaviour.TrackableName, go);
-                                // The loaded asset is unloaded once it has been copied, and only
-                                // the instance is kept.
-                                Resources.UnloadAsset(preGo);
+                                // Assets no longer used are unloaded once the asset has been
+                                // copied, and only the instance is kept.
+                                Resources.UnloadUnusedAssets();
                             }
                         }));
 
