@@ -414,21 +414,21 @@ namespace Vuforia
 
             Vector3 scale = transform.localScale;
 
-            Vector2 un;
-            Vector2 un1;
-            Vector2 up;
-            Vector2 up1;
+            Vector3 un;
+            Vector3 un1;
+            Vector3 up;
+            Vector3 up1;
             float sx = scale.x / 2;
             float sy = scale.y / 2;
-            un.x = pos.x - sx; un.y = pos.y + sy;
-            un1.x = pos.x + sx; un1.y = pos.y + sy;
-            up.x = pos.x - sx; up.y = pos.y - sy;
-            up1.x = pos.x + sx; up1.y = pos.y - sy;
+            un = pos + transform.rotation * new Vector3(-sx, 0, sy);
+            un1 = pos + transform.rotation * new Vector3(sx, 0, sy);
+            up = pos + transform.rotation * new Vector3(-sx, 0, -sy);
+            up1 = pos + transform.rotation * new Vector3(sx, 0, -sy);
 
 
-            // The corners are built from transform.position and half of localScale, so this
-            // assumes the target's world size equals its scale on x and y. For example, position
-            // (0,0) and scale (2,1) give corners at x ±1 and y ±0.5.
+            // The corners are built from transform.position and half of localScale, in the
+            // target's own x-z plane, so this assumes the target's world size equals its scale.
+            // For example, position (0,0,0) and scale (2,1,1) give corners at x ±1 and z ±0.5.
             Vector2 v1 = Camera.main.WorldToScreenPoint(un);
             Vector2 v2 = Camera.main.WorldToScreenPoint(un1);
             Vector2 v3 = Camera.main.WorldToScreenPoint(up);

@@ -324,28 +324,33 @@ namespace Vuforia
                 m_RegisteredFormat = true;
             }
 
-            // The corners are built from position and localScale in world X/Y only, so they match
-            // the picture only while it lies flat in that plane with no rotation.
+            // The corners are built from position and localScale in world X/Z at the picture's
+            // height, so they match the picture while it lies flat in its x-z plane with no
+            // rotation.
             Vector3 position = transform.position;
             Vector3 scale = transform.localScale;
             //计算obj界面4个定点在屏幕坐标
-            Vector2 LeftUpPos, RightUpPos, LeftDownPos, RightDownPos;
+            Vector3 LeftUpPos, RightUpPos, LeftDownPos, RightDownPos;
             //图片宽的一半
             float xOffset = scale.x / 2.0f;
             //图片高的一半
-            float yOffset = scale.y / 2.0f;
+            float zOffset = scale.z / 2.0f;
 
             LeftUpPos.x = position.x - xOffset;//左上点
-            LeftUpPos.y = position.y + yOffset;
+            LeftUpPos.y = position.y;
+            LeftUpPos.z = position.z + zOffset;
 
             RightUpPos.x = position.x + xOffset;//右上点
-            RightUpPos.y = position.y + yOffset;
+            RightUpPos.y = position.y;
+            RightUpPos.z = position.z + zOffset;
 
             LeftDownPos.x = position.x - xOffset;//左下点
-            LeftDownPos.y = position.y - yOffset;
+            LeftDownPos.y = position.y;
+            LeftDownPos.z = position.z - zOffset;
 
             RightDownPos.x = position.x + xOffset;//右下点
-            RightDownPos.y = position.y - yOffset;
+            RightDownPos.y = position.y;
+            RightDownPos.z = position.z - zOffset;
 
             //将世界坐标转化为屏幕坐标
             Vector2 LeftUpPot = Camera.main.WorldToScreenPoint(LeftUpPos);
