@@ -235,6 +235,7 @@ namespace Vuforia
         private void StartAugmentation()
         {
             GetNodes();
+            showCount++;
             foreach (var item in cacheNodes)
             {
                 item.Play(this, null, null, false);
@@ -535,8 +536,7 @@ namespace Vuforia
                     cacheNodes.Add(models[UnityEngine.Random.Range(0, models.Count)]);
                     break;
                 case ModelSelectMode.Sequence:
-                    // showCount is never changed here, so this picks the same node each time
-                    // unless something else sets it.
+                    // showCount goes up with each show, so the shows step through the nodes.
                     cacheNodes.Add(models[showCount % models.Count]);
                     break;
                 case ModelSelectMode.All:
