@@ -78,6 +78,7 @@ namespace Vuforia
             animation = nan.GetComponent<Animation>();
 
             mTrackableBehaviour = GetComponent<TrackableBehaviour>();
+            mImageTargetBehaviour = GetComponent<ImageTargetBehaviour>();
             if (mTrackableBehaviour)
             {
                 mTrackableBehaviour.RegisterTrackableEventHandler(this);

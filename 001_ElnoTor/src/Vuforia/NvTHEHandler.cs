@@ -12,9 +12,8 @@ namespace Vuforia
         #region PRIVATE_MEMBER_VARIABLES
 
         /// <summary>
-        /// Only assigned through GetComponent in Start is mTrackableBehaviour;
-        /// mImageTargetBehaviour stays null here, so both lock branches in Update skip their
-        /// bodies.
+        /// Both are assigned through GetComponent in Start, so the lock branches in Update switch
+        /// the image target.
         /// </summary>
         private TrackableBehaviour mTrackableBehaviour;
         private ImageTargetBehaviour mImageTargetBehaviour;
@@ -111,6 +110,7 @@ namespace Vuforia
             animation = nv.GetComponent<Animation>();
 
             mTrackableBehaviour = GetComponent<TrackableBehaviour>();
+            mImageTargetBehaviour = GetComponent<ImageTargetBehaviour>();
             if (mTrackableBehaviour)
             {
                 mTrackableBehaviour.RegisterTrackableEventHandler(this);
