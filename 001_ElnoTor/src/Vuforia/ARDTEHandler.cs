@@ -94,7 +94,7 @@ namespace Vuforia {
 
 		IEnumerator showPrefab(float waitTime) {
 			yield return new WaitForSeconds (waitTime);
-			StartAugmentation ();
+			if (isTracking) StartAugmentation ();
 		}
 
 		IEnumerator closeEffect(float waitTime) {

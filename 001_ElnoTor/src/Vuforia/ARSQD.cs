@@ -117,7 +117,8 @@ namespace Vuforia
         IEnumerator showPrefab(float waitTime)
         {
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (isTracking)
+                StartAugmentation();
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Vuforia {
 		/// </summary>	
 		public void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus,TrackableBehaviour.Status newStatus) {
 			if (newStatus == TrackableBehaviour.Status.DETECTED || newStatus == TrackableBehaviour.Status.TRACKED ||newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED) {
-				// isTraking is the flag that Update and loadAugmentation read.
+				// isTraking is the flag that Update, loadAugmentation and showPrefab read.
 				isTraking = true;
 				OnTrackingFound();
 			} else {
@@ -148,7 +148,7 @@ namespace Vuforia {
 
 		IEnumerator showPrefab(float waitTime) {
 			yield return new WaitForSeconds (waitTime);
-			StartAugmentation ();
+			if (isTraking) StartAugmentation ();
 		}
 		
 		IEnumerator closeEffect(float waitTime) {

@@ -213,7 +213,8 @@ namespace Vuforia
         private IEnumerator showPrefab(float waitTime)
         {
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (isTraking)
+                StartAugmentation();
         }
         private IEnumerator closeEffect(float waitTime)
         {
@@ -224,7 +225,6 @@ namespace Vuforia
         {
             if (isFirst)
             {
-                isFirst = false;
                 ShowObject();
                 if (effect)
                 {
@@ -274,6 +274,7 @@ namespace Vuforia
         {
             if (prefab != null)
             {
+                isFirst = false;
                 prefab.SetActive(true);
                 prefab.transform.localPosition = initPosition;
                 prefab.transform.localRotation = initRotation;

@@ -160,7 +160,8 @@ namespace Vuforia
         {
 
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (isTracking)
+                StartAugmentation();
         }
 
         private IEnumerator closeEffect(float waitTime)

@@ -212,7 +212,10 @@ namespace Vuforia
 		{
 			yield return new WaitForSeconds(waitTime);
 
-			StartAugmentation();
+			if (isTracking)
+			{
+				StartAugmentation();
+			}
 		}
 		
 		private IEnumerator closeEffect( float waitTime )

@@ -114,7 +114,7 @@ namespace Vuforia
         IEnumerator showPrefab(float waitTime)
         {
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (isTracking) StartAugmentation();
         }
 
         IEnumerator closeEffect(float waitTime)

@@ -150,7 +150,7 @@ namespace Vuforia
                 // Trigger Particle effect
                 effect.emit = true;
                 // Delay to show prefab
-                StartCoroutine(showPrefab(prefabShowTime));
+                StartCoroutine("showPrefab", prefabShowTime);
                 // Delay to close effect
                 StartCoroutine(closeEffect(effectDismissTime));
             }
@@ -197,6 +197,7 @@ namespace Vuforia
 
         private void StopAugmentation()
         {
+            StopCoroutine("showPrefab");
             if (prefab != null)
             {
                 // Stop animation & sound

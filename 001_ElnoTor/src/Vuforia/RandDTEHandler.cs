@@ -155,7 +155,8 @@ namespace Vuforia
         #region PRIVATE_METHODS
 		IEnumerator showPrefab(float waitTime){
 				yield return new WaitForSeconds(waitTime);
-				StartAugmentation();
+				if (isTracking)
+					StartAugmentation();
 		}
 		IEnumerator closeEffect(float waitTime){
 				yield return new WaitForSeconds(waitTime);

@@ -70,7 +70,8 @@ namespace Vuforia {
         private AudioSource backAudioSource;
         IEnumerator showPrefab(float waitTime) {      
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if (isTracking)
+                StartAugmentation();
         }
         IEnumerator closeEffect(float waitTime)
         {

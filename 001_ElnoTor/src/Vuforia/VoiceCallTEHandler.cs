@@ -145,7 +145,7 @@ namespace Vuforia
                     effect.emit = true;
                     // With the default times the model appears 0.35 s after the effect starts, and
                     // emission stops at 0.8 s.
-                    StartCoroutine(showPrefab(prefabShowTime));
+                    StartCoroutine("showPrefab", prefabShowTime);
                     StartCoroutine(closeEffect(effectDismissTime));
                 }
                 else
@@ -220,6 +220,7 @@ namespace Vuforia
         //停止模型增强
         private void StopAugmentation()
         {
+            StopCoroutine("showPrefab");
             if (prefab != null)
             {
                 if (animation != null)

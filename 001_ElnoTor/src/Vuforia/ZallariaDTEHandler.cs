@@ -121,7 +121,9 @@ namespace Vuforia
         private IEnumerator showPrefab(float waitTime){
            
             yield return new WaitForSeconds(waitTime);
-            StartAugmentation();
+            if(isTracking){
+                StartAugmentation();
+            }
         }
         private IEnumerator closeEffect(float waitTime){
             yield return new WaitForSeconds(waitTime);
