@@ -307,19 +307,44 @@ namespace Tests
             }
         }
     
-        [Fact]
-        public void WithAnEffectTheModelAppearsAfterTheBurstStarts()
+        /// <summary>A card lost within the show delay keeps its model hidden and silent (no effect copy, no 1010); found again, the burst starts and the model appears after it.</summary>
+        [Theory]
+        [InlineData("ARTEHandler")]
+        [InlineData("LvCardTEHandler", ",`TeXiao`:`Spark`")]
+        [InlineData("RandTEHandler")]
+        [InlineData("VoiceChangeTEHandler")]
+        [InlineData("ZallariaTEHandler")]
+        [InlineData("CybevanCardTEHandler")]
+        [InlineData("AutoLockTEHandler", ",`OverlayPosition`:`Overlay`")]
+        [InlineData("ARDTEHandler", "", true)]
+        [InlineData("ARSQD", ",`TeXiao`:`Spark`", true)]
+        [InlineData("ARSDTEHandler", ",`TeXiao`:`Spark`", true)]
+        [InlineData("CybevanCardDTEHandler", "", true)]
+        [InlineData("ZallariaDTEHandler", "", true)]
+        [InlineData("RandDTEHandler", "", true)]
+        [InlineData("AutoLockDTEHandler", ",`OverlayPosition`:`Overlay`", true)]
+        [InlineData("LvCardDTEHandler", ",`TeXiao`:`Spark`", true)]
+        [InlineData("LQDTEHandler", ",`TeXiao`:`Spark`", true)]
+        public void WithAnEffectTheModelAppearsAfterTheBurstUnlessTheCardIsLostFirst(string handler, string fields = "", bool downloaded = false)
         {
             string fx = "{`name`:`Fx`,`components`:[{`type`:`UnityEngine.EllipsoidParticleEmitter`}]}";
-            using (Run r = Open(Scene("Lion", "Vuforia.ARTEHandler", "{`effect`:`Fx`}", Model("Model") + "," + fx)))
+            string scene = Scene("Lion", "Vuforia." + handler, "{`effect`:`Fx`" + fields + "}", downloaded ? fx : Model("Model") + "," + fx, "{`name`:`Spark`}");
+            string model = downloaded ? "lion(Clone)" : "Model";
+            using (Run r = downloaded ? Open(scene, LionTarget, "lion", Bundle(Model("lion"))) : Open(scene))
             {
                 UnityEngine.ParticleEmitter e = UnityEngine.GameObject.Find("Fx").GetComponent<UnityEngine.ParticleEmitter>();
+                r.Do("found Lion", "wait 0.1", "lost Lion", "wait 0.8");
+                string d = Dump(r);
+                Assert.DoesNotContain(model + " [on]", d);
+                Assert.DoesNotContain("AudioSource(plays", d);
+                Assert.DoesNotContain("Spark(Clone)", d);
+                Assert.DoesNotContain("'what':1010", r.Output);
                 Assert.False(e.emit);
-                r.Do("found Lion");
+                r.Do("found Lion", "wait 0.1");
                 Assert.True(e.emit);
-                Assert.Contains("Model [off]", Dump(r));
+                Assert.DoesNotContain(model + " [on]", Dump(r));
                 r.Do("wait 0.4");
-                Assert.Contains("Model [on]", Dump(r));
+                Assert.Contains(model + " [on]", Dump(r));
                 r.Do("wait 0.5");
                 Assert.False(e.emit);
             }
