@@ -75,9 +75,9 @@ local function onClick(p) StaticValue.sendMsg('click ' .. p.x .. ' stop=' .. tos
 function Start() input = ARStandInput.Instance; input.OnClick = input.OnClick + onClick end
 function OnTrackLost(t) input.OnClick = input.OnClick - onClick end
 ";
-            using (Run r = Cards002Tests.Fresh())
+            using (Run r = CybeVanCardsTests.Fresh())
             {
-                r.File("pkg/configs.xml", Config).File("pkg/Main", Bundle("x", null, Cards002Tests.Camera, Cards002Tests.Touch, Card("Card", "Lion", script, false)));
+                r.File("pkg/configs.xml", Config).File("pkg/Main", Bundle("x", null, CybeVanCardsTests.Camera, CybeVanCardsTests.Touch, Card("Card", "Lion", script, false)));
                 string o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Lion", "tap 100 600", "wait 0.1");
                 Assert.Contains("host> currentActivity.unityMessageHandler click 100 stop=false", o);
                 o = r.Do("lost Lion", "tap 100 600", "wait 0.1");

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The on-screen test panel, UiTrigger, the packed dataset of an app start, and the animal battle, run from the player.</summary>
-    public class Rest2Tests
+    public class PanelTriggerDatasetAndBattleTests
     {
         static string Action(string name, string actionName)
         {
@@ -58,9 +58,9 @@ namespace Tests
         public void UiTriggersOpenTheirPanelsOnStartAndOnTheSecondTapAndCloseAllWhenTheirModelGoes()
         {
             string objects = "{`name`:`Ui`,`components`:[{`type`:`Vuforia.Ui.UiGroup`}],`children`:[" + Panel("Intro") + "," + Panel("Help") + "]},"
-                + Cards4Tests.Target("Card", "ARTEHandler", "`needGesture`:false", "{`name`:`Lion`,`components`:[" + Trigger("`isLoadTrigger`:true,`triggerUi`:`Intro`") + "],`children`:["
+                + ColouringVoiceAndGameCardsTests.Target("Card", "ARTEHandler", "`needGesture`:false", "{`name`:`Lion`,`components`:[" + Trigger("`isLoadTrigger`:true,`triggerUi`:`Intro`") + "],`children`:["
                 + "{`name`:`Box`,`components`:[{`type`:`UnityEngine.BoxCollider`,`fields`:{`size`:[2,2,2]}}," + Trigger("`isClickTrigger`:true,`clickNumberTrigger`:2,`triggerUi`:`Help`") + "]}]}");
-            using (Run r = Cards4Tests.Open("", objects))
+            using (Run r = ColouringVoiceAndGameCardsTests.Open("", objects))
             {
                 Func<string, string> state = n => GameObject.Find("Ui").transform.Find(n).gameObject.activeSelf ? "on" : "off";
                 Assert.Equal("off", state("Intro"));
@@ -119,9 +119,9 @@ namespace Tests
                 + "`children`:[{`name`:`RedPosition`,`position`:[-1,0,0]},{`name`:`BluePosition`,`position`:[1,0,0]},{`name`:`Fighting`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]}]},"
                 + "{`name`:`Victory`,`components`:[{`type`:`UnityEngine.ParticleSystem`}]}," + Animal(red, "Red") + "," + Animal(blue, "Blue") + ","
                 + "{`name`:`Board`,`components`:[" + string.Join(",", Enumerable.Range(0, 13).Select(i => "{`type`:`UnityEngine.AudioSource`,`fields`:{`clip`:`voice" + i + "`}}")) + "],`children`:["
-                + Cards4Tests.Target(red + "Card", "ShiTouTEHandler", "`Animial`:`" + red + "Red`,`type`:`" + red + "_Red`") + ","
-                + Cards4Tests.Target(blue + "Card", "ShiTouTEHandler", "`Animial`:`" + blue + "Blue`,`type`:`" + blue + "_Blue`") + "]}";
-            return Cards4Tests.Open(assets, objects);
+                + ColouringVoiceAndGameCardsTests.Target(red + "Card", "ShiTouTEHandler", "`Animial`:`" + red + "Red`,`type`:`" + red + "_Red`") + ","
+                + ColouringVoiceAndGameCardsTests.Target(blue + "Card", "ShiTouTEHandler", "`Animial`:`" + blue + "Blue`,`type`:`" + blue + "_Blue`") + "]}";
+            return ColouringVoiceAndGameCardsTests.Open(assets, objects);
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace Tests
     /// <summary>Card scenes of the 002 part (ARHandle, ARScene, ARModel and their controls) driven through the
     /// player: a scene bundle holds the camera (looking down on the card), the touch input (EasyTouch, its
     /// joystick and buttons, and the adapter that feeds ARStandInput) and the cards.</summary>
-    public class Cards002Tests
+    public class CybeVanCardsTests
     {
         const string Clips = "{`type`:`AnimationClip`,`name`:`idle`,`length`:1},{`type`:`AnimationClip`,`name`:`jump`,`length`:0.5},"
             + "{`type`:`AnimationClip`,`name`:`wave`,`length`:0.5},{`type`:`AudioClip`,`name`:`bgm`,`length`:10},{`type`:`AudioClip`,`name`:`night`,`length`:10}";

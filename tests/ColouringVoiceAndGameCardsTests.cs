@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Colouring, bilingual, voice and game cards, run from the player.</summary>
-    public class Cards4Tests
+    public class ColouringVoiceAndGameCardsTests
     {
         const string Config = "<package><sceneName>Main</sceneName><targets>{0}</targets></package>";
         const string Camera = "{`name`:`ARCamera`,`tag`:`MainCamera`,`position`:[0,0,-10],`components`:[{`type`:`UnityEngine.Camera`},{`type`:`Vuforia.VuforiaBehaviour`}]}";
