@@ -85,7 +85,6 @@ namespace Tests
                 + "{`name`:`Load`,`components`:[{`type`:`UnityEngine.UI.Image`,`fields`:{`sprite`:`sheetSprite`}},{`type`:`LoadUi`,`fields`:{`image`:`Load`,`sprite`:`sheet`,`speed`:0.1}}]}";
             using (Run r = Open(assets, "", objects))
             {
-                Texture2D loadSheet = GameObject.Find("Load").GetComponent<UnityEngine.UI.Image>().sprite.texture;
                 var seen = new Dictionary<string, List<Rect>> { { "Anim", new List<Rect>() }, { "Load", new List<Rect>() } };
                 for (int i = 0; i < 40; i++)
                 {
