@@ -347,6 +347,10 @@ namespace Tests
                 Assert.Contains(model + " [on]", Dump(r));
                 r.Do("wait 0.5");
                 Assert.False(e.emit);
+                // Lost and found again within the delay: both shows run, and one effect copy stays.
+                r.Do("lost Lion", "found Lion", "wait 0.1", "lost Lion", "found Lion", "wait 1");
+                d = Dump(r);
+                Assert.True(d.Split("Spark(Clone)").Length <= 2, d);
             }
         }
     }

@@ -261,6 +261,8 @@ namespace Vuforia
             if (TeXiao)
             {
                 // A fresh copy of the extra effect is made on each start and destroyed on loss.
+                if (two)
+                    Destroy(two);
                 two = Instantiate(TeXiao, transform.position, transform.rotation) as GameObject;
                 two.transform.parent = transform;
                 two.transform.localScale = new Vector3(1, 1, 1);

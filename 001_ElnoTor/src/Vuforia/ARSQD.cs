@@ -260,10 +260,12 @@ namespace Vuforia
 			
         private void StartAugmentation()
         {
-			// A new TeXiao instance is made on each show; only the last one is kept in two, so
-			// only that one is destroyed on loss.
+			// A new TeXiao instance is made on each show, replacing the one kept in two, which is
+			// destroyed on loss.
 			if(TeXiao)
 			{
+			if(two!=null)
+			   Destroy(two);
 			two=(GameObject)Instantiate(TeXiao,transform.position,transform.rotation);
 			two.transform.parent=transform;
 			two.transform.localScale=new Vector3(1f,1f,1f);

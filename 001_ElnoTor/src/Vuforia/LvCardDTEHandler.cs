@@ -269,7 +269,9 @@ namespace Vuforia
 			// A new copy of the effect is made at the card each time. OnTrackingLost destroys the
 			// copy held in two.
 			if(TeXiao){
-				
+				if (two) {
+					Destroy(two);
+				}
 				two = (GameObject)Instantiate(TeXiao, transform.position, transform.rotation);
 				
 				two.transform.parent = transform;

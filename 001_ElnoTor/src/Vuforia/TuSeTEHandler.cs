@@ -286,6 +286,8 @@ namespace Vuforia {
 				{
 					// One effect instance is made per showing. It is parented to the target and
 					// destroyed in StopAugmentation.
+					if (two)
+						Destroy(two);
 					two = (GameObject)Instantiate(TeXiao,this.transform.position,this.transform.rotation);
 					two.transform.parent = this.transform;
 					two.transform.localScale = new Vector3 (1,1,1);
