@@ -366,6 +366,10 @@ namespace Tests
                 // A frame taller than the screen is scaled in y.
                 r.Do("lost Page", "camera " + Path.Combine(r.Data, "tall.png"), "found Page", "wait 1.5");
                 Assert.Equal((1280f / 720) / (128f / 48), m.GetFloat("_yScale"), 3);
+                // Lost and found again while the camera focuses: the page is captured once.
+                int from = r.Output.Length;
+                r.Do("lost Page", "found Page", "wait 0.5", "lost Page", "found Page", "wait 2");
+                Assert.Single(Regex.Matches(r.Output.Substring(from), "set render and open"));
             }
         }
 

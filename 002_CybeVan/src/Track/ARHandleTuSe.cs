@@ -215,7 +215,7 @@ namespace CybeVan.Track
 						// Takes the target renderers from the first TuRender under this handle;
 						// First throws if none exists.
 						mRenders = GetComponentsInChildren<TuRender>(true).First().mRenders;
-						yield return StartCoroutine(StartAutoFocus());
+						yield return StartAutoFocus();
 						// Only one capture happens per tracking session.
 						break;
 					}
