@@ -199,11 +199,24 @@ namespace Tests
                 Assert.Contains("Model [on] pos=(0.00, 0.00, 5.00) scale=(1.00, 1.00, 1.00) {SArResource, AudioSource(plays voice), SArComponentControllerInput}", d);
                 Assert.Contains("LionModel [on] pos=(0.00, 0.00, 0.00) scale=(1.00, 1.00, 1.00) {SArResourceBind, Animation(plays roar), BoxCollider}", d);
                 Transform model = GameObject.Find("Model").transform;
+                var swipes = new System.Collections.Generic.List<ElnoTor.SArInput.SArStandInput.SwipeDriection>();
+                int clicks = 0;
+                ElnoTor.SArInput.SArStandInput.Instance.OnSwipe += (s, a, b) => swipes.Add(s);
+                ElnoTor.SArInput.SArStandInput.Instance.OnClick += (g, p) => clicks++;
                 r.Do("drag 400 360 1040 360");
                 Assert.InRange(model.localEulerAngles.y, 1f, 359f);
+                // A straight slide is a move to the right, not a click.
+                Assert.NotEmpty(swipes);
+                Assert.All(swipes, s => Assert.Equal(ElnoTor.SArInput.SArStandInput.SwipeDriection.Right, s));
+                Assert.Equal(0, clicks);
                 r.Do("pinch 640 360 400", "wait 0.3");
                 Assert.True(GameObject.Find("LionModel").transform.localScale.x > 1.2f);
                 Assert.Contains("log> script action Anim over", r.Do("wait 1"));
+                // A tap whose finger shakes a little is a click, with no swipe.
+                swipes.Clear();
+                r.Do("drag 100 100 110 104");
+                Assert.Empty(swipes);
+                Assert.Equal(1, clicks);
             }
         }
 

@@ -160,9 +160,7 @@ namespace ElnoTor.SArInput {
                             input.OnDragEvent(dragObject, upFramePosition, Input.mousePosition);
                         }
                         else {
-                            // Swipes always report Left; no direction is calculated from start and
-                            // end.
-                            input.OnSwipeEvent(SArStandInput.SwipeDriection.Left, upFramePosition, Input.mousePosition);
+                            input.OnSwipeEvent(SArStandInput.GetSwipeDriection(upFramePosition, Input.mousePosition), upFramePosition, Input.mousePosition);
                         }
                         upFramePosition = Input.mousePosition;
                         // Movement restarts the hold timer, so drag and long press need the

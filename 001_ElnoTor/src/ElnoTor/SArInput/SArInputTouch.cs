@@ -52,9 +52,9 @@ namespace ElnoTor.SArInput {
 
         private bool isMoved(Vector2 src, Vector2 dst)
         {
-            // Both axes must pass their limits, e.g. on a 1080 by 1920 screen more than 54 pixels
-            // across and 64 down.
-            return Mathf.Abs(dst.x - src.x) > widthMoveSpace && Mathf.Abs(dst.y - src.y) > heightMoveSpace;
+            // Either axis passing its limit counts, e.g. on a 1080 by 1920 screen more than 54
+            // pixels across or 64 down.
+            return Mathf.Abs(dst.x - src.x) > widthMoveSpace || Mathf.Abs(dst.y - src.y) > heightMoveSpace;
         }
 
         public void Update(SArStandInput input)
@@ -138,16 +138,16 @@ namespace ElnoTor.SArInput {
                                 }
                                 tmpPosition[0] = Input.touches[0].position;
                             }else{
-                                // The first move past the threshold only sets isMove and sends no
-                                // swipe; smaller moves before it do send swipes.
+                                // Smaller moves before the first one past the threshold are jitter:
+                                // they send no swipe and keep the base where the finger was still.
                                 if(!isMove && isMoved(Input.touches[0].position, tmpPosition[0])){
                                     isMove = true;
-                                }else if (!clickUi) {
-                                    // Swipes always report Left; no direction is calculated.
-                                    input.OnSwipeEvent(SArStandInput.SwipeDriection.Left, tmpPosition[0], Input.touches[0].position);
+                                }
+                                if (isMove && !clickUi) {
+                                    input.OnSwipeEvent(SArStandInput.GetSwipeDriection(tmpPosition[0], Input.touches[0].position), tmpPosition[0], Input.touches[0].position);
                                 }
 
-                                tmpPosition[0] = Input.touches[0].position;
+                                if (isMove) tmpPosition[0] = Input.touches[0].position;
                             }
 							
 						}else if(Input.touches[0].phase == TouchPhase.Ended){

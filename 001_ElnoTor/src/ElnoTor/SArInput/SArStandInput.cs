@@ -270,6 +270,16 @@ namespace ElnoTor.SArInput
             return null;
         }
 
+        /// <summary>
+        /// The direction of the larger axis of a move; screen y grows upwards.
+        /// </summary>
+        public static SwipeDriection GetSwipeDriection(Vector2 start, Vector2 end)
+        {
+            Vector2 d = end - start;
+            if (Mathf.Abs(d.x) >= Mathf.Abs(d.y)) return d.x < 0 ? SwipeDriection.Left : SwipeDriection.Right;
+            return d.y < 0 ? SwipeDriection.Down : SwipeDriection.Up;
+        }
+
         public static GameObject FindObjectWithCamera(Camera camera, Vector2 position)
         {
             Ray r = camera.ScreenPointToRay(position);
