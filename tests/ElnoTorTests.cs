@@ -124,6 +124,17 @@ namespace Tests
                 Assert.Contains("log> script found lion01 Lion True", o);
                 Assert.Contains("log> script lost lion01 Lion", o);
             }
+            // Under a framework of version 1.0 a class of the local factory is a local controller: it hears each found once.
+            const string local = ",{`name`:`Local`,`components`:[{`type`:`ElnoTor.Controller.SArControllerScript`,`fields`:{`controllerClassName`:`ElnoTor.Controller.ControllerUseState.SArControllerSimpleWithState`}}]}";
+            using (Run r = AppFolder())
+            {
+                string script = Convert.ToBase64String(File.ReadAllBytes(typeof(ElnoScript.Main).Assembly.Location));
+                Pack(r, "app/caches/demo_main", App("main", script, local).Replace("Tests.ElnoScript.Main", "Tests.ElnoScript.FirstMain"));
+                r.Do(Start, "wait 4.5");
+                ElnoTor.Core.SArLog.Enable = true;
+                string o = r.Do("found Lion", "lost Lion", "found Lion");
+                Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "Found event action run").Count);
+            }
         }
 
         [Fact]
@@ -192,6 +203,14 @@ namespace Tests.ElnoScript
         public static ISArScalableFramwork CreateInstance() { Debug.Log("script main created"); return new Main(); }
         public float Verision { get { return 2.0f; } }
         public SyroRen Applictaion { set { Debug.Log("script main application " + (value == null ? "null" : value.name)); } }
+    }
+
+    /// <summary>A main class of framework version 1.0.</summary>
+    public class FirstMain : ISArScalableFramwork
+    {
+        public static ISArScalableFramwork CreateInstance() { return new FirstMain(); }
+        public float Verision { get { return 1.0f; } }
+        public SyroRen Applictaion { set { } }
     }
 
     /// <summary>A script controller: tells what the sensor found and lost.</summary>

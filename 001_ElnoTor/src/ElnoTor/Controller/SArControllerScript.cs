@@ -70,12 +70,14 @@ namespace ElnoTor.Controller
 
         /// <summary>
         /// Sensor events prefer the framework controller, while messages prefer the local one.
-        /// Initialization runs on whichever call comes first.
+        /// Initialization runs on whichever call comes first. A local controller hears later sensor
+        /// events through its own Init, so it is handed only the event that creates it.
         /// </summary>
         internal override void onSensorFound(ISArSensor sArSensor, SArMetaInf sArMetaInf)
         {
             base.onSensorFound(sArSensor, sArMetaInf);
-            if (localController == null && controller == null)
+            bool isInit = localController == null && controller == null;
+            if (isInit)
             {
                 init();
             }
@@ -83,7 +85,7 @@ namespace ElnoTor.Controller
             {
                 controller.OnSensorFound(sArSensor, sArMetaInf);
             }
-            else if (localController != null)
+            else if (isInit && localController != null)
             {
                 localController.onSensorFound(sArSensor, sArMetaInf);
             }
@@ -92,7 +94,8 @@ namespace ElnoTor.Controller
         internal override void onSensorLost(ISArSensor sArSensor, SArMetaInf sArMetaInf)
         {
             base.onSensorLost(sArSensor, sArMetaInf);
-            if (localController == null && controller == null)
+            bool isInit = localController == null && controller == null;
+            if (isInit)
             {
                 init();
             }
@@ -100,7 +103,7 @@ namespace ElnoTor.Controller
             {
                 controller.OnSensorLost(sArSensor, sArMetaInf);
             }
-            else if (localController != null)
+            else if (isInit && localController != null)
             {
                 localController.onSensorLost(sArSensor, sArMetaInf);
             }
