@@ -370,6 +370,18 @@ namespace Tests
                 int from = r.Output.Length;
                 r.Do("lost Page", "found Page", "wait 0.5", "lost Page", "found Page", "wait 2");
                 Assert.Single(Regex.Matches(r.Output.Substring(from), "set render and open"));
+                // Another page destroyed: this page keeps the shared texture and is captured again.
+                Object.Destroy(Find("Far").gameObject);
+                from = r.Output.Length;
+                o = r.Do("wait 0.1", "dump");
+                Assert.Contains("MeshRenderer(texture 48x128)", Line(o, "Paper"));
+                o = r.Do("lost Page", "found Page", "wait 2", "dump");
+                Assert.Contains("Paint [on]", Line(o, "Paint"));
+                Assert.DoesNotContain("Exception", o.Substring(from));
+                // The package opened again: the first capture registers the frame format anew.
+                o = r.Do("send ARStart GoToScene {'packagePath':'pkg/'}", "wait 0.2", "found Page", "wait 1.7", "dump");
+                Assert.Contains("Paint [on]", Line(o, "Paint"));
+                Assert.DoesNotContain("not available", o.Substring(from));
             }
         }
 

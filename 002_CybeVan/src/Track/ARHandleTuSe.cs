@@ -42,11 +42,18 @@ namespace CybeVan.Track
 
 		/// <summary>
 		/// Static, so every handle shares one 1024x1024 texture; it is created once and destroyed
-		/// by OnDestroy.
+		/// by the OnDestroy of the last handle.
 		/// </summary>
 		static Texture2D mCameraTexture;
+		static int handleCount = 0;
 		Coroutine runCoroutine;
 		static bool hasRegistered = false;
+		protected override void Awake()
+		{
+			base.Awake();
+			handleCount++;
+		}
+
 		protected override void Start()
 		{
 			base.Start();
@@ -341,16 +348,20 @@ namespace CybeVan.Track
 			CybeVanLogger.Log(" image not null and copy texture.");
 		}
 
-		public void OnDestroy()
+		protected override void OnDestroy()
 		{
-			if (mCameraTexture != null)
+			base.OnDestroy();
+			// The texture and the frame format are shared, so only the last handle releases them.
+			if (--handleCount == 0 && mCameraTexture != null)
 			{
 				Debug.Log("Clear mCameraTexture");
 				Texture2D tex = mCameraTexture;
 				Destroy(tex);
 				mCameraTexture = null;
-				// Releases the frame format together with the shared texture.
+				// Releases the frame format together with the shared texture; the next capture
+				// registers it again.
 				CameraDevice.Instance.SetFrameFormat(m_PixelFormat, false);
+				m_RegisteredFormat = false;
 			}
 
 			hasRegistered = false;
